@@ -1,0 +1,11 @@
+using System;
+using Newtonsoft.Json;
+
+namespace TTWebServices.Tapjoy
+{
+    [Serializable]
+	public class GetPendingRewardsRequest
+    {
+
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+using Newtonsoft.Json;
+
+namespace TTWebServices.Tapjoy
+{
+    [Serializable]
+	public class MarkRewardsClaimedResponse
+    {
+    }
+}

@@ -1,0 +1,54 @@
+using System;
+using UnityEngine;
+using ArabicSupport;
+
+[RequireComponent(typeof(UILabel))]
+public class iLocLabel : MonoBehaviour
+{
+    private UILabel label;
+    public string key;
+    
+	public bool SUBSCRIBE_TO_CHANGES; 
+	public bool FORCE_UPPER;
+
+    void Awake()
+    {
+        this.label = base.GetComponent<UILabel>();
+        if (key == string.Empty)
+        {
+            key = label.text;
+        }
+        string str = (string)iLoc.T(key);
+
+        if(FORCE_UPPER){
+			str = str.ToUpper();
+        }
+
+		label.text =  str;//get new localized language
+		
+		//should we update when the language is changed
+		if (SUBSCRIBE_TO_CHANGES)
+		{
+			iLoc.OnLanguageChanged += HandleOnLanguageChanged;	
+		}
+    }
+    
+	void HandleOnLanguageChanged (iLoc.Language newLanguage)
+    {
+        this.label.text = (string)iLoc.T(key);
+
+        if (iLoc.Instance.CurLanguage == iLoc.Language.Arabic)
+        {
+            label.text = ArabicFixer.Fix(label.text);
+        }
+
+    }
+
+    void OnDestroy()
+    {
+        if (SUBSCRIBE_TO_CHANGES)
+        {
+            iLoc.OnLanguageChanged -= HandleOnLanguageChanged;
+        }
+    }
+}
