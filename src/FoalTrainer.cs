@@ -68,7 +68,7 @@ public class FoalTrainer
 					activity.TrainingState = TrainingActivity.State.Unlocked;
 				}
 
-    			activity.CompletionDate = RecordUtils.GetValueOrDefault<TTDateTime>(personal.completionDate,
+    			activity.CompletionDate = RecordUtils.GetValueOrDefault(personal.completionDate,
     			 	activity.CompletionDate);
 
 				if( personal.rewards == null )

@@ -6,7 +6,7 @@ using OmniataSDK;
 using ArabicSupport;
 using com.adjust.sdk;
 using GameAnalyticsSDK;
-using TTEventNames;
+using static TTEventNames;
 using TapjoyUnity;
 
 public class TTAnalyticsManager : MonoBehaviour

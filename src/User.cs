@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using PhotoFinish.Storage;
-using Tapjoy;
 using UnityEngine;
 using PhotoFinish;
 

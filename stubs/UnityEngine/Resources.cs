@@ -1,0 +1,134 @@
+// Stand-in for the Unity engine: Resources.Load from the copied src/Resources, prefab lists, and blank assets.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using UnityStandIn;
+
+namespace UnityEngine
+{
+	public static class Resources
+	{
+		static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
+		static readonly string[] textExtensions = { ".txt", ".json", ".csv", ".bytes", ".xml", ".html", ".htm", ".yaml", ".fnt" };
+		static readonly Dictionary<string, Type> typeCache = new Dictionary<string, Type>();
+
+		internal static string Root => Path.Combine(AppContext.BaseDirectory, "Resources");
+
+		internal static void Clear()
+		{
+			foreach (var o in cache.Values) if (o is GameObject go) Engine.DestroyNow(go);
+			cache.Clear();
+		}
+
+		public static Object Load(string path) => Load(path, typeof(Object));
+		public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
+		public static Object Load(string path, Type systemTypeInstance)
+		{
+			if (string.IsNullOrEmpty(path)) return null;
+			Type type = systemTypeInstance ?? typeof(Object);
+			string key = type.FullName + "|" + path;
+			if (cache.TryGetValue(key, out var hit) && !Object.IsNull(hit)) return hit;
+			Object result = Find(path, type);
+			if (result != null) cache[key] = result;
+			return result;
+		}
+
+		static Object Find(string path, Type type)
+		{
+			string basePath = Path.Combine(Root, path.Replace('\\', '/'));
+			string name = Path.GetFileName(path);
+			bool wantsPrefab = type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type);
+			if (wantsPrefab && File.Exists(basePath + ".prefab"))
+			{
+				var prefab = LoadPrefab(basePath + ".prefab", name);
+				if (type == typeof(Object) || type == typeof(GameObject)) return prefab;
+				return prefab.GetComponent(type);
+			}
+			if (type == typeof(Object) || type == typeof(TextAsset))
+			{
+				foreach (var ext in textExtensions)
+					if (File.Exists(basePath + ext))
+						return new TextAsset(File.ReadAllBytes(basePath + ext)) { name = name };
+				return null;
+			}
+			if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)) return null;
+			var at = Wiring.Concrete(type);
+			return at != null && typeof(Object).IsAssignableFrom(at) ? Assets.Blank(at, name) : null;
+		}
+
+		static GameObject LoadPrefab(string file, string name)
+		{
+			var go = new GameObject(name, true);
+			foreach (var raw in File.ReadAllLines(file))
+			{
+				string line = raw.Trim();
+				if (line.Length == 0 || line.StartsWith("#") || line.StartsWith("//")) continue;
+				var t = ResolveType(line);
+				if (t == null) { Debug.LogError("Prefab " + file + ": unknown component type " + line); continue; }
+				if (t == typeof(Transform)) continue;
+				Engine.AddComponent(go, t, false);
+			}
+			// The prefab's references are wired once all its components exist, so they can point at each other.
+			foreach (var c in go.components.ToArray()) Wiring.Fill(c);
+			return go;
+		}
+
+		internal static Type ResolveType(string name)
+		{
+			lock (typeCache)
+			{
+				if (typeCache.TryGetValue(name, out var t)) return t;
+				t = AppDomain.CurrentDomain.GetAssemblies()
+					.Select(a => { try { return a.GetType(name, false); } catch { return null; } })
+					.FirstOrDefault(x => x != null && typeof(Component).IsAssignableFrom(x));
+				if (t == null)
+					foreach (var a in AppDomain.CurrentDomain.GetAssemblies())
+					{
+						Type[] types;
+						try { types = a.GetTypes(); } catch (System.Reflection.ReflectionTypeLoadException e) { types = e.Types.Where(x => x != null).ToArray(); }
+						t = types.FirstOrDefault(x => x.Name == name && typeof(Component).IsAssignableFrom(x));
+						if (t != null) break;
+					}
+				if (t != null) typeCache[name] = t;
+				return t;
+			}
+		}
+	}
+
+	internal static class Assets
+	{
+		internal static Object Blank(Type type, string name)
+		{
+			Object o;
+			if (type == typeof(Texture2D)) o = new Texture2D(2, 2);
+			else if (type == typeof(TextAsset)) o = new TextAsset("");
+			else
+			{
+				try { o = (Object)Activator.CreateInstance(type, true); }
+				catch (Exception) { return null; }
+			}
+			o.name = Path.GetFileName(name ?? "");
+			return o;
+		}
+	}
+
+	public class TextAsset : Object
+	{
+		readonly byte[] data;
+		public TextAsset() : this("") { }
+		public TextAsset(string text) { data = Encoding.UTF8.GetBytes(text ?? ""); }
+		internal TextAsset(byte[] bytes) { data = bytes; }
+		public string text
+		{
+			get
+			{
+				int skip = data.Length >= 3 && data[0] == 0xEF && data[1] == 0xBB && data[2] == 0xBF ? 3 : 0;
+				return Encoding.UTF8.GetString(data, skip, data.Length - skip);
+			}
+		}
+		public byte[] bytes => data;
+		public override string ToString() => text;
+	}
+}
