@@ -1,6 +1,12 @@
 using System;
 public class LocalizationKey
 {
+	public static readonly LocalizationKey YES = "YES";
+	public static readonly LocalizationKey OKAY = "OKAY";
+	public static readonly LocalizationKey POPUP_EXIT_TO_TOS = "popupExitToTos";
+	public static readonly LocalizationKey POPUP_EXIT_TO_PRIVACY = "popupExitToPrivacy";
+	public static readonly LocalizationKey FoalTrainCompleteNotif = "foalTrainCompleteNotif";
+
 	string _key;
 
 	public LocalizationKey(string key)

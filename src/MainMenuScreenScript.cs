@@ -400,6 +400,11 @@ public class MainMenuScreenScript : MonoBehaviour
             Invoke("GoToFoalTraining", 0.3f);
         }
     }
+
+    void GoToFoalTraining()
+    {
+        ScreenManager.Instance.InitializeNewScreen(Screens.SCREEN_FOALTRAINING, ScreenTweens.TWEEN_LEFT);
+    }
 	
 	public void OnShareButtonClicked()
 	{

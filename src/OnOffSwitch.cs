@@ -39,7 +39,6 @@ public class OnOffSwitch : MonoBehaviour {
     {
         myCollider.enabled = false;
         _enabled = !_enabled;
-        RaiseSettingChanged(settingKey, _enabled);
         
         if (AudioManager.instance != null)
         {
@@ -47,6 +46,7 @@ public class OnOffSwitch : MonoBehaviour {
         }
 
         DoGuiUpdate();
+        RaiseSettingChanged(settingKey, _enabled);
     }
     
     private void DoGuiUpdate(bool animate = true)

@@ -1,0 +1,6 @@
+public enum CodeResult
+{
+	SUCCESS,
+	FAIL_DOESNTEXIST,
+	FAIL_ALREADYUSED
+}

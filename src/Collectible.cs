@@ -1,0 +1,6 @@
+public class Collectible
+{
+	public CollectibleType ItemType;
+	public string SpriteName;
+	public PremiumHorse HorseSkin;
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class CustomerSupportScreen : MonoBehaviour
+{
+	public void Show()
+	{
+		gameObject.SetActive(true);
+	}
+}

@@ -1,0 +1,9 @@
+namespace PhotoFinish.Storage
+{
+	public interface StorageStrategy
+	{
+		void SaveData(MainRecord record);
+		void SynchronizeData();
+		MainRecord LoadData();
+	}
+}

@@ -1,0 +1,5 @@
+public interface RecordWriter
+{
+	void WriteRecord(MainRecord mainRecord);
+	void ReadRecord(MainRecord mainRecord);
+}

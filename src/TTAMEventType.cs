@@ -1,0 +1,6 @@
+public enum TTAMEventType
+{
+	Info,
+	IAP,
+	Race
+}
