@@ -70,7 +70,7 @@ public class Bootstrap : MonoBehaviour
 		Create<NotificationManager>();
 		Create<AchievementManager>();
 		Create<TTScreenshotMaker>();
-		Create<AudioManager>();
+		Create<AudioManager>().gameObject.AddComponent<AudioSource>();
 		Create<TTNativeUtils>();
 		Create<FacebookManager>();
 
@@ -129,6 +129,10 @@ public class Bootstrap : MonoBehaviour
 		{
 			case "UI":
 				BuildUIScene();
+				TTSceneManager.instance.LoadMainScene();
+				break;
+			case "Main":
+				BuildMainScene();
 				break;
 		}
 	}
@@ -153,5 +157,12 @@ public class Bootstrap : MonoBehaviour
 		inputThief.AddComponent<InputThief>();
 
 		screenManager.InitializeNewScreen(Screens.SCREEN_INTRO);
+	}
+
+	// The barn: its cameras and horses, and the foal.
+	void BuildMainScene()
+	{
+		new GameObject("Barn").AddComponent<BarnHelpers>();
+		new GameObject("Foal").AddComponent<FoalManager>();
 	}
 }

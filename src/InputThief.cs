@@ -5,13 +5,12 @@ public class InputThief : MonoBehaviour
 {
 	public static InputThief Instance;
 
-	public GameObject Blocker;
 	public UILabel MessageLabel;
 
 	void Awake()
 	{
 		Instance = this;
-		Blocker.SetActive(false);
+		gameObject.SetActive(false);
 	}
 
 	public void Activate(LocalizedString message)
@@ -19,7 +18,7 @@ public class InputThief : MonoBehaviour
 		CancelInvoke("Deactivate");
 		MessageLabel.text = message;
 		MessageLabel.gameObject.SetActive(true);
-		Blocker.SetActive(true);
+		gameObject.SetActive(true);
 	}
 
 	// Gives up by itself after the timeout, when there is one.
@@ -41,12 +40,12 @@ public class InputThief : MonoBehaviour
 	{
 		CancelInvoke("Deactivate");
 		MessageLabel.gameObject.SetActive(false);
-		Blocker.SetActive(true);
+		gameObject.SetActive(true);
 	}
 
 	public void Deactivate()
 	{
 		CancelInvoke("Deactivate");
-		Blocker.SetActive(false);
+		gameObject.SetActive(false);
 	}
 }

@@ -1,8 +1,11 @@
 // Stand-in for the Unity engine: Resources.Load from the copied src/Resources, prefab lists, and blank assets.
 using System;
+using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using UnityStandIn;
 
@@ -58,21 +61,87 @@ namespace UnityEngine
 			return at != null && typeof(Object).IsAssignableFrom(at) ? Assets.Blank(at, name) : null;
 		}
 
+		// A line names a component of the prefab's root, or "Child/Path: Type" one of a child's; either may end with
+		// "member=value" pairs, the inspector values that the project's jobs need.
 		static GameObject LoadPrefab(string file, string name)
 		{
 			var go = new GameObject(name, true);
+			var childLines = new List<string>();
+			var rootValues = new List<KeyValuePair<Component, string[]>>();
 			foreach (var raw in File.ReadAllLines(file))
 			{
 				string line = raw.Trim();
 				if (line.Length == 0 || line.StartsWith("#") || line.StartsWith("//")) continue;
-				var t = ResolveType(line);
-				if (t == null) { Debug.LogError("Prefab " + file + ": unknown component type " + line); continue; }
+				if (line.Contains(':')) { childLines.Add(line); continue; }
+				string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+				var t = ResolveType(words[0]);
+				if (t == null) { Debug.LogError("Prefab " + file + ": unknown component type " + words[0]); continue; }
 				if (t == typeof(Transform)) continue;
-				Engine.AddComponent(go, t, false);
+				rootValues.Add(new KeyValuePair<Component, string[]>(Engine.AddComponent(go, t, false), words));
 			}
+			foreach (var pair in rootValues) SetValues(pair.Key, pair.Value);
 			// The prefab's references are wired once all its components exist, so they can point at each other.
 			foreach (var c in go.components.ToArray()) Wiring.Fill(c);
+			foreach (var line in childLines) AddChildComponent(go, line, file);
 			return go;
+		}
+
+		static void AddChildComponent(GameObject root, string line, string file)
+		{
+			int colon = line.IndexOf(':');
+			string[] words = line.Substring(colon + 1).Split(' ', StringSplitOptions.RemoveEmptyEntries);
+			var t = ResolveType(words[0]);
+			if (t == null) { Debug.LogError("Prefab " + file + ": unknown component type " + words[0]); return; }
+			Transform node = root.transform;
+			foreach (string part in line.Substring(0, colon).Trim().Split('/'))
+			{
+				Transform next = node.children.FirstOrDefault(c => c.gameObject.name == part);
+				if (next == null)
+				{
+					next = new GameObject(part, true).transform;
+					next.SetParent(node, false);
+				}
+				node = next;
+			}
+			var comp = node.gameObject.components.FirstOrDefault(c => t.IsInstanceOfType(c)) ?? Engine.AddComponent(node.gameObject, t, false);
+			SetValues(comp, words);
+			Wiring.Fill(comp);
+		}
+
+		static void SetValues(Component comp, string[] words)
+		{
+			foreach (string word in words.Skip(1))
+			{
+				int eq = word.IndexOf('=');
+				string key = word.Substring(0, eq), value = word.Substring(eq + 1);
+				const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+				var field = comp.GetType().GetField(key, flags);
+				var property = field == null ? comp.GetType().GetProperty(key, flags) : null;
+				if (field == null && property == null) { Debug.LogError("Prefab value: " + comp.GetType().Name + " has no member " + key); continue; }
+				if (field != null) field.SetValue(comp, Parse(value, field.FieldType));
+				else property.SetValue(comp, Parse(value, property.PropertyType));
+			}
+		}
+
+		// Values: text, numbers, enum names, an asset by its Resources path, or a list of named entries ("a,b,c").
+		static object Parse(string value, Type type)
+		{
+			if (type == typeof(string)) return value;
+			if (type.IsEnum) return Enum.Parse(type, value);
+			if (typeof(Object).IsAssignableFrom(type)) return Load(value, type);
+			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+			{
+				var list = (IList)Activator.CreateInstance(type);
+				var entry = type.GetGenericArguments()[0];
+				foreach (string item in value.Split(',', StringSplitOptions.RemoveEmptyEntries))
+				{
+					object o = Activator.CreateInstance(entry);
+					entry.GetField("name").SetValue(o, item);
+					list.Add(o);
+				}
+				return list;
+			}
+			return Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
 		}
 
 		internal static Type ResolveType(string name)

@@ -88,3 +88,13 @@ public class UICenterOnChild : MonoBehaviour
 		if (onCenter != null) onCenter(mCenteredObject);
 	}
 }
+
+// A tapped item of a centred list is centred.
+public class UICenterOnClick : MonoBehaviour
+{
+	void OnClick()
+	{
+		UICenterOnChild center = GetComponentInParent<UICenterOnChild>();
+		if (center != null) center.CenterOn(transform);
+	}
+}

@@ -1,0 +1,165 @@
+using System.IO;
+using UnityEngine;
+using UnityStandIn;
+using Xunit;
+
+// The start and the front end, played as the Player plays them.
+[Collection("Game")]
+public class FrontEndTests
+{
+	// A player who has been through the first steps: past the age screen and the horse's appearance.
+	static void SaveReturningPlayer(GameSession game)
+	{
+		File.WriteAllText(Path.Combine(game.DataPath, "save.json"),
+			"{\"user\":{\"age\":30,\"isNewUser\":false,\"ftuePhaseIndex\":3,\"cash\":1500,\"premium\":25,\"energy\":7,\"nickName\":\"Rider\"}}");
+		game.Restart();
+	}
+
+	static void OpenMainMenu(GameSession game)
+	{
+		SaveReturningPlayer(game);
+		game.Send("IntroScreen", "OnGuestLogin");
+		game.Tap("LET'S GO!");
+		game.Send("HUD", "OnBackButtonPress");
+	}
+
+	[Fact]
+	public void TheGameStartsOnTheIntroScreen()
+	{
+		using (GameSession game = new GameSession())
+		{
+			Assert.True(game.IsShown("IntroScreen"));
+			Assert.True(Bootstrap.IsReady());
+		}
+	}
+
+	[Fact]
+	public void AGuestGoesToTheAgeScreenThenTheHorseThenTheMenu()
+	{
+		using (GameSession game = new GameSession())
+		{
+			game.Send("IntroScreen", "OnGuestLogin");
+			Assert.True(game.IsShown("AgeSelectionScreen"));
+			Assert.False(game.User.isNewUser);
+
+			game.User.age = 30;
+			game.Wait(1f);
+			game.Restart();
+			game.Send("IntroScreen", "OnGuestLogin");
+			Assert.True(game.IsShown("HorseAppearanceScreen"));
+
+			SaveReturningPlayer(game);
+			game.Send("IntroScreen", "OnGuestLogin");
+			Assert.True(game.IsShown("MainMenuScreen"));
+		}
+	}
+
+	[Fact]
+	public void AFailedFacebookLoginShowsItsPopupWhichClosesOnOkay()
+	{
+		using (GameSession game = new GameSession())
+		{
+			game.Send("IntroScreen", "OnFacebookSelect");
+
+			Assert.Equal("We could not connect to Facebook. Please try again later.", game.Label("Body"));
+			Assert.False(game.IsShown("InputThief"));
+			game.Tap("OKAY");
+			Assert.False(game.IsShown("MiniPopup"));
+			Assert.True(game.IsShown("IntroScreen"));
+		}
+	}
+
+	[Fact]
+	public void ThePickedAgeIsSavedAndTheTermsOpenFromTheirPopup()
+	{
+		using (GameSession game = new GameSession())
+		{
+			game.Send("IntroScreen", "OnGuestLogin");
+			game.Send("AgeSelectionScreen", "OnTosClicked");
+			game.Tap("YES");
+			Assert.Equal("http://terms.example/tos", Engine.LastOpenedUrl);
+
+			game.Tap("34");
+			game.Send("AgeSelectionScreen", "OnContinueClicked");
+
+			Assert.True(game.IsShown("HorseAppearanceScreen"));
+			game.Restart();
+			Assert.Equal(34, game.User.age);
+		}
+	}
+
+	[Fact]
+	public void TheMainMenuOpensOptionsAndCreditsAndEscapeAsksToQuit()
+	{
+		using (GameSession game = new GameSession())
+		{
+			OpenMainMenu(game);
+			Assert.True(game.IsShown("MainMenuScreen"));
+
+			game.Send("MainMenuScreen", "OnOptionsButtonClicked");
+			Assert.True(game.IsShown("OptionsScreen"));
+			game.Send("HUD", "OnBackButtonPress");
+			game.Send("MainMenuScreen", "OnLogoClicked");
+			Assert.True(game.IsShown("CreditsScreen"));
+			game.Send("HUD", "OnBackButtonPress");
+
+			Engine.PressKey(KeyCode.Escape);
+			game.Wait(1f);
+			Assert.Equal("Do you really want to quit Photo Finish?", game.Label("Body"));
+			game.Tap("YES");
+			Assert.True(Engine.QuitRequested);
+		}
+	}
+
+	[Fact]
+	public void TheHudShowsTheSavedCurrenciesAndGoesBack()
+	{
+		using (GameSession game = new GameSession())
+		{
+			OpenMainMenu(game);
+			game.Send("MainMenuScreen", "OnOptionsButtonClicked");
+
+			Assert.Equal("1,500", game.Label("CashLabel"));
+			Assert.Equal("25", game.Label("PremiumLabel"));
+			Assert.Equal("7", game.Label("StaminaLabel"));
+			game.Send("HUD", "OnBackButtonPress");
+			Assert.True(game.IsShown("MainMenuScreen"));
+		}
+	}
+
+	[Fact]
+	public void OptionsSaveTheNicknameCountryAndSwitchesAcrossARestart()
+	{
+		using (GameSession game = new GameSession())
+		{
+			OpenMainMenu(game);
+			game.Send("MainMenuScreen", "OnOptionsButtonClicked");
+
+			game.Find("NickNameLabel").GetComponent<UILabel>().text = " ";
+			game.Send("OptionsScreen", "OnCloseClicked");
+			Assert.Equal("Please enter a nickname.", game.Label("Body"));
+			game.Tap("OKAY");
+
+			game.Send("OptionsScreen", "OnShowCountrySelector");
+			game.Send("CountrySelector", "OnFlagIconPressed", game.Find("FR"));
+			game.Send("MusicSwitch", "SwitchStatus");
+			game.Send("SoundSwitch", "SwitchStatus");
+			game.Send("NotificationSwitch", "SwitchStatus");
+			game.Wait(4f);
+			Assert.False(AudioManager.instance.AUDIO_SOURCE_BG.isPlaying);
+			game.Send("MusicSwitch", "SwitchStatus");
+			Assert.True(AudioManager.instance.AUDIO_SOURCE_BG.isPlaying);
+			game.Find("NickNameLabel").GetComponent<UILabel>().text = "Jockey Joe";
+			game.Send("OptionsScreen", "OnCloseClicked");
+			Assert.True(game.IsShown("MainMenuScreen"));
+
+			game.Restart();
+			Assert.Equal("Jockey Joe", game.User.nickName);
+			Assert.Equal("fr", PlayerPrefs.GetString("CountryCodeOverride"));
+			Assert.Equal(1, PlayerPrefs.GetInt("setting.music"));
+			Assert.Equal(0, PlayerPrefs.GetInt("setting.sfx"));
+			Assert.Equal(0, PlayerPrefs.GetInt("setting.notifications"));
+			Assert.Equal(1500u, game.User.cash);
+		}
+	}
+}
