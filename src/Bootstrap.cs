@@ -162,7 +162,7 @@ public class Bootstrap : MonoBehaviour
 	// The barn: its cameras and horses, and the foal.
 	void BuildMainScene()
 	{
-		new GameObject("Barn").AddComponent<BarnHelpers>();
+		new GameObject("Barn").AddComponent<BarnHelpers>().MainCamera.gameObject.AddComponent<TTRenderTextureHelper>();
 		new GameObject("Foal").AddComponent<FoalManager>();
 	}
 }

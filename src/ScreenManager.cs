@@ -15,15 +15,18 @@ public class ScreenManager : MonoBehaviour
 	public static event ScreenTransitionHandler OnScreenTransitionOut;
 	public static event Action OnBackPressed;
 	public static event Action OnScreenChange;
+	public static event Action<RenderTexture> OnScreenResChanged;
 
 	public GameObject Background;
 	public UIAtlas Atlas01;
 	public UIAtlas UIHorseTextures;
+	public UITexture EngineTexture;
 
 	const float SCREEN_TWEEN_TIME = 0.3f;
 	const float SCREEN_WIDTH = 1024f;
 	const float SCREEN_HEIGHT = 768f;
 
+	RenderTexture _engineTexture;
 	GameObject _currentScreen;
 	string _currentScreenName = string.Empty;
 	string _lastScreenName = string.Empty;
@@ -44,6 +47,28 @@ public class ScreenManager : MonoBehaviour
 	public Vector2 GetNGUIScreenSize()
 	{
 		return new Vector2(SCREEN_WIDTH, SCREEN_HEIGHT);
+	}
+
+	// The 3-D cameras draw into this texture, which the UI shows behind its screens.
+	public RenderTexture GetEngineTexture()
+	{
+		if (_engineTexture == null || !_engineTexture.IsCreated())
+		{
+			_engineTexture = new RenderTexture((int)SCREEN_WIDTH, (int)SCREEN_HEIGHT, 24);
+			_engineTexture.Create();
+			EngineTexture.mainTexture = _engineTexture;
+			if (OnScreenResChanged != null)
+			{
+				OnScreenResChanged(_engineTexture);
+			}
+		}
+		return _engineTexture;
+	}
+
+	public void ShowEngineTexture()
+	{
+		EngineTexture.mainTexture = GetEngineTexture();
+		EngineTexture.gameObject.SetActive(true);
 	}
 
 	public void SetBackgroundVisibility(bool isVisible)
