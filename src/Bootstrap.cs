@@ -55,7 +55,10 @@ public class Bootstrap : MonoBehaviour
 
 		Create<UserDataManager>();
 		Create<RegionDataManager>();
+		Create<MissionOverrideManager>();
 		Create<UserHorseManager>();
+		Create<UpgradeManager>();
+		Create<TimedUpgradeManager>();
 		Create<HybridTextureManager>();
 		Create<PremiumHorseManager>();
 		Create<TTStoreItemManager>();
@@ -74,7 +77,7 @@ public class Bootstrap : MonoBehaviour
 		Create<TTNativeUtils>();
 		Create<FacebookManager>();
 
-		PersistentData.Load(UserDataManager.Instance.userData, iLoc.Instance, RegionDataManager.Instance, UserHorseManager.Instance);
+		PersistentData.Load(UserDataManager.Instance.userData, iLoc.Instance, RegionDataManager.Instance, UserHorseManager.Instance, UpgradeManager.Instance);
 
 		Create<TTSceneManager>();
 	}

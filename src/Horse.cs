@@ -417,6 +417,12 @@ public class Horse
 
 
 
+	public int GetNextUpgradeLevel(string category)
+	{
+		int level;
+		return _upgradeLevelIndexes.TryGetValue(category, out level) ? level : 1;
+	}
+
 	public void SetNextUpgradeLevel(string category, int level)
 	{
 		_upgradeLevelIndexes[category] = level;

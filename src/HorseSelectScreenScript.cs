@@ -268,7 +268,7 @@ public class HorseSelectScreenScript : MonoBehaviour
 
 			TotalEarningsLabel.text = "Total Winnings: " + h.stats.totalEarnings.ToString("C0");
 
-            HorseValueLabel.text = "Overall Value: " + UserHorseManager.GetActiveHorse().GetHorseValue().ToString("C0");
+            HorseValueLabel.text = "Overall Value: " + h.GetHorseValue().ToString("C0");
 
 			if(h.stats.fastestSprint < 900)
 

@@ -428,7 +428,7 @@ public class MapScreenScript : MonoBehaviour
         if (_allowInput)
         {
             if (AudioManager.instance != null) AudioManager.instance.PlayButtonSound();
-            BarnButton.PunchScale();
+            UIUtils.PunchScale(BarnButton);
 
             Horse curHorse = UserHorseManager.GetHorseByTier(RegionDataManager.Instance.CUR_VIEWING_REGION);
 
@@ -453,7 +453,7 @@ public class MapScreenScript : MonoBehaviour
         if (_allowInput)
         {
             if (AudioManager.instance != null) AudioManager.instance.PlayButtonSound();
-            btn.PunchScale();
+            UIUtils.PunchScale(btn);
             _allowInput = false;
             Invoke("TryActiveMission", 0.25f);
         }
@@ -637,7 +637,7 @@ public class MapScreenScript : MonoBehaviour
     void OnUpgradeButtonClicked(GameObject btn)
     {
         AudioManager.instance.PlayButtonSound();
-        btn.PunchScale();
+        UIUtils.PunchScale(btn);
 
         Horse curHorse = UserHorseManager.GetHorseByTier(RegionDataManager.Instance.CUR_VIEWING_REGION);
         if (curHorse != null && curHorse.lifeStage == Horse.LifeStage.UNBORN)

@@ -41,7 +41,7 @@ public class PageDotComponent : MonoBehaviour {
     }
     
     public void UpdateDotsFromDragging() {
-        _possibleIndex = Mathf.Clamp(_curIndex + _dragAmount, 1, 5);
+        _possibleIndex = Mathf.Clamp(_curIndex + _dragAmount, 1, RegionDataManager.Instance.MAX_REGIONS);
         
         SetPageIndex(_possibleIndex, false);
     }

@@ -20,6 +20,7 @@ public class ResourceManager : MonoBehaviour
 		public const string Leaderboard = "Leaderboard";
 		public const string OfferWall = "OfferWall";
 		public const string RaceCost = "RaceCost";
+		public const string RaceReward = "RaceReward";
 		public const string RaceCrowns = "RaceCrowns";
 	}
 

@@ -155,6 +155,18 @@ public class ScreenManager : MonoBehaviour
 		InitializeNewScreen(_lastScreenName, ScreenTweens.NONE, tweenOldScreenOut);
 	}
 
+	public void ShowHorseBreedingScreen(bool isSwapWithCurrentHorse)
+	{
+		InitializeNewScreen(Screens.SCREEN_HORSEBREEDING, ScreenTweens.TWEEN_UP);
+		TTScreenBase screen = _currentScreen.GetComponent<TTScreenBase>();
+		if (screen != null)
+		{
+			Hashtable screenParams = new Hashtable();
+			screenParams["isSwapWithCurrentHorse"] = isSwapWithCurrentHorse;
+			screen.Init(screenParams);
+		}
+	}
+
 	public void ResetLastScreen(string screenName)
 	{
 		_lastScreenName = screenName;

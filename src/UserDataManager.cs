@@ -13,4 +13,22 @@ public class UserDataManager : MonoBehaviour
 		Instance = this;
 		userData = new User();
 	}
+
+	// The active race is won: its progress moves on and its reward is paid.
+	public void CompleteActiveMission()
+	{
+		RegionDataManager.Instance.IncrementRaceTypeIndexForRegion(_activeMission.type, _activeMission.region);
+		ResourceManager.Instance.AddCash((int)_activeMission.reward, ResourceManager.Category.RaceReward, GetAnalyticsCodeForActiveMission());
+		userData.totalMissions++;
+	}
+
+	// For example "R1-circuit-2": the region, type and number of the active race.
+	public string GetAnalyticsCodeForActiveMission()
+	{
+		if (_activeMission == null)
+		{
+			return string.Empty;
+		}
+		return "R" + _activeMission.region + "-" + _activeMission.type + "-" + _activeMission.idx;
+	}
 }

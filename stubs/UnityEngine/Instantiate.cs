@@ -180,7 +180,7 @@ namespace UnityStandIn
 				var ct = Concrete(type);
 				if (ct == null) return null;
 				var child = Child(owner, name);
-				return Engine.AddComponent(child.gameObject, ct);
+				return child.gameObject.components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c)) ?? Engine.AddComponent(child.gameObject, ct);
 			}
 			if (typeof(Object).IsAssignableFrom(type))
 			{
@@ -211,8 +211,11 @@ namespace UnityStandIn
 				}
 		}
 
+		// A child of that name that the prefab already holds, else a placeholder.
 		static Transform Child(Component owner, string name)
 		{
+			var held = owner.transform.children.FirstOrDefault(c => c.gameObject.name == name);
+			if (held != null) return held;
 			var go = new GameObject(name, owner.gameObject.template) { placeholder = true };
 			go.transform.SetParent(owner.transform, false);
 			return go.transform;

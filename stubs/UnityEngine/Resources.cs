@@ -79,7 +79,7 @@ namespace UnityEngine
 				if (t == typeof(Transform)) continue;
 				rootValues.Add(new KeyValuePair<Component, string[]>(Engine.AddComponent(go, t, false), words));
 			}
-			foreach (var pair in rootValues) SetValues(pair.Key, pair.Value);
+			foreach (var pair in rootValues) SetValues(pair.Key, pair.Value, go);
 			// The prefab's references are wired once all its components exist, so they can point at each other.
 			foreach (var c in go.components.ToArray()) Wiring.Fill(c);
 			foreach (var line in childLines) AddChildComponent(go, line, file);
@@ -92,8 +92,16 @@ namespace UnityEngine
 			string[] words = line.Substring(colon + 1).Split(' ', StringSplitOptions.RemoveEmptyEntries);
 			var t = ResolveType(words[0]);
 			if (t == null) { Debug.LogError("Prefab " + file + ": unknown component type " + words[0]); return; }
+			var comp = ChildComponent(root, line.Substring(0, colon).Trim(), t);
+			SetValues(comp, words, root);
+			Wiring.Fill(comp);
+		}
+
+		// The component of that type on the prefab's child at that path; both are made when missing.
+		static Component ChildComponent(GameObject root, string path, Type t)
+		{
 			Transform node = root.transform;
-			foreach (string part in line.Substring(0, colon).Trim().Split('/'))
+			foreach (string part in path.Split('/'))
 			{
 				Transform next = node.children.FirstOrDefault(c => c.gameObject.name == part);
 				if (next == null)
@@ -103,12 +111,11 @@ namespace UnityEngine
 				}
 				node = next;
 			}
-			var comp = node.gameObject.components.FirstOrDefault(c => t.IsInstanceOfType(c)) ?? Engine.AddComponent(node.gameObject, t, false);
-			SetValues(comp, words);
-			Wiring.Fill(comp);
+			if (t == typeof(GameObject) || t == typeof(Transform)) return node;
+			return node.gameObject.components.FirstOrDefault(c => t.IsInstanceOfType(c)) ?? Engine.AddComponent(node.gameObject, t, false);
 		}
 
-		static void SetValues(Component comp, string[] words)
+		static void SetValues(Component comp, string[] words, GameObject root)
 		{
 			foreach (string word in words.Skip(1))
 			{
@@ -118,16 +125,24 @@ namespace UnityEngine
 				var field = comp.GetType().GetField(key, flags);
 				var property = field == null ? comp.GetType().GetProperty(key, flags) : null;
 				if (field == null && property == null) { Debug.LogError("Prefab value: " + comp.GetType().Name + " has no member " + key); continue; }
-				if (field != null) field.SetValue(comp, Parse(value, field.FieldType));
-				else property.SetValue(comp, Parse(value, property.PropertyType));
+				if (field != null) field.SetValue(comp, Parse(value, field.FieldType, root));
+				else property.SetValue(comp, Parse(value, property.PropertyType, root));
 			}
 		}
 
-		// Values: text, numbers, enum names, an asset by its Resources path, or a list of named entries ("a,b,c").
-		static object Parse(string value, Type type)
+		// Values: text, numbers, enum names, an object of the prefab by its path of names, an asset by its Resources
+		// path, or a list of named entries ("a,b,c").
+		static object Parse(string value, Type type, GameObject root)
 		{
 			if (type == typeof(string)) return value;
 			if (type.IsEnum) return Enum.Parse(type, value);
+			if (type == typeof(GameObject)) return ChildComponent(root, value, type).gameObject;
+			if (typeof(Component).IsAssignableFrom(type) && !File.Exists(Path.Combine(Root, value + ".prefab")))
+			{
+				var comp = ChildComponent(root, value, type);
+				Wiring.Fill(comp);
+				return comp;
+			}
 			if (typeof(Object).IsAssignableFrom(type)) return Load(value, type);
 			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
 			{

@@ -1,4 +1,3 @@
-using System.IO;
 using UnityEngine;
 using UnityStandIn;
 using Xunit;
@@ -7,22 +6,6 @@ using Xunit;
 [Collection("Game")]
 public class FrontEndTests
 {
-	// A player who has been through the first steps: past the age screen and the horse's appearance.
-	static void SaveReturningPlayer(GameSession game)
-	{
-		File.WriteAllText(Path.Combine(game.DataPath, "save.json"),
-			"{\"user\":{\"age\":30,\"isNewUser\":false,\"ftuePhaseIndex\":3,\"cash\":1500,\"premium\":25,\"energy\":7,\"nickName\":\"Rider\"}}");
-		game.Restart();
-	}
-
-	static void OpenMainMenu(GameSession game)
-	{
-		SaveReturningPlayer(game);
-		game.Send("IntroScreen", "OnGuestLogin");
-		game.Tap("LET'S GO!");
-		game.Send("HUD", "OnBackButtonPress");
-	}
-
 	[Fact]
 	public void TheGameStartsOnTheIntroScreen()
 	{
@@ -48,8 +31,7 @@ public class FrontEndTests
 			game.Send("IntroScreen", "OnGuestLogin");
 			Assert.True(game.IsShown("HorseAppearanceScreen"));
 
-			SaveReturningPlayer(game);
-			game.Send("IntroScreen", "OnGuestLogin");
+			game.OpenMainMenu();
 			Assert.True(game.IsShown("MainMenuScreen"));
 		}
 	}
@@ -93,7 +75,7 @@ public class FrontEndTests
 	{
 		using (GameSession game = new GameSession())
 		{
-			OpenMainMenu(game);
+			game.OpenMainMenu();
 			Assert.True(game.IsShown("MainMenuScreen"));
 
 			game.Send("MainMenuScreen", "OnOptionsButtonClicked");
@@ -116,7 +98,7 @@ public class FrontEndTests
 	{
 		using (GameSession game = new GameSession())
 		{
-			OpenMainMenu(game);
+			game.OpenMainMenu();
 			game.Send("MainMenuScreen", "OnOptionsButtonClicked");
 
 			Assert.Equal("1,500", game.Label("CashLabel"));
@@ -132,7 +114,7 @@ public class FrontEndTests
 	{
 		using (GameSession game = new GameSession())
 		{
-			OpenMainMenu(game);
+			game.OpenMainMenu();
 			game.Send("MainMenuScreen", "OnOptionsButtonClicked");
 
 			game.Find("NickNameLabel").GetComponent<UILabel>().text = " ";

@@ -31,22 +31,46 @@ public sealed class GameSession : IDisposable
 		Boot();
 	}
 
+	// The save of a player who has been through the first steps, with the given records beside the user's.
+	public const string ReturningUser = "\"user\":{\"age\":30,\"isNewUser\":false,\"ftuePhaseIndex\":3,\"cash\":1500,\"premium\":25,\"energy\":7,\"nickName\":\"Rider\",\"firstTimeEnergyGrant\":true}";
+
+	public void StartWithSave(string records = "")
+	{
+		File.WriteAllText(Path.Combine(DataPath, "save.json"), "{" + ReturningUser + records + "}");
+		Restart();
+		PlayerPrefs.SetInt(PlayerPrefKeys.HasLearnedAboutOnlineStakes, 1);
+	}
+
+	public void OpenMainMenu(string records = "")
+	{
+		StartWithSave(records);
+		Send("IntroScreen", "OnGuestLogin");
+	}
+
+	public void OpenMap(string records = "")
+	{
+		OpenMainMenu(records);
+		Send("MainMenuScreen", "OnPlayButtonClicked");
+		Wait(1f);
+	}
+
+	// An active object by name, or by its path of names ("Parent/Child").
 	public GameObject Find(string name)
 	{
-		GameObject found = Engine.AllObjects.FirstOrDefault(go => go.name == name && go.activeInHierarchy);
+		GameObject found = GameObject.Find(name);
 		Assert.True(found != null, "no active object named " + name);
 		return found;
 	}
 
 	public bool IsShown(string name)
 	{
-		return Engine.AllObjects.Any(go => go.name == name && go.activeInHierarchy);
+		return GameObject.Find(name) != null;
 	}
 
 	public void Send(string objectName, string method, GameObject argument = null)
 	{
 		Find(objectName).SendMessage(method, argument);
-		Engine.Run(1f);
+		Engine.Run(1.5f);
 	}
 
 	public void Tap(string objectName)
@@ -58,6 +82,12 @@ public sealed class GameSession : IDisposable
 	public void Wait(float seconds)
 	{
 		Engine.Run(seconds);
+	}
+
+	// Whether some active label shows that text.
+	public bool Shows(string text)
+	{
+		return Engine.AllObjects.Any(go => go.activeInHierarchy && go.GetComponents<UILabel>().Any(label => label.text == text));
 	}
 
 	public string Label(string objectName)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using UnityEngine;
 
 namespace PhotoFinish.Storage
 {
@@ -21,6 +22,12 @@ namespace PhotoFinish.Storage
 			_syncRequested = false;
 
 			MainRecord record = _strategy.LoadData();
+			if (record.user == null && PlayerPrefs.HasKey(PlayerPrefKeys.DeviceId))
+			{
+				// A save of the old versions, kept in PlayerPrefs, is read once, then kept in the new form.
+				record = new PlayerPrefsStorageStrategy(OnSyncComplete).LoadData();
+				_dirty = true;
+			}
 			foreach (RecordWriter writer in _writers)
 			{
 				writer.ReadRecord(record);
