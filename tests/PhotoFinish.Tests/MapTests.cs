@@ -26,6 +26,7 @@ public class MapTests
 
 			Assert.Equal("1/3", game.Label("AmateurEventButton/CountLabel"));
 			Assert.Equal("0/5", game.Label("MajorEventButton/CountLabel"));
+			Assert.Equal(250u, RegionDataManager.Instance.GetCurAmateurMission(2).reward);
 			Assert.Equal("TIER 1/10 - USA", game.Label("LevelContainer/PageLabel"));
 			for (int page = 2; page <= 10; page++)
 			{
