@@ -137,6 +137,9 @@ public class Bootstrap : MonoBehaviour
 			case "Main":
 				BuildMainScene();
 				break;
+			case "Gameplay":
+				BuildGameplayScene();
+				break;
 		}
 	}
 
@@ -167,5 +170,59 @@ public class Bootstrap : MonoBehaviour
 	{
 		new GameObject("Barn").AddComponent<BarnHelpers>().MainCamera.gameObject.AddComponent<TTRenderTextureHelper>();
 		new GameObject("Foal").AddComponent<FoalManager>();
+	}
+
+	const int LANE_COUNT = 6;
+	const float LANE_WIDTH = 2f;
+	const float SPRINT_RACE_LENGTH = 1000f;
+	const float FULL_RACE_LENGTH = 1600f;
+
+	// The race track: six lanes from the gate to the finish line (further away in a full race), the horses, the
+	// cameras, the weather, and the flow with its four states.
+	void BuildGameplayScene()
+	{
+		Mission mission = UserDataManager.Instance._activeMission;
+		float raceLength = mission.length == RaceType.RaceLength.FULL ? FULL_RACE_LENGTH : SPRINT_RACE_LENGTH;
+
+		LaneManager lanes = new GameObject("Lanes").AddComponent<LaneManager>();
+		lanes.LaneDataList = new LaneData[LANE_COUNT];
+		for (int i = 0; i < LANE_COUNT; i++)
+		{
+			Transform gate = new GameObject("Gate" + (i + 1)).transform;
+			gate.SetParent(lanes.transform, false);
+			gate.position = new Vector3(0f, 0f, i * LANE_WIDTH);
+			lanes.LaneDataList[i] = new LaneData();
+			lanes.LaneDataList[i].LaneTransforms = new Transform[] { gate };
+		}
+		new GameObject("FinishLine").AddComponent<FinishLine>().transform.position = new Vector3(raceLength, 0f, 0f);
+		new GameObject("HorseManager").AddComponent<HorseManager>();
+
+		new GameObject("InGameCameraManager").AddComponent<InGameCameraManager>();
+		new GameObject("GameplayCamera").AddComponent<GameplayCameraManager>();
+		IntroCameraManager introCameras = new GameObject("IntroCameras").AddComponent<IntroCameraManager>();
+		introCameras.IntroCameras = CreateIntroCameras(introCameras.transform, "IntroCamera", new Vector3(-20f, 5f, -15f));
+		introCameras.MajorRaceIntroCameras = CreateIntroCameras(introCameras.transform, "MajorIntroCamera", new Vector3(raceLength * 0.5f, 30f, -40f));
+		new GameObject("Environment").AddComponent<EnvironmentEffectsManager>();
+
+		GameObject flow = new GameObject("InGameFlow");
+		flow.AddComponent<IntroState>();
+		flow.AddComponent<CountdownState>();
+		flow.AddComponent<PhotoFinishState>();
+		flow.AddComponent<PostRaceState>();
+		flow.AddComponent<InGameFlowManager>();
+	}
+
+	static CameraMover[] CreateIntroCameras(Transform parent, string cameraName, Vector3 start)
+	{
+		CameraMover[] movers = new CameraMover[2];
+		for (int i = 0; i < movers.Length; i++)
+		{
+			GameObject cam = new GameObject(cameraName + (i + 1));
+			cam.transform.SetParent(parent, false);
+			cam.transform.position = start + new Vector3(i * 40f, 0f, 0f);
+			cam.AddComponent<Camera>();
+			movers[i] = cam.AddComponent<CameraMover>();
+		}
+		return movers;
 	}
 }

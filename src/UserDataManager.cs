@@ -14,11 +14,12 @@ public class UserDataManager : MonoBehaviour
 		userData = new User();
 	}
 
-	// The active race is won: its progress moves on and its reward is paid.
-	public void CompleteActiveMission()
+	// The active race is won: its progress moves on and its reward, with the race's bonuses, is paid.
+	public void CompleteActiveMission(RaceType.RaceBonus bonuses = null)
 	{
 		RegionDataManager.Instance.IncrementRaceTypeIndexForRegion(_activeMission.type, _activeMission.region);
-		ResourceManager.Instance.AddCash((int)_activeMission.reward, ResourceManager.Category.RaceReward, GetAnalyticsCodeForActiveMission());
+		uint total = _activeMission.reward + (bonuses != null ? bonuses.GetTotal() : 0);
+		ResourceManager.Instance.AddCash((int)total, ResourceManager.Category.RaceReward, GetAnalyticsCodeForActiveMission());
 		userData.totalMissions++;
 	}
 
@@ -30,5 +31,11 @@ public class UserDataManager : MonoBehaviour
 			return string.Empty;
 		}
 		return "R" + _activeMission.region + "-" + _activeMission.type + "-" + _activeMission.idx;
+	}
+
+	// The jockey wears the pumpkin head (a part named in the space-separated equipped list).
+	public bool IsPumpkinHeadEquipped()
+	{
+		return (" " + userData.equippedJockeyParts + " ").Contains(" pumpkinhead ");
 	}
 }
