@@ -47,6 +47,8 @@ public class Bootstrap : MonoBehaviour
 		Create<TTRuntime>();
 		Create<TTAnalyticsManager>();
 		Create<AWSManager>();
+		AWSManager.OnDeviceRegistered += OnDeviceRegistered;
+		AWSManager.Instance.Initialize();
 
 		iLoc loc = CreateInactive<iLoc>();
 		loc.TextEnglish = Resources.Load<TextAsset>("Lang/English");
@@ -79,6 +81,8 @@ public class Bootstrap : MonoBehaviour
 
 		PersistentData.Load(UserDataManager.Instance.userData, iLoc.Instance, RegionDataManager.Instance, UserHorseManager.Instance, UpgradeManager.Instance);
 
+		TTAnalyticsManager.Instance.Initialize();
+
 		Create<TTSceneManager>();
 	}
 
@@ -103,6 +107,13 @@ public class Bootstrap : MonoBehaviour
 	void OnDestroy()
 	{
 		SceneManager.sceneLoaded -= OnSceneLoaded;
+		AWSManager.OnDeviceRegistered -= OnDeviceRegistered;
+	}
+
+	// The device can get pushes: it listens to the topic of the player's language.
+	void OnDeviceRegistered()
+	{
+		AWSManager.Instance.SubscribeToTopics(iLoc.Instance.CurLanguage);
 	}
 
 	T Create<T>() where T : Component

@@ -203,6 +203,10 @@ public class InGameFlowManager : MonoBehaviour
 		}
 		udm.userData.winStreak = didWin ? udm.userData.winStreak + 1 : 0;
 		_raceWinnings = didWin ? mission.reward + bonuses.GetTotal() + bonuses.Wager : 0;
+		if (mission.type == TTMissionTypes.onlinestakes)
+		{
+			LeaderboardInterface.ReportScore(_raceWinnings);
+		}
 
 		TTAnalyticsManager.Instance.TrackRaceEvent(didWin ? TTEventNames.RaceAction.Win : TTEventNames.RaceAction.Lose, bonuses, mission.wager, didWin);
 		PersistentData.SetDirty(true);

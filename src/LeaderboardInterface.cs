@@ -76,7 +76,7 @@ public class LeaderboardInterface
 
     static Dictionary<string, int> uz;
 
-    public static void GetLeaderboards(Action<Dictionary<LeaderboardType, Leaderboard>,Dictionary<LeaderboardType, Leaderboard>> cb, bool force = false)
+    public static void GetLeaderboards(Action<Dictionary<LeaderboardType, Leaderboard>,Dictionary<LeaderboardType, Leaderboard>> cb, bool force = false, Action errorCb = null)
     {
 
         if(!force && _localCache != null && _localCache.date.AddMinutes(10) > TTDateTime.Now){
@@ -91,7 +91,7 @@ public class LeaderboardInterface
                     _localCache = new LeaderboardCached(TTDateTime.Now,leaderboards);
                 }
                 callbackWithDictionaries(leaderboards, cb);
-            });
+            }, errorCb);
         }
     }
 

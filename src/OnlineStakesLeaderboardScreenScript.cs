@@ -123,7 +123,7 @@ public class OnlineStakesLeaderboardScreenScript : MonoBehaviour {
         SetSelectedToggle(-5);
         ViewButtonLabel.text = iLoc.T("Show Results");
         ShowScrim(iLoc.T("retreivingLeaderboards"), showSpinner: true);
-        LeaderboardInterface.GetLeaderboards(ListOfLeaderboards, force);
+        LeaderboardInterface.GetLeaderboards(ListOfLeaderboards, force, () => ShowScrim(iLoc.T("lblLeaderboardsFailed")));
     }
     
     private void SetActiveLeaderboard() {
@@ -344,8 +344,8 @@ public class OnlineStakesLeaderboardScreenScript : MonoBehaviour {
     }
 
     private void OnLeagueButtonClicked() {
-        if (_currentLeaderboardTypeIndex != 0) {
-            SetSelectedToggle(0);
+        if (_currentLeaderboardTypeIndex != (int)LeaderboardInterface.LeaderboardType.League) {
+            SetSelectedToggle((int)LeaderboardInterface.LeaderboardType.League);
         }
         AudioManager.instance.PlayTickSound();
     }
@@ -359,8 +359,8 @@ public class OnlineStakesLeaderboardScreenScript : MonoBehaviour {
     }
 
     private void OnGlobalButtonClicked() {
-        if (_currentLeaderboardTypeIndex != 2) {
-            SetSelectedToggle(2);
+        if (_currentLeaderboardTypeIndex != (int)LeaderboardInterface.LeaderboardType.Global) {
+            SetSelectedToggle((int)LeaderboardInterface.LeaderboardType.Global);
         }
         AudioManager.instance.PlayTickSound();
     }

@@ -94,19 +94,23 @@ namespace UnityEngine
 		public static bool debug { get; set; }
 	}
 
-	// No device: calls are taken and do nothing; asked-for objects are inert stand-ins, strings empty.
+	// No device: each call is written to the log and does nothing; asked-for objects are inert stand-ins, a static string
+	// field answers its own name, the GCM registration answers an id made from the sender ids, other strings are empty.
 	public class AndroidJavaObject : IDisposable
 	{
-		public AndroidJavaObject(string className, params object[] args) { }
-		public void Call(string methodName, params object[] args) { }
-		public T Call<T>(string methodName, params object[] args) => Answer<T>();
-		public void CallStatic(string methodName, params object[] args) { }
-		public T CallStatic<T>(string methodName, params object[] args) => Answer<T>();
-		public T GetStatic<T>(string fieldName) => Answer<T>();
+		readonly string className;
+		public AndroidJavaObject(string className, params object[] args) { this.className = className; }
+		public void Call(string methodName, params object[] args) { Log(methodName, args); }
+		public T Call<T>(string methodName, params object[] args) { Log(methodName, args); return Answer<T>(methodName, args); }
+		public void CallStatic(string methodName, params object[] args) { Log(methodName, args); }
+		public T CallStatic<T>(string methodName, params object[] args) { Log(methodName, args); return Answer<T>(methodName, args); }
+		public T GetStatic<T>(string fieldName) => typeof(T) == typeof(string) ? (T)(object)fieldName : Answer<T>(fieldName, new object[0]);
 		public void Dispose() { }
-		static T Answer<T>()
+		public override string ToString() => className;
+		void Log(string methodName, object[] args) => Debug.Log("[Android] " + className + "." + methodName + "(" + string.Join(", ", args) + ")");
+		static T Answer<T>(string methodName, object[] args)
 		{
-			if (typeof(T) == typeof(string)) return (T)(object)"";
+			if (typeof(T) == typeof(string)) return (T)(object)(methodName == "register" ? "gcm-" + string.Join(",", args) : "");
 			if (typeof(T) == typeof(AndroidJavaObject)) return (T)(object)new AndroidJavaObject("java.lang.Object");
 			return default(T);
 		}
