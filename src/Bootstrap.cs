@@ -64,6 +64,7 @@ public class Bootstrap : MonoBehaviour
 		Create<HybridTextureManager>();
 		Create<PremiumHorseManager>();
 		Create<TTStoreItemManager>();
+		Create<DynamicPrizeDataManager>();
 		Create<TTBundleManager>();
 		Create<ResourceManager>();
 		Create<FTUEManager>();
@@ -72,6 +73,7 @@ public class Bootstrap : MonoBehaviour
 		Create<TimedEnergyManager>();
 		Create<MysteryBoxManager>();
 		Create<TTOfferWallManager>();
+		Create<OfferCodeManager>();
 		Create<NotificationManager>();
 		Create<AchievementManager>();
 		Create<TTScreenshotMaker>();

@@ -185,7 +185,7 @@ public class MysteryBoxManager : MonoBehaviour {
 		}
 
 		MysteryBox retval = new MysteryBox();
-		int rollValue = UnityEngine.Random.Range(0, kenotot + 1);
+		int rollValue = UnityEngine.Random.Range(0, kenotot);
 		foreach(var ball in thesearesomeballs) {
 			if(rollValue < ball.Key) {
 				retval = ball.Value;

@@ -48,12 +48,12 @@ public class OfferCodeManager : MonoBehaviour {
                     foreach(var validCode in validCodeList) {
                         if(validCode.ToLower() == _codeToCheck.ToLower()) {
                             User ud = UserDataManager.Instance.userData;
-                            if(ud.usedCodes.Contains(_codeToCheck)) {
+                            if(ud.usedCodes.Contains(validCode)) {
                                 result = CodeResult.FAIL_ALREADYUSED;
                             }
                             else {
                                 result = CodeResult.SUCCESS;
-                                UserDataManager.Instance.userData.AddCode(_codeToCheck);
+                                UserDataManager.Instance.userData.AddCode(validCode);
 
                                 TTAnalyticsManager.Instance.TrackAdjustEvent("PromoCode", "promo_code", validCode.ToUpper());
                             }

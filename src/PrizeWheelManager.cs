@@ -68,6 +68,7 @@ public class PrizeWheelManager : MonoBehaviour
     private bool _isPhysicsAudioEnabled;
 
     private Transform _spinningWheel;
+    private int _targetPrizeID = -1;
 
     // Use this for initialization
     void Start()
@@ -207,7 +208,9 @@ public class PrizeWheelManager : MonoBehaviour
 
         PlayClip(SpinSource, SpinPrize);
 
-        string coll = StopperComponent.GetLastCollider().name;
+        // Without a peg touched (no physics), the wheel stopped on the slot it was turned to
+        Collider lastPeg = StopperComponent.GetLastCollider();
+        string coll = lastPeg != null ? lastPeg.name : "PegCollider" + _targetPrizeID;
         int prizeID = -1;
 
         string numberField = coll.Replace("PegCollider", string.Empty);
@@ -306,6 +309,8 @@ public class PrizeWheelManager : MonoBehaviour
                 Logger.Info("Final Positions " + offset.First + "," + offset.Second, "cyan");
             }
         }
+
+        _targetPrizeID = prizeID;
 
         if (prizeID == -1)
         {

@@ -234,12 +234,12 @@ public class ScreenManager : MonoBehaviour
 	#region Store and offers
 	public void ShowBuyCashScreen()
 	{
-		ShowPopupScreen(Screens.SCREEN_IAP);
+		ShowStore(TTStoreItemTag.cash);
 	}
 
 	public void ShowBuyPremiumScreen()
 	{
-		ShowPopupScreen(Screens.SCREEN_IAP);
+		ShowStore(TTStoreItemTag.premium);
 	}
 
 	public void ShowFreeHorseshoesScreen()
@@ -247,24 +247,30 @@ public class ScreenManager : MonoBehaviour
 		TTOfferWallManager.Instance.ShowPremiumOfferWall();
 	}
 
+	// The offers are pages of the store: the bundles, the race deal's specials, the starting-out cash packs, the energy.
 	public void ShowInterstitialPopup()
 	{
-		ShowPopupScreen("InterstitialPopup");
+		ShowStore(TTStoreItemTag.interstitial);
 	}
 
 	public void ShowTimedSpecialOfferScreen()
 	{
-		ShowPopupScreen("TimedSpecialOfferScreen");
+		ShowStore(TTStoreItemTag.limited_bundle);
 	}
 
 	public void ShowFirstTimeOfferScreen()
 	{
-		ShowPopupScreen("FirstTimeOfferScreen");
+		ShowStore(TTStoreItemTag.cash);
 	}
 
 	public void ShowTargetedEnergyOfferScreen()
 	{
-		ShowPopupScreen(Screens.SCREEN_TARGETEDOFFER);
+		ShowStore(TTStoreItemTag.energy);
+	}
+
+	void ShowStore(TTStoreItemTag category)
+	{
+		ShowPopupScreen(Screens.SCREEN_IAP).GetComponent<IAPScreenScript>().Initialize(category);
 	}
 
 	public void ShowOfferCodePopup()
@@ -274,12 +280,17 @@ public class ScreenManager : MonoBehaviour
 
 	public void CreateMysteryBoxPopup(MysteryBox box)
 	{
-		ShowPopupScreen("PopupMysteryBox");
+		ShowPopupScreen("PopupMysteryBox").GetComponent<PopupMysteryBoxScript>().Initialize(box);
 	}
 
+	// The crown box is not ready: how long it still cools down, or how many crowns the player has.
 	public void CreateMysteryBoxSpeedupPopup()
 	{
-		ShowPopupScreen("PopupMysteryBoxSpeedup");
+		int secondsLeft = MysteryBoxManager.Instance.GetSecondsUntilCrownBoxAvailable();
+		LocalizedString message = secondsLeft > 0
+			? iLoc.T("popupMysteryBoxCooldown", new iLocHash("time", UIUtils.GetTimeStringFromSecs(secondsLeft)))
+			: iLoc.T("popupMysteryBoxCrowns", new iLocHash("crowns", UserDataManager.Instance.userData.raceCrowns.ToString(), "max", MysteryBoxManager.MAX_CROWNS.ToString()));
+		CreateMiniPopup(message, new PopupButton("OKAY"));
 	}
 
 	public void CreateLeaderboardResultsRewardPopup(int cash, int premium, List<Award> awards)
@@ -320,6 +331,11 @@ public class ScreenManager : MonoBehaviour
 	public void CreateMiniPopup(LocalizedString message, PopupButton button, PopupButton secondButton = null)
 	{
 		BuildPopup("MiniPopup", null, message, true, true, button, secondButton);
+	}
+
+	public void CreateMiniPopup(string message, PopupButton button, PopupButton secondButton = null)
+	{
+		CreateMiniPopup(new LocalizedString(message), button, secondButton);
 	}
 
 	public void CreatePopup(LocalizedString title, LocalizedString body, bool allowClose, PopupButton buttonOne, PopupButton buttonTwo = null)

@@ -1,3 +1,5 @@
+using System;
+using System.Collections;
 using UnityEngine;
 
 // Owns the player's User; it is saved through PersistentData.
@@ -8,10 +10,41 @@ public class UserDataManager : MonoBehaviour
 	public User userData;
 	public Mission _activeMission;
 
+	// The daily bonus comes back this long after the last one (the wheel's timer counts to it).
+	private const double DAILY_BONUS_HOURS = 23d;
+
 	void Awake()
 	{
 		Instance = this;
 		userData = new User();
+	}
+
+	// Runs once the save is loaded.
+	void Start()
+	{
+		StartCoroutine(DailyBonusCheck());
+	}
+
+	// Each second: play time counts down the first-time offer; a new day of play gives a free spin of the wheel and
+	// the day's ads, and a missed day starts the count of days again.
+	IEnumerator DailyBonusCheck()
+	{
+		while (true)
+		{
+			float checkTime = Time.time;
+			yield return new WaitForSeconds(1f);
+			userData.elapsedGameTime += Time.time - checkTime;
+
+			TimeSpan sinceBonus = TTDateTime.Now - userData.lastBonusDate;
+			if (sinceBonus.TotalHours >= DAILY_BONUS_HOURS)
+			{
+				userData.consecutiveDaysPlayed = sinceBonus.TotalHours < DAILY_BONUS_HOURS + 24d ? userData.consecutiveDaysPlayed + 1 : 1;
+				userData.freeSpins = 1;
+				userData.adsWatchedToday = 0;
+				userData.lastBonusDate = TTDateTime.Now;
+				Logger.Info("[UserDataManager] Daily bonus: day " + userData.consecutiveDaysPlayed, "cyan");
+			}
+		}
 	}
 
 	// The active race is won: its progress moves on and its reward, with the race's bonuses, is paid.

@@ -115,6 +115,13 @@ namespace UnityEngine
 			return node.gameObject.components.FirstOrDefault(c => t.IsInstanceOfType(c)) ?? Engine.AddComponent(node.gameObject, t, false);
 		}
 
+		static Component HeldComponent(GameObject root, string path, Type type)
+		{
+			var comp = ChildComponent(root, path, Wiring.Concrete(type) ?? type);
+			Wiring.Fill(comp);
+			return comp;
+		}
+
 		static void SetValues(Component comp, string[] words, GameObject root)
 		{
 			foreach (string word in words.Skip(1))
@@ -130,18 +137,21 @@ namespace UnityEngine
 			}
 		}
 
-		// Values: text, numbers, enum names, an object of the prefab by its path of names, an asset by its Resources
-		// path, or a list of named entries ("a,b,c").
+		// Values: text, numbers, enum names, an object of the prefab by its path of names (several for an array: "a,b"),
+		// an asset or prefab by its Resources path, or a list of named entries ("a,b,c").
 		static object Parse(string value, Type type, GameObject root)
 		{
 			if (type == typeof(string)) return value;
 			if (type.IsEnum) return Enum.Parse(type, value);
-			if (type == typeof(GameObject)) return ChildComponent(root, value, type).gameObject;
-			if (typeof(Component).IsAssignableFrom(type) && !File.Exists(Path.Combine(Root, value + ".prefab")))
+			bool heldInPrefab = !File.Exists(Path.Combine(Root, value + ".prefab"));
+			if (type == typeof(GameObject) && heldInPrefab) return ChildComponent(root, value, type).gameObject;
+			if (typeof(Component).IsAssignableFrom(type) && heldInPrefab) return HeldComponent(root, value, type);
+			if (type.IsArray && typeof(Component).IsAssignableFrom(type.GetElementType()))
 			{
-				var comp = ChildComponent(root, value, type);
-				Wiring.Fill(comp);
-				return comp;
+				string[] paths = value.Split(',', StringSplitOptions.RemoveEmptyEntries);
+				Array array = Array.CreateInstance(type.GetElementType(), paths.Length);
+				for (int i = 0; i < paths.Length; i++) array.SetValue(HeldComponent(root, paths[i], type.GetElementType()), i);
+				return array;
 			}
 			if (typeof(Object).IsAssignableFrom(type)) return Load(value, type);
 			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))

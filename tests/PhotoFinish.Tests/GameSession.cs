@@ -45,6 +45,8 @@ public sealed class GameSession : IDisposable
 	{
 		StartWithSave(records);
 		Send("IntroScreen", "OnGuestLogin");
+		// The boot prompt: the store's interstitial bundle.
+		Send("IAPScreen", "OnExitScreen");
 	}
 
 	public void OpenMap(string records = "")

@@ -15,8 +15,7 @@ public class RaceTests
 			"{\"user\":{\"age\":30,\"isNewUser\":false,\"ftuePhaseIndex\":3,\"cash\":" + cash + ",\"premium\":25,\"energy\":7,\"nickName\":\"Rider\"}}");
 		game.Restart();
 		game.Send("IntroScreen", "OnGuestLogin");
-		game.Tap("LET'S GO!");
-		game.Send("HUD", "OnBackButtonPress");
+		game.Send("IAPScreen", "OnExitScreen");
 		game.User.lastCrownBoxClaimDate = TTDateTime.Now.AddHours(-48);
 		if (strong)
 		{
