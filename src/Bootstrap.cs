@@ -63,6 +63,9 @@ public class Bootstrap : MonoBehaviour
 		Create<TimedUpgradeManager>();
 		Create<HybridTextureManager>();
 		Create<PremiumHorseManager>();
+		Create<HorseTypeManager>();
+		Create<HorseTextureManager>();
+		Create<FoalTrainingManager>();
 		Create<TTStoreItemManager>();
 		Create<DynamicPrizeDataManager>();
 		Create<TTBundleManager>();
@@ -81,7 +84,7 @@ public class Bootstrap : MonoBehaviour
 		Create<TTNativeUtils>();
 		Create<FacebookManager>();
 
-		PersistentData.Load(UserDataManager.Instance.userData, iLoc.Instance, RegionDataManager.Instance, UserHorseManager.Instance, UpgradeManager.Instance);
+		PersistentData.Load(UserDataManager.Instance.userData, iLoc.Instance, RegionDataManager.Instance, UserHorseManager.Instance, FoalTrainingManager.Instance, UpgradeManager.Instance);
 
 		TTAnalyticsManager.Instance.Initialize();
 
@@ -181,7 +184,14 @@ public class Bootstrap : MonoBehaviour
 	// The barn: its cameras and horses, and the foal.
 	void BuildMainScene()
 	{
-		new GameObject("Barn").AddComponent<BarnHelpers>().MainCamera.gameObject.AddComponent<TTRenderTextureHelper>();
+		BarnHelpers barn = new GameObject("Barn").AddComponent<BarnHelpers>();
+		barn.MainCamera.gameObject.AddComponent<TTRenderTextureHelper>();
+		barn.FrontEndHorses = new GameObject[4];
+		for (int i = 0; i < barn.FrontEndHorses.Length; i++)
+		{
+			barn.FrontEndHorses[i] = (GameObject)Instantiate(Resources.Load<GameObject>("Prefabs/FrontEndHorse"), barn.transform);
+			barn.FrontEndHorses[i].name = "FrontEndHorse" + i;
+		}
 		new GameObject("Foal").AddComponent<FoalManager>();
 	}
 

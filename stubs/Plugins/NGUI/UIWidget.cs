@@ -37,8 +37,9 @@ public class UIWidget : MonoBehaviour
 	public int width { get => mWidth; set => mWidth = Mathf.Max(value, 2); }
 	public int height { get => mHeight; set => mHeight = Mathf.Max(value, 2); }
 
-	public void SetAnchor(Transform t)
+	public void SetAnchor(UnityEngine.Object target)
 	{
+		Transform t = target is GameObject go ? go.transform : target as Transform;
 		leftAnchor.target = rightAnchor.target = bottomAnchor.target = topAnchor.target = t;
 	}
 
