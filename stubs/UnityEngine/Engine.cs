@@ -76,6 +76,8 @@ namespace UnityStandIn
 		/// <summary>Destroys every object at once and clears all engine state (tests call it between cases).</summary>
 		public static void Reset()
 		{
+			// As when the player quits: every object gets its OnDestroy, then goes.
+			foreach (var go in objects.ToArray()) if (!go.destroyed && go.transform.parentValue == null) Guard(() => CallOnDestroy(go));
 			foreach (var go in objects.ToArray()) MarkDestroyed(go);
 			objects.Clear();
 			pendingDestroys.Clear();
