@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using UnityEngine;
 
 // The foal's home: its attributes and its training activities (the children of ActivityContainer, named after their ids).
@@ -13,16 +12,7 @@ public class FoalHomeScreenScript : MonoBehaviour
 	{
 		BarnHelpers.Instance.EnableMainCamera();
 		FoalManager.Instance.GrowUpFoalIfReady();
-		StartCoroutine(RefreshEverySecond());
-	}
-
-	private IEnumerator RefreshEverySecond()
-	{
-		while (true)
-		{
-			Refresh();
-			yield return new WaitForSeconds(1f);
-		}
+		InvokeRepeating("Refresh", 0f, 1f);
 	}
 
 	private void Refresh()

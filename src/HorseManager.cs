@@ -152,7 +152,8 @@ public class HorseManager : MonoBehaviour
 		}
 	}
 
-	static float GetStartShare(Helpers.RaceStartResult startResult)
+	// The share of its top speed a horse leaves the gate with, as good as its start; also the start bonus's share of the reward.
+	public static float GetStartShare(Helpers.RaceStartResult startResult)
 	{
 		switch (startResult)
 		{

@@ -166,7 +166,7 @@ public class InGameFlowManager : MonoBehaviour
 		RaceType.RaceBonus bonuses = new RaceType.RaceBonus();
 		if (didWin)
 		{
-			bonuses.Start = (uint)(mission.reward * GetStartBonusShare(Helpers.instance._raceStartResult));
+			bonuses.Start = (uint)(mission.reward * HorseManager.GetStartShare(Helpers.instance._raceStartResult));
 			bonuses.Odds = (uint)(mission.reward * (odds - 1) * ODDS_BONUS_SHARE_PER_POINT);
 			if (mission.wager != null)
 			{
@@ -210,21 +210,6 @@ public class InGameFlowManager : MonoBehaviour
 
 		TTAnalyticsManager.Instance.TrackRaceEvent(didWin ? TTEventNames.RaceAction.Win : TTEventNames.RaceAction.Lose, bonuses, mission.wager, didWin);
 		PersistentData.SetDirty(true);
-	}
-
-	static float GetStartBonusShare(Helpers.RaceStartResult startResult)
-	{
-		switch (startResult)
-		{
-			case Helpers.RaceStartResult.PERFECT:
-				return 0.3f;
-			case Helpers.RaceStartResult.GREAT:
-				return 0.2f;
-			case Helpers.RaceStartResult.GOOD:
-				return 0.1f;
-			default:
-				return 0f;
-		}
 	}
 
 	// The numbers DebugRaceSimManager writes for the user and cpu_horse_1..5.

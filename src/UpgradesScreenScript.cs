@@ -1,4 +1,3 @@
-using System.Collections;
 using UnityEngine;
 
 // The active horse's upgrades: one row per category (the children of UpgradeContainer, named "Upgrade<category>"), each
@@ -10,16 +9,7 @@ public class UpgradesScreenScript : MonoBehaviour
 
 	void Start()
 	{
-		StartCoroutine(RefreshEverySecond());
-	}
-
-	private IEnumerator RefreshEverySecond()
-	{
-		while (true)
-		{
-			Refresh();
-			yield return new WaitForSeconds(1f);
-		}
+		InvokeRepeating("Refresh", 0f, 1f);
 	}
 
 	private void Refresh()
