@@ -84,7 +84,8 @@ public class MapTests
 			Assert.True(game.IsShown("UpgradesScreen"));
 
 			game.OpenMap(Regions("\"1\":{\"curIdxMajor\":5},\"2\":{\"isLocked\":false},\"3\":{\"isLocked\":false}")
-				+ ",\"horseManagerRecord\":{\"horses\":{\"3\":{\"tier\":3,\"lifeStage\":\"FOAL\"}}}");
+				+ ",\"horseManagerRecord\":{\"horses\":{\"3\":{\"tier\":3,\"lifeStage\":\"FOAL\",\"bornDate\":\"" + TTDateTime.Now
+				+ "\",\"adultDate\":\"" + TTDateTime.Now.AddHours(8) + "\"}}}");
 			game.Tap("OKAY!");
 			game.Send("MapScreenScroll", "OnChampionsButtonClicked");
 			Play(game);
