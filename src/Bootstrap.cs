@@ -171,8 +171,7 @@ public class Bootstrap : MonoBehaviour
 		uiRoot.AddComponent<UICamera>();
 		ScreenManager screenManager = uiRoot.AddComponent<ScreenManager>();
 
-		GameObject hud = (GameObject)Instantiate(Resources.Load<GameObject>("Screens/" + Screens.HUD), uiRoot.transform);
-		hud.name = Screens.HUD;
+		screenManager.InstantiateScreen(Screens.HUD);
 
 		GameObject inputThief = new GameObject("InputThief");
 		inputThief.transform.SetParent(uiRoot.transform, false);

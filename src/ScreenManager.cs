@@ -102,14 +102,12 @@ public class ScreenManager : MonoBehaviour
 			_lastScreenName = _currentScreenName;
 		}
 
-		GameObject prefab = Resources.Load<GameObject>("Screens/" + screenName);
-		if (prefab == null)
+		GameObject screen = InstantiateScreen(screenName);
+		if (screen == null)
 		{
-			Logger.Error("No screen named " + screenName);
 			return;
 		}
-		_currentScreen = (GameObject)Instantiate(prefab, transform);
-		_currentScreen.name = screenName;
+		_currentScreen = screen;
 		_currentScreenName = screenName;
 		StartCoroutine(TransitionIn(_currentScreen, screenName, tween));
 	}
@@ -270,17 +268,17 @@ public class ScreenManager : MonoBehaviour
 
 	void ShowStore(TTStoreItemTag category)
 	{
-		ShowPopupScreen(Screens.SCREEN_IAP).GetComponent<IAPScreenScript>().Initialize(category);
+		InstantiateScreen(Screens.SCREEN_IAP).GetComponent<IAPScreenScript>().Initialize(category);
 	}
 
 	public void ShowOfferCodePopup()
 	{
-		ShowPopupScreen("OfferCodePopup");
+		InstantiateScreen("OfferCodePopup");
 	}
 
 	public void CreateMysteryBoxPopup(MysteryBox box)
 	{
-		ShowPopupScreen("PopupMysteryBox").GetComponent<PopupMysteryBoxScript>().Initialize(box);
+		InstantiateScreen("PopupMysteryBox").GetComponent<PopupMysteryBoxScript>().Initialize(box);
 	}
 
 	// The crown box is not ready: how long it still cools down, or how many crowns the player has.
@@ -312,8 +310,9 @@ public class ScreenManager : MonoBehaviour
 		CreatePopup(iLoc.T(titleKey), body, true, new PopupButton("OKAY"));
 	}
 
-	// A screen opened over the current one, as the store is.
-	GameObject ShowPopupScreen(string screenName)
+	// The screen's prefab (Resources/Screens/<name>), made under the UI root and named after the screen; the store and
+	// the offers open this way over the current screen.
+	public GameObject InstantiateScreen(string screenName)
 	{
 		GameObject prefab = Resources.Load<GameObject>("Screens/" + screenName);
 		if (prefab == null)

@@ -3,6 +3,19 @@ using UnityEngine;
 
 public abstract class UIWidgetContainer : MonoBehaviour
 {
+	public bool repositionNow;
+
+	void Start() => Reposition();
+
+	void Update()
+	{
+		if (!repositionNow) return;
+		repositionNow = false;
+		Reposition();
+	}
+
+	public abstract void Reposition();
+
 	// Children in order, in rows of perLine (0: one row), each cell as wide and high as cellSize gives.
 	protected void Arrange(int perLine, System.Func<Transform, Vector2> cellSize)
 	{
@@ -31,36 +44,16 @@ public class UIGrid : UIWidgetContainer
 	public float cellWidth = 200f;
 	public float cellHeight = 200f;
 	public int maxPerLine;
-	public bool repositionNow;
 
-	void Start() => Reposition();
-
-	void Update()
-	{
-		if (!repositionNow) return;
-		repositionNow = false;
-		Reposition();
-	}
-
-	public void Reposition() => Arrange(maxPerLine, t => new Vector2(cellWidth, cellHeight));
+	public override void Reposition() => Arrange(maxPerLine, t => new Vector2(cellWidth, cellHeight));
 }
 
 public class UITable : UIWidgetContainer
 {
 	public int columns;
-	public bool repositionNow;
-
-	void Start() => Reposition();
-
-	void Update()
-	{
-		if (!repositionNow) return;
-		repositionNow = false;
-		Reposition();
-	}
 
 	// A cell is the size of the child's widget, if it has one.
-	public void Reposition() => Arrange(columns, t =>
+	public override void Reposition() => Arrange(columns, t =>
 	{
 		UIWidget w = t.GetComponent<UIWidget>();
 		return w != null ? new Vector2(w.width, w.height) : Vector2.zero;
