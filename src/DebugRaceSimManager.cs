@@ -91,6 +91,20 @@ public class DebugRaceSimManager : MonoBehaviour
 
 
 
+	public static Dictionary<int, DebugRaceSimConfig> GetConfigs()
+	{
+		return _configs;
+	}
+
+
+
+	public static bool IsLastConfig()
+	{
+		return _curRaceIdx == _configs.Count - 1;
+	}
+
+
+
 	public static void NextConfig()
 	{
 		_curRaceIdx++;

@@ -39,6 +39,10 @@ public class InGameFlowManager : MonoBehaviour
 	{
 		LoadingScreenScript.OnLoadComplete -= HandleOnLoadComplete;
 		SetState(FlowState.Intro);
+		if (DebugRaceSimManager.IsEnabled())
+		{
+			SetState(FlowState.Countdown);
+		}
 	}
 
 	public FlowState GetState()
@@ -148,7 +152,7 @@ public class InGameFlowManager : MonoBehaviour
 		{
 			SettleRace(place, time, hm.GetOdds(user));
 		}
-		Invoke("ShowResults", RESULTS_DELAY);
+		Invoke(DebugRaceSimManager.IsEnabled() ? "Finish" : "ShowResults", RESULTS_DELAY);
 	}
 
 	void ShowResults()
@@ -268,7 +272,7 @@ public class InGameFlowManager : MonoBehaviour
 	static void HandleOnMainLoaded()
 	{
 		LoadingScreenScript.OnLoadComplete -= HandleOnMainLoaded;
-		ScreenManager.Instance.InitializeNewScreen(Screens.SCREEN_MAP, ScreenTweens.NONE);
+		ScreenManager.Instance.InitializeNewScreen(Helpers.instance.IS_DEBUG_RACE ? Screens.SCREEN_DEBUGRACE : Screens.SCREEN_MAP, ScreenTweens.NONE);
 		ScreenManager.Instance.ResetLastScreen(Screens.SCREEN_MAINMENU);
 		if (HUDScript.Instance != null)
 		{

@@ -116,6 +116,14 @@ public class IntroScreenScript : MonoBehaviour
 
 		}
 
+		else if(PlayerPrefs.GetInt(PlayerPrefKeys.DebugRace,0) == 1)
+
+		{
+
+			ScreenManager.Instance.InitializeNewScreen(Screens.SCREEN_DEBUGRACE, ScreenTweens.NONE);
+
+		}
+
 		else
 
 		{

@@ -14,6 +14,7 @@ public static class PlayerPrefKeys
     public static readonly string ResetUser = "resetUser";
     public static readonly string WipeData = "wipeData";
     public static readonly string SkipGameplay = "skip_gameplay";
+    public static readonly string DebugRace = "debug_race";
     public static readonly string ForceDailyBonus = "force_daily_bonus";
     public static readonly string HasRedeemedDebugGift = "hasRedeemedDebugGift";
     public static readonly string UseOldMap = "useOldMap";

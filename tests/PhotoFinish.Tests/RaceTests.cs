@@ -241,29 +241,29 @@ public class RaceTests
 	}
 
 	[Fact]
-	public void ADebugSimulationRaceUsesItsConfigurationAndWritesItsReport()
+	public void TheDebugRaceScreenRacesEachConfigurationWithItsReportAndComesBack()
 	{
 		using (GameSession game = new GameSession())
 		{
-			OpenMainMenu(game, false);
-			DebugRaceSimManager.Initialize();
-			DebugRaceSimManager.Activate();
-			try
+			PlayerPrefs.SetInt(PlayerPrefKeys.DebugRace, 1);
+			game.StartWithSave();
+			game.Send("IntroScreen", "OnGuestLogin");
+			Assert.Equal("Tier 1: Top horse against tier 1\nTier 1: Even field, late whips\n", game.Label("ConfigsLabel"));
+			game.Send("DebugRaceSelectScreen", "OnStartClicked");
+			game.Wait(4f);
+			Assert.Equal(600f, game.Find("UserHorseContainer").GetComponent<HorseController>().horse.attr1);
+			for (int i = 0; i < 120 && DebugRaceSimManager.IsEnabled(); i++)
 			{
-				LoadRace(game, RegionDataManager.Instance.GetCurAmateurMission(1));
-				Assert.Equal(600f, game.Find("UserHorseContainer").GetComponent<HorseController>().horse.attr1);
-				StartRace(game);
-				RunToResults(game);
-			}
-			finally
-			{
-				DebugRaceSimManager.Deactivate();
+				game.Wait(1f);
 			}
 
-			string aggregate = File.ReadAllText(Path.Combine(game.DataPath, "aggregate.txt"));
-			Assert.StartsWith("Top horse against tier 1\tTrue", aggregate);
-			string report = Directory.GetFiles(game.DataPath, "*.txt").Single(f => Path.GetFileName(f) != "aggregate.txt" && Path.GetFileName(f) != "PlayerPrefs.txt");
-			Assert.Contains("User Horse,1,", File.ReadAllText(report));
+			Assert.True(game.IsShown("DebugRaceSelectScreen"));
+			string[] aggregate = File.ReadAllLines(Path.Combine(game.DataPath, "aggregate.txt"));
+			Assert.StartsWith("Top horse against tier 1\tTrue", aggregate[0]);
+			Assert.StartsWith("Even field, late whips\t", aggregate[1]);
+			string[] reports = Directory.GetFiles(game.DataPath, "*.txt").Where(f => Path.GetFileName(f) != "aggregate.txt").OrderBy(f => f).ToArray();
+			Assert.Equal(2, reports.Length);
+			Assert.Contains("User Horse,1,", File.ReadAllText(reports[0]));
 			Assert.Equal(0, UserHorseManager.GetActiveHorse().stats.starts);
 		}
 	}
