@@ -84,8 +84,8 @@ public class Horse
 		_number = 1;
 		_tier = tier;
 
-		// 100 everywhere marks a placeholder horse
-		_attr1 = 100f;
+		// 100 everywhere marks a placeholder horse; the starter horse is off that mark
+		_attr1 = (tier <= 1) ? 101f : 100f;
 		_attr2 = 100f;
 		_attr3 = 100f;
 		_attr4 = 100f;

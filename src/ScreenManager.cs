@@ -102,6 +102,7 @@ public class ScreenManager : MonoBehaviour
 			_lastScreenName = _currentScreenName;
 		}
 
+		HUDScript.Instance.EnableBackButton();
 		GameObject screen = InstantiateScreen(screenName);
 		if (screen == null)
 		{

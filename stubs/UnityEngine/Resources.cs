@@ -54,7 +54,8 @@ namespace UnityEngine
 				foreach (var ext in textExtensions)
 					if (File.Exists(basePath + ext))
 						return new TextAsset(File.ReadAllBytes(basePath + ext)) { name = name };
-				return null;
+				// art the game names is an empty file of its name: a blank texture
+				return type == typeof(Object) && File.Exists(basePath + ".png") ? Assets.Blank(typeof(Texture2D), name) : null;
 			}
 			if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)) return null;
 			var at = Wiring.Concrete(type);

@@ -13,6 +13,8 @@ public class FrontEndTests
 		{
 			Assert.True(game.IsShown("IntroScreen"));
 			Assert.True(Bootstrap.IsReady());
+			Assert.False(game.IsShown("CashLabel"));
+			Assert.False(game.IsShown("FoalTimerLabel"));
 		}
 	}
 
@@ -61,12 +63,12 @@ public class FrontEndTests
 			game.Tap("YES");
 			Assert.Equal("http://terms.example/tos", Engine.LastOpenedUrl);
 
-			game.Tap("34");
+			game.Tap("13");
 			game.Send("AgeSelectionScreen", "OnContinueClicked");
 
 			Assert.True(game.IsShown("HorseAppearanceScreen"));
 			game.Restart();
-			Assert.Equal(34, game.User.age);
+			Assert.Equal(13, game.User.age);
 		}
 	}
 

@@ -94,6 +94,7 @@ public class HorseTests
 
 			Assert.Equal("Shirt_GreenRed", UserHorseManager.GetActiveHorse().jockeycolor);
 			Assert.Equal("Horse_Gray", UserHorseManager.GetActiveHorse().horsecolor);
+			Assert.Equal("standard", UserHorseManager.GetActiveHorse().breed);
 			Leave(game);
 		}
 	}

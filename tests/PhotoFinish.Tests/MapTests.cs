@@ -123,10 +123,11 @@ public class MapTests
 		using (GameSession game = new GameSession())
 		{
 			game.OpenMainMenu(",\"horseManagerRecord\":{\"horses\":{"
-				+ "\"1\":{\"name\":\"Dash\",\"tier\":1,\"lifeStage\":\"ADULT\",\"attr1\":150,\"stats\":{\"starts\":4,\"firsts\":2,\"totalEarnings\":900}},"
+				+ "\"1\":{\"name\":\"Dash\",\"tier\":1,\"lifeStage\":\"ADULT\",\"stats\":{\"starts\":4,\"firsts\":2,\"totalEarnings\":900}},"
 				+ "\"2\":{\"name\":\"Blaze\",\"tier\":2,\"lifeStage\":\"ADULT\",\"attr1\":300,\"stats\":{\"starts\":1,\"firsts\":1}}}}");
 			game.Send("MainMenuScreen", "OnStableButtonClicked");
 
+			Assert.Equal("Dash", game.Label("Horse1/HorseNameLabel"));
 			Assert.Equal("Blaze", game.Label("Horse2/HorseNameLabel"));
 			game.Send("Horse1", "OnPressed");
 			Assert.Equal("Starts: 4", game.Label("StartsLabel"));
@@ -135,6 +136,9 @@ public class MapTests
 			game.Send("Horse2", "OnPressed");
 			Assert.Equal("Starts: 1", game.Label("StartsLabel"));
 			Assert.NotEqual(dashValue, game.Label("HorseValueLabel"));
+			Engine.PressKey(KeyCode.Escape);
+			game.Wait(1f);
+			Assert.True(game.IsShown("MainMenuScreen"));
 		}
 	}
 
