@@ -97,6 +97,26 @@ public class HorseStats
 		}
 	}
 
+	public int majorRacesWon
+	{
+		get { return _majorRacesWon; }
+		set
+		{
+			_majorRacesWon = value;
+			PersistentData.SetDirty(false);
+		}
+	}
+
+	public int championshipRacesWon
+	{
+		get { return _championshipRacesWon; }
+		set
+		{
+			_championshipRacesWon = value;
+			PersistentData.SetDirty(false);
+		}
+	}
+
 
 
 	public HorseStatsRecord GenerateRecord(int horseValue)

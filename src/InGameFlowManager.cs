@@ -180,6 +180,14 @@ public class InGameFlowManager : MonoBehaviour
 		if (place == 1)
 		{
 			horse.stats.firsts++;
+			if (mission.type == TTMissionTypes.major)
+			{
+				horse.stats.majorRacesWon++;
+			}
+			else if (mission.type == TTMissionTypes.championship)
+			{
+				horse.stats.championshipRacesWon++;
+			}
 		}
 		else if (place == 2)
 		{
@@ -202,6 +210,8 @@ public class InGameFlowManager : MonoBehaviour
 			horse.stats.fastestSprint = Mathf.Min(horse.stats.fastestSprint, time);
 		}
 		udm.userData.winStreak = didWin ? udm.userData.winStreak + 1 : 0;
+		float bump = TTRuntime.Instance.Variables.dynamicDifficultyBump;
+		udm.userData.dynamicDifficultyFudge += didWin ? bump : -bump;
 		_raceWinnings = didWin ? mission.reward + bonuses.GetTotal() + bonuses.Wager : 0;
 		if (mission.type == TTMissionTypes.onlinestakes)
 		{

@@ -30,6 +30,8 @@ public class ScreenManager : MonoBehaviour
 	GameObject _currentScreen;
 	string _currentScreenName = string.Empty;
 	string _lastScreenName = string.Empty;
+	int _lastScreenSetFrame = -1;
+	string _lastScreenBackName = string.Empty;
 
 	void Awake()
 	{
@@ -99,7 +101,11 @@ public class ScreenManager : MonoBehaviour
 			{
 				Destroy(oldScreen);
 			}
-			_lastScreenName = _currentScreenName;
+			if (_lastScreenSetFrame != Time.frameCount)
+			{
+				_lastScreenBackName = _lastScreenName;
+				_lastScreenName = _currentScreenName;
+			}
 		}
 
 		GameObject screen = InstantiateScreen(screenName);
@@ -150,7 +156,10 @@ public class ScreenManager : MonoBehaviour
 		{
 			return;
 		}
+		// The screen gone back to keeps its own back target.
+		string backName = _lastScreenBackName;
 		InitializeNewScreen(_lastScreenName, ScreenTweens.NONE, tweenOldScreenOut);
+		_lastScreenName = backName;
 	}
 
 	public void ShowHorseBreedingScreen(bool isSwapWithCurrentHorse)
@@ -165,9 +174,11 @@ public class ScreenManager : MonoBehaviour
 		}
 	}
 
+	// Where Back goes; set just before a screen change, it is the new screen's.
 	public void ResetLastScreen(string screenName)
 	{
 		_lastScreenName = screenName;
+		_lastScreenSetFrame = Time.frameCount;
 	}
 	#endregion
 
@@ -357,7 +368,7 @@ public class ScreenManager : MonoBehaviour
 		BuildPopup("FTUEPopup", title, body, allowClose, animate, button, null);
 	}
 
-	// A popup is a title, a body and its buttons; a button sends its callback, then closes the popup when it may.
+	// A popup is a title, a body and its buttons; a button sends its callback, then closes the popup.
 	void BuildPopup(string popupName, LocalizedString title, LocalizedString body, bool allowClose, bool animate, params PopupButton[] buttons)
 	{
 		GameObject popup = new GameObject(popupName);
@@ -384,12 +395,9 @@ public class ScreenManager : MonoBehaviour
 			UIButtonMessage callback = buttonObject.AddComponent<UIButtonMessage>();
 			callback.target = button.ButtonCallbackObject;
 			callback.functionName = button.ButtonCallback;
-			if (allowClose)
-			{
-				UIButtonMessage close = buttonObject.AddComponent<UIButtonMessage>();
-				close.target = popup;
-				close.functionName = "ClosePopup";
-			}
+			UIButtonMessage close = buttonObject.AddComponent<UIButtonMessage>();
+			close.target = popup;
+			close.functionName = "ClosePopup";
 		}
 
 		if (animate)

@@ -59,6 +59,11 @@ public class UpgradesScreenScript : MonoBehaviour
 		{
 			return;
 		}
+		if (TTRuntime.Instance.Variables.oneUpgradeAtATime && TimedUpgradeManager.Instance.AreAnyUpgradesInProgress())
+		{
+			ScreenManager.Instance.CreateMiniPopup(iLoc.T("upgradeOneAtATime"), new PopupButton("OKAY", gameObject));
+			return;
+		}
 
 		User user = UserDataManager.Instance.userData;
 		if (user.cash < upgrade.cost_cash)

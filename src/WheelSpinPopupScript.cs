@@ -207,6 +207,7 @@ public class WheelSpinPopupScript : MonoBehaviour {
 			{
 				Logger.Warning("HAVEN'T IMPLEMENTED SEASONAL CURRENCY YET!");
 			}
+			HUDScript.Instance.DoHUDUpdate();
 
 			foreach(DooberLarge doob in _dooberList)
 			{

@@ -102,6 +102,7 @@ public class EconomyTests
 
 			// The paid spin: unpaid, the wheel takes taps again
 			game.Wait(4f);
+			Assert.Equal(game.User.cash.ToString("#,0"), game.Label("CashLabel"));
 			game.Send("PopupWheelSpin", "OnScreenClicked");
 			Assert.StartsWith("The purchase did not go through.", game.Label("Body"));
 			game.Tap("OKAY");

@@ -276,6 +276,8 @@ public class HorseTests
 			Assert.True(game.IsShown("FoalHomeScreen"));
 			Assert.Equal(Horse.LifeStage.ADULT, foal.lifeStage);
 			Assert.Null(UserHorseManager.GetFoalIfExists());
+			game.Send("HUD", "OnBackButtonPress");
+			Assert.True(game.IsShown("MainMenuScreen"));
 			game.Restart();
 			Assert.Equal(Horse.LifeStage.ADULT, UserHorseManager.GetHorseByTier(2).lifeStage);
 			Leave(game);
@@ -293,6 +295,8 @@ public class HorseTests
 			Assert.Equal("Crop Level 1: 300 HORSE BUCKS", game.Label("Upgrade1"));
 
 			game.Send("UpgradesScreen", "OnUpgradeSelected", game.Find("Upgrade1"));
+			game.Send("UpgradesScreen", "OnUpgradeSelected", game.Find("Upgrade2"));
+			Assert.Equal("Another upgrade is in progress. Wait until it is done.", game.Label("MiniPopup/Body"));
 			Assert.Equal(1200u, game.User.cash);
 			Assert.True(UpgradeManager.IsUpgradeInProgress(1, "1"));
 			Assert.Equal("Crop Level 1: In progress", game.Label("Upgrade1"));

@@ -112,6 +112,7 @@ public class MapTests
 
 			Assert.Equal("TIER DEFEATED!", game.Label("FTUEPopup/Title"));
 			game.Tap("LET'S GO!");
+			Assert.False(game.Shows("TIER DEFEATED!"));
 			Assert.False(RegionDataManager.Instance.GetIsRegionLocked(2));
 			Assert.Equal(2, RegionDataManager.Instance.CUR_VIEWING_REGION);
 		}

@@ -122,13 +122,14 @@ public class RaceTests
 		using (GameSession game = new GameSession())
 		{
 			OpenMainMenu(game, false);
-			game.User.dynamicDifficultyFudge = 400f;
 			Mission mission = RegionDataManager.Instance.GetCurAmateurMission(1);
 			LoadRace(game, mission);
 			game.Send("SmallWager", "OnComponentClicked");
 			StartRace(game);
+			FinishLine.Instance.RecordCrossing(HorseManager.Instance.GetAllHorses().First(hc => !hc.IS_USER_HORSE), 0f);
 			RunToResults(game);
 
+			Assert.Equal(-2f, game.User.dynamicDifficultyFudge);
 			Assert.Equal(1500 - mission.reward, game.User.cash);
 			Assert.Equal(1, RegionDataManager.Instance.GetCurRaceTypeIndexForRegion("circuit", 1));
 			Assert.Equal(1, UserHorseManager.GetActiveHorse().stats.starts);
@@ -209,8 +210,10 @@ public class RaceTests
 			game.Wait(3.5f);
 			RunToResults(game);
 
+			Assert.Equal(2f, game.User.dynamicDifficultyFudge);
+			Assert.Equal(1, UserHorseManager.GetActiveHorse().stats.majorRacesWon);
 			game.Send("RaceFinishFull", "OnContinueClicked");
-			Assert.True(game.IsShown("MajorWinScreen"));
+			Assert.Equal("USA MAJOR 1 CHAMPION", game.Label("RaceNameLabel"));
 			Assert.False(game.IsShown("CPUHorse1"));
 			game.Send("MajorWinScreen", "OnExitScreen");
 			game.Wait(2f);
@@ -229,8 +232,11 @@ public class RaceTests
 			StartRace(game);
 			RunToResults(game);
 			Assert.Equal(3, game.User.raceCrowns);
+			game.Wait(8f);
+			Assert.Equal("3/10", game.Label("MysteryBoxHud/MysteryBoxBar/SegmentStatusLabel"));
 			game.Send("RaceFinishFull", "OnContinueClicked");
 			game.Wait(2f);
+			Assert.Equal("3/10", game.Label("MysteryBoxComponent/MysteryBoxBar/SegmentStatusLabel"));
 
 			game.User.lastCrownBoxClaimDate = TTDateTime.Now;
 			LoadRace(game, RegionDataManager.Instance.GetCurAmateurMission(1));
