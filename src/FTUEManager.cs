@@ -38,6 +38,12 @@ public class FTUEManager : MonoBehaviour
 		return Phase >= PHASE_DONE;
 	}
 
+	// The new horse is named: the first beginner race comes next (a horse edited later keeps its phase).
+	public void StartBeginnerRaces()
+	{
+		UserDataManager.Instance.userData.ftuePhaseIndex = Mathf.Max(Phase, PHASE_FIRST_RACE);
+	}
+
 	#region map
 	public bool IsMajorEventButtonActive()
 	{

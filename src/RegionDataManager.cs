@@ -340,9 +340,10 @@ public class RegionDataManager : MonoBehaviour, RecordWriter
 		return mission;
 	}
 
+	// The circuit button gives the beginner sprints until the FTUE is done.
 	public Mission GetCurAmateurMission(int region)
 	{
-		return GetCurMission(TTMissionTypes.circuit, region);
+		return GetCurMission(FTUEManager.Instance.IsFtueDone() ? TTMissionTypes.circuit : TTMissionTypes.ftue, region);
 	}
 
 	// null once every major of the region is won; -1 is the region shown on the map.

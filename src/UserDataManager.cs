@@ -54,6 +54,10 @@ public class UserDataManager : MonoBehaviour
 		uint total = _activeMission.reward + (bonuses != null ? bonuses.GetTotal() : 0);
 		ResourceManager.Instance.AddCash((int)total, ResourceManager.Category.RaceReward, GetAnalyticsCodeForActiveMission());
 		userData.totalMissions++;
+		if (_activeMission.type == TTMissionTypes.ftue)
+		{
+			userData.ftuePhaseIndex++;
+		}
 	}
 
 	// For example "R1-circuit-2": the region, type and number of the active race.

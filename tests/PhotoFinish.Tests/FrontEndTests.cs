@@ -31,7 +31,11 @@ public class FrontEndTests
 			game.Send("IntroScreen", "OnGuestLogin");
 			Assert.True(game.IsShown("HorseAppearanceScreen"));
 
-			game.OpenMainMenu();
+			game.Send("HorseAppearanceScreen", "OnContinuePressed");
+			game.Send("ShareScreen", "OnContinueClicked");
+			Assert.True(game.IsShown("MainMenuScreen"));
+			game.Restart();
+			game.Send("IntroScreen", "OnGuestLogin");
 			Assert.True(game.IsShown("MainMenuScreen"));
 		}
 	}

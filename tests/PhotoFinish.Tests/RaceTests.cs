@@ -98,6 +98,31 @@ public class RaceTests
 	}
 
 	[Fact]
+	public void TheMapGivesTheBeginnerSprintUntilTheLastIsWonThenShowsEverything()
+	{
+		using (GameSession game = new GameSession())
+		{
+			OpenMainMenu(game, true);
+			game.User.ftuePhaseIndex = 2;
+			RegionDataManager.Instance.GetRegionDataForTier(1).curIdxFTUE = 2;
+			game.Send("MainMenuScreen", "OnPlayButtonClicked");
+			game.Wait(2f);
+			Assert.False(game.IsShown("MajorEventButton"));
+			game.Send("MapScreenScroll", "OnPlayButtonClicked", game.Find("EventInfoPane"));
+			game.Wait(4f);
+			Assert.Equal("Beginner Sprint 2", game.Label("RaceNameLabel"));
+
+			StartRace(game);
+			RunToResults(game);
+			game.Send("RaceFinishFull", "OnContinueClicked");
+			game.Wait(2f);
+			Assert.True(FTUEManager.Instance.IsFtueDone());
+			Assert.True(game.IsShown("MajorEventButton"));
+			Assert.Equal("USA Circuit 1", UserDataManager.Instance._activeMission.objective);
+		}
+	}
+
+	[Fact]
 	public void AWonWagerPaysItsWinnings()
 	{
 		using (GameSession game = new GameSession())
