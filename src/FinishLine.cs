@@ -69,11 +69,6 @@ public class FinishLine : MonoBehaviour
 		return _order.Contains(hc);
 	}
 
-	public List<HorseController> GetOrder()
-	{
-		return _order;
-	}
-
 	public float GetTime(HorseController hc)
 	{
 		return _times[_order.IndexOf(hc)];

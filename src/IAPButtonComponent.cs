@@ -14,16 +14,14 @@ public class IAPButtonComponent : MonoBehaviour
 	public GameObject Glint;
 
 	private TTStoreItem _item;
-	private UIScrollView _scrollView;
 
 	public void Initialize(TTStoreItem item, UIScrollView scrollView)
 	{
 		_item = item;
-		_scrollView = scrollView;
 		gameObject.name = item.storeItemId;
 
 		TitleLabel.text = item.LocalizedTitle;
-		AmountLabel.text = (item.premium > 0 ? item.premium : item.cash).ToString("#,0");
+		AmountLabel.text = (Amount(item.premium, "HORSESHOES") + Amount(item.cash, "HORSE BUCKS") + Amount(item.energy, "ENERGY")).TrimEnd();
 		PriceLabel.text = TTIAPManager.Instance.GetLocalizedPriceString(item.productId);
 		ItemSprite.spriteName = item.sprite;
 
@@ -32,6 +30,12 @@ public class IAPButtonComponent : MonoBehaviour
 		BestValueBadge.SetActive(item.bestValue);
 		SpecialOverlay.SetActive(false);
 		Glint.SetActive(false);
+	}
+
+	// One line of what the item gives, or nothing
+	private static string Amount(int amount, string key)
+	{
+		return amount > 0 ? amount.ToString("#,0") + " " + iLoc.T(key) + "\n" : string.Empty;
 	}
 
 	public void PlayIAPGlintAnimation()

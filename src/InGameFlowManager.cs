@@ -41,11 +41,6 @@ public class InGameFlowManager : MonoBehaviour
 		SetState(FlowState.Intro);
 	}
 
-	public FlowState GetState()
-	{
-		return _state;
-	}
-
 	public void SetState(FlowState state)
 	{
 		if (_hasState)
@@ -248,11 +243,6 @@ public class InGameFlowManager : MonoBehaviour
 		{
 			TTUtils.SetTimeScale(_timeScaleBeforePause);
 		}
-	}
-
-	public bool IsPaused()
-	{
-		return _isPaused;
 	}
 
 	// Back to the Main scene through the loading screen; the map opens once it is loaded.

@@ -14,7 +14,6 @@ public class ScreenManager : MonoBehaviour
 	public static event ScreenTransitionHandler OnScreenTransitionIn;
 	public static event ScreenTransitionHandler OnScreenTransitionOut;
 	public static event Action OnBackPressed;
-	public static event Action OnScreenChange;
 	public static event Action<RenderTexture> OnScreenResChanged;
 
 	public GameObject Background;
@@ -36,12 +35,9 @@ public class ScreenManager : MonoBehaviour
 		Instance = this;
 	}
 
+	// Nothing listens to a screen change
 	public static void RaiseScreenChange()
 	{
-		if (OnScreenChange != null)
-		{
-			OnScreenChange();
-		}
 	}
 
 	public Vector2 GetNGUIScreenSize()

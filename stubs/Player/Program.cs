@@ -13,6 +13,14 @@ static class Player
 	const string Usage = "usage: wait SECONDS | tap OBJECT | send OBJECT METHOD [ARGOBJECT] | type OBJECT TEXT | key KEYCODE | show | quit"
 		+ "  (a name with spaces goes in double quotes; # starts a comment)";
 
+	// The success paths of the game's purchases (TTIAPManager.AttemptPurchase, ResourceManager.ConfirmPurchase and
+	// OnPurchaseFinished): no button sends them; the store's answer does.
+	static readonly HashSet<string> Paid = new HashSet<string>
+	{
+		"ResourceManager.OnPurchaseSuccess", "HUDScript.OnEnergyRefillSuccess", "MapScreenScript.OnEnergyRefillSuccess",
+		"WheelSpinPopupScript.OnPurchaseFinished", "WheelSpinPopupScript.StartWheelSpin", "WheelSpinPopupScript.OnWheelSpinDone",
+	};
+
 	static int Main()
 	{
 		// As Unity loads the first scene: its root object holds the game's Bootstrap script.
@@ -67,7 +75,12 @@ static class Player
 				{
 					GameObject argument = null;
 					if (w.Count == 4 && (argument = Find(w[3])) == null) { Console.WriteLine("no active object named " + w[3]); return; }
-					With(w[1], go => go.SendMessage(w[2], argument));
+					With(w[1], go =>
+					{
+						MonoBehaviour paid = go.GetComponents<MonoBehaviour>().FirstOrDefault(c => Paid.Contains(c.GetType().Name + "." + w[2]));
+						if (paid != null) Console.WriteLine("send refuses " + paid.GetType().Name + "." + w[2] + ": it hands out what a payment buys, and only a paid purchase reaches it");
+						else go.SendMessage(w[2], argument);
+					});
 					return;
 				}
 				break;

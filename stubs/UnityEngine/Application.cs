@@ -84,8 +84,6 @@ namespace UnityEngine
 
 	public static class JsonUtility
 	{
-		public static string ToJson(object obj) => JsonConvert.SerializeObject(obj);
-		public static string ToJson(object obj, bool prettyPrint) => JsonConvert.SerializeObject(obj, prettyPrint ? Formatting.Indented : Formatting.None);
 		public static T FromJson<T>(string json) => JsonConvert.DeserializeObject<T>(json);
 	}
 

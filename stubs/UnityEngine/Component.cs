@@ -30,18 +30,6 @@ namespace UnityEngine
 		public T GetComponentInParent<T>() => owner.GetComponentInParent<T>();
 		public Component GetComponentInParent(Type type) => owner.GetComponentInParent(type);
 
-		public void SendMessage(string methodName) => owner.SendMessage(methodName);
-		public void SendMessage(string methodName, object value) => owner.SendMessage(methodName, value);
-		public void SendMessage(string methodName, SendMessageOptions options) => owner.SendMessage(methodName, options);
-		public void SendMessage(string methodName, object value, SendMessageOptions options) => owner.SendMessage(methodName, value, options);
-		public void BroadcastMessage(string methodName) => owner.BroadcastMessage(methodName);
-		public void BroadcastMessage(string methodName, object parameter) => owner.BroadcastMessage(methodName, parameter);
-		public void BroadcastMessage(string methodName, SendMessageOptions options) => owner.BroadcastMessage(methodName, options);
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) => owner.BroadcastMessage(methodName, parameter, options);
-		public void SendMessageUpwards(string methodName) => owner.SendMessageUpwards(methodName);
-		public void SendMessageUpwards(string methodName, object value) => owner.SendMessageUpwards(methodName, value);
-		public void SendMessageUpwards(string methodName, SendMessageOptions options) => owner.SendMessageUpwards(methodName, options);
-		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options) => owner.SendMessageUpwards(methodName, value, options);
 	}
 
 	public class Behaviour : Component
@@ -60,7 +48,6 @@ namespace UnityEngine
 				Engine.EnabledChanged(this);
 			}
 		}
-		public bool isActiveAndEnabled => enabledValue && gameObject != null && gameObject.activeInHierarchy;
 	}
 
 	public class MonoBehaviour : Behaviour
@@ -81,14 +68,11 @@ namespace UnityEngine
 		public void StopCoroutine(IEnumerator routine) => Coroutines.Stop(this, routine);
 		public void StopCoroutine(Coroutine routine) => Coroutines.Stop(this, routine);
 		public void StopCoroutine(string methodName) => Coroutines.Stop(this, methodName);
-		public void StopAllCoroutines() => Coroutines.StopAll(this);
 
 		// ---- invoke ----
 		public void Invoke(string methodName, float time) => Invokes.Add(this, methodName, time, -1f);
 		public void InvokeRepeating(string methodName, float time, float repeatRate) => Invokes.Add(this, methodName, time, repeatRate);
 		public void CancelInvoke() => Invokes.Cancel(this, null);
 		public void CancelInvoke(string methodName) => Invokes.Cancel(this, methodName);
-		public bool IsInvoking() => Invokes.IsInvoking(this, null);
-		public bool IsInvoking(string methodName) => Invokes.IsInvoking(this, methodName);
 	}
 }

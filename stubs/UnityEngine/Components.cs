@@ -37,12 +37,6 @@ namespace UnityEngine
 			get { if (mats == null || mats.Length == 0) mats = new[] { new Material((Shader)null) { name = name + " (Instance)" } }; return mats[0]; }
 			set => mats = new[] { value };
 		}
-		public Material sharedMaterial { get => material; set => material = value; }
-		public Material[] materials
-		{
-			get { if (mats == null) material.GetHashCode(); return mats.ToArray(); }
-			set => mats = value?.ToArray() ?? new Material[0];
-		}
 	}
 	public class MeshRenderer : Renderer { }
 

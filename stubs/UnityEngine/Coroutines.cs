@@ -169,9 +169,6 @@ namespace UnityStandIn
 		internal static void Cancel(MonoBehaviour owner, string name) =>
 			all.RemoveAll(e => ReferenceEquals(e.owner, owner) && (name == null || e.name == name));
 
-		internal static bool IsInvoking(MonoBehaviour owner, string name) =>
-			all.Any(e => ReferenceEquals(e.owner, owner) && (name == null || e.name == name));
-
 		internal static void Run()
 		{
 			foreach (var e in all.OrderBy(x => x.due).ToArray())

@@ -349,9 +349,8 @@ namespace UnityStandIn
 
 		internal static MethodInfo Find(Type type, string name) => Candidates(type, name).FirstOrDefault();
 
-		// A sent value goes to a method taking it, else to a parameterless one; no value goes to a parameterless
-		// method, else (SendMessage only) to one whose parameter can take null.
-		static MethodInfo Choose(MethodInfo[] ms, object value, bool message)
+		// A sent value goes to a method taking it, else to a parameterless one; no value only to a parameterless one.
+		static MethodInfo Choose(MethodInfo[] ms, object value)
 		{
 			if (value != null)
 				foreach (var m in ms)
@@ -360,25 +359,15 @@ namespace UnityStandIn
 					if (ps.Length == 1 && ps[0].ParameterType.IsInstanceOfType(value)) return m;
 				}
 			foreach (var m in ms) if (m.GetParameters().Length == 0) return m;
-			if (message && value == null)
-				foreach (var m in ms) if (!m.GetParameters()[0].ParameterType.IsValueType) return m;
 			return null;
 		}
 
-		static object[] Args(MethodInfo m, object value)
-		{
-			var ps = m.GetParameters();
-			if (ps.Length == 0) return null;
-			var pt = ps[0].ParameterType;
-			if (value == null || !pt.IsInstanceOfType(value))
-				value = pt.IsValueType ? Activator.CreateInstance(pt) : null;
-			return new[] { value };
-		}
+		static object[] Args(MethodInfo m, object value) => m.GetParameters().Length == 0 ? null : new[] { value };
 
 		/// <summary>Calls the named method if the object has it; exceptions are logged.</summary>
 		internal static object Call(object target, string name, object value)
 		{
-			var m = Choose(Candidates(target.GetType(), name), value, false);
+			var m = Choose(Candidates(target.GetType(), name), value);
 			return m == null ? null : Invoke(target, m, value);
 		}
 
@@ -390,7 +379,7 @@ namespace UnityStandIn
 			return null;
 		}
 
-		internal static bool Has(object target, string name) => Choose(Candidates(target.GetType(), name), null, false) != null;
+		internal static bool Has(object target, string name) => Choose(Candidates(target.GetType(), name), null) != null;
 
 		/// <summary>SendMessage on one object: every script that has the method receives it.</summary>
 		internal static bool Send(GameObject go, string name, object value)
@@ -399,10 +388,13 @@ namespace UnityStandIn
 			foreach (var c in go.components.ToArray())
 			{
 				if (c.destroyed || !(c is MonoBehaviour)) continue;
-				var m = Choose(Candidates(c.GetType(), name), value, true);
-				if (m == null) continue;
+				var ms = Candidates(c.GetType(), name);
+				if (ms.Length == 0) continue;
 				received = true;
-				Invoke(c, m, value);
+				var m = Choose(ms, value);
+				if (m != null) Invoke(c, m, value);
+				else Debug.LogError("Failed to call function " + name + " of class " + c.GetType().Name + ": it takes a "
+					+ ms[0].GetParameters()[0].ParameterType.Name + ", and " + (value == null ? "no value" : "a " + value.GetType().Name) + " was sent");
 			}
 			return received;
 		}

@@ -13,7 +13,6 @@ namespace UnityEngine
 		[NonSerialized] string objectName = "";
 
 		public virtual string name { get => objectName; set => objectName = value ?? ""; }
-		public int GetInstanceID() => instanceId;
 		internal Object CloneAsset() { var o = (Object)MemberwiseClone(); o.instanceId = ++nextId; return o; }
 		public override string ToString() => name + " (" + GetType().FullName + ")";
 		public override int GetHashCode() => instanceId;

@@ -49,7 +49,6 @@ namespace UnityEngine
 		static JValue Get(string key) { lock (gate) return Values.TryGetValue(key, out var v) ? v : null; }
 
 		public static void SetInt(string key, int value) => Set(key, new JValue(value));
-		public static void SetFloat(string key, float value) => Set(key, new JValue(value));
 		public static void SetString(string key, string value) => Set(key, new JValue(value ?? ""));
 		public static int GetInt(string key) => GetInt(key, 0);
 		public static int GetInt(string key, int defaultValue) { var v = Get(key); return v != null && v.Type == JTokenType.Integer ? v.Value<int>() : defaultValue; }

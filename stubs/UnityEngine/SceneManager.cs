@@ -26,11 +26,8 @@ namespace UnityEngine.SceneManagement
 	{
 		sealed class Pending { public string name; public LoadSceneMode mode; public AsyncOperation op; public bool ready; }
 		static readonly List<Pending> pending = new List<Pending>();
-		static Scene active = new Scene("");
 
 		public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
-
-		public static Scene GetActiveScene() => active;
 
 		public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
 		public static void LoadScene(string sceneName, LoadSceneMode mode) => pending.Add(new Pending { name = sceneName, mode = mode, ready = true });
@@ -42,7 +39,7 @@ namespace UnityEngine.SceneManagement
 			return op;
 		}
 
-		internal static void Clear() { pending.Clear(); active = new Scene(""); sceneLoaded = null; }
+		internal static void Clear() { pending.Clear(); sceneLoaded = null; }
 
 		/// <summary>Called by the loop at the start of each frame: loads what was asked for.</summary>
 		internal static void ProcessPending()
@@ -63,7 +60,6 @@ namespace UnityEngine.SceneManagement
 			{
 				foreach (var go in Engine.RootObjects.ToArray())
 					if (!go.dontDestroyOnLoad) Engine.DestroyNow(go);
-				active = scene;
 			}
 			var handler = sceneLoaded;
 			if (handler == null) return;

@@ -85,9 +85,8 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		readonly Dictionary<string, object> props = new Dictionary<string, object>();
-		public Material(Shader shader) { this.shader = shader; }
+		public Material(Shader shader) { }
 		internal Material() { }
-		public Shader shader { get; set; }
 		public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
 		public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
 		public void SetColor(string name, Color value) => props[name] = value;

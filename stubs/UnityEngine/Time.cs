@@ -9,9 +9,7 @@ namespace UnityEngine
 		static float scale = 1f;
 		public static float time { get; private set; }
 		public static float deltaTime { get; private set; }
-		public static float unscaledTime { get; private set; }
 		public static float unscaledDeltaTime { get; private set; }
-		public static float realtimeSinceStartup => unscaledTime;
 		public static int frameCount { get; private set; }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float timeScale
@@ -24,13 +22,12 @@ namespace UnityEngine
 		{
 			frameCount++;
 			unscaledDeltaTime = dt;
-			unscaledTime += dt;
 			deltaTime = dt * scale;
 			time += deltaTime;
 		}
 		internal static void Clear()
 		{
-			scale = 1f; time = deltaTime = unscaledTime = unscaledDeltaTime = 0; frameCount = 0; fixedDeltaTime = 0.02f;
+			scale = 1f; time = deltaTime = unscaledDeltaTime = 0; frameCount = 0; fixedDeltaTime = 0.02f;
 		}
 	}
 
@@ -56,9 +53,7 @@ namespace UnityEngine
 	{
 		public static bool GetKeyDown(KeyCode key) => Engine.keys.Contains(key);
 		public static bool GetKeyUp(KeyCode key) => Engine.keys.Contains(key);
-		public static bool GetKey(KeyCode key) => Engine.keys.Contains(key);
 		public static Vector3 mousePosition => Vector3.zero;
-		public static int touchCount => 0;
 		public static Touch[] touches => new Touch[0];
 	}
 

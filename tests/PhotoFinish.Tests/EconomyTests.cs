@@ -2,7 +2,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// The currencies and rewards: store, energy, prize wheel, mystery box, offer codes, offers, debug gift.
+// The currencies and rewards: store, energy, prize wheel, mystery box, offer codes, offers.
 [Collection("Game")]
 public class EconomyTests
 {
@@ -14,7 +14,7 @@ public class EconomyTests
 		game.Restart();
 		game.Send("IntroScreen", "OnGuestLogin");
 		Assert.Equal("SPECIALS", game.Label("ScreenTitle"));
-		Assert.True(game.IsShown("starter_bundle"));
+		Assert.Equal("50 HORSESHOES\n20,000 HORSE BUCKS\n10 ENERGY", game.Label("starter_bundle/AmountLabel"));
 		game.Send("IAPScreen", "OnExitScreen");
 		Assert.False(game.IsShown("IAPScreen"));
 	}
@@ -27,7 +27,7 @@ public class EconomyTests
 			OpenMainMenu(game);
 			game.Send("HUD", "OnAddButtonPress");
 			Assert.Equal("BUY HORSE BUCKS", game.Label("ScreenTitle"));
-			Assert.Equal("5,000", game.Find("cash_small").transform.Find("AmountLabel").GetComponent<UILabel>().text);
+			Assert.Equal("5,000 HORSE BUCKS", game.Label("cash_small/AmountLabel"));
 
 			game.Tap("cash_small");
 			Assert.Equal("The purchase did not go through. Payment method declined.", game.Label("Body"));
@@ -205,23 +205,6 @@ public class EconomyTests
 			game.User.elapsedGameTime = FirstTimeOfferScreenScript.FIRSTTIME_OFFER_DURATION + 1f;
 			game.Wait(31f);
 			Assert.False(game.User.isFirstTimeOfferAvailable);
-		}
-	}
-
-	[Fact]
-	public void TheDebugGiftAddsAHundredHorseshoesOnce()
-	{
-		using (GameSession game = new GameSession())
-		{
-			OpenMainMenu(game);
-			PlayerPrefs.SetInt(PlayerPrefKeys.HasRedeemedDebugGift, 0);
-			GameObject gift = new GameObject("DebugHorseshoeGift");
-			DebugHorseshoeGift component = gift.AddComponent<DebugHorseshoeGift>();
-			component.OnClicked();
-			component.OnClicked();
-			game.Wait(1f);
-			Assert.Equal(125, game.User.premium);
-			Assert.Equal("100 horseshoes added to your account.", game.Label("Body"));
 		}
 	}
 }

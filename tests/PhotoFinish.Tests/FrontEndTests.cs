@@ -71,7 +71,7 @@ public class FrontEndTests
 	}
 
 	[Fact]
-	public void TheMainMenuOpensOptionsAndCreditsAndEscapeAsksToQuit()
+	public void TheMainMenuOpensOptionsUnderTheHudAndCreditsAndEscapeAsksToQuit()
 	{
 		using (GameSession game = new GameSession())
 		{
@@ -80,6 +80,9 @@ public class FrontEndTests
 
 			game.Send("MainMenuScreen", "OnOptionsButtonClicked");
 			Assert.True(game.IsShown("OptionsScreen"));
+			Assert.Equal("1,500", game.Label("CashLabel"));
+			Assert.Equal("25", game.Label("PremiumLabel"));
+			Assert.Equal("7", game.Label("StaminaLabel"));
 			game.Send("HUD", "OnBackButtonPress");
 			game.Send("MainMenuScreen", "OnLogoClicked");
 			Assert.True(game.IsShown("CreditsScreen"));
@@ -90,22 +93,6 @@ public class FrontEndTests
 			Assert.Equal("Do you really want to quit Photo Finish?", game.Label("Body"));
 			game.Tap("YES");
 			Assert.True(Engine.QuitRequested);
-		}
-	}
-
-	[Fact]
-	public void TheHudShowsTheSavedCurrenciesAndGoesBack()
-	{
-		using (GameSession game = new GameSession())
-		{
-			game.OpenMainMenu();
-			game.Send("MainMenuScreen", "OnOptionsButtonClicked");
-
-			Assert.Equal("1,500", game.Label("CashLabel"));
-			Assert.Equal("25", game.Label("PremiumLabel"));
-			Assert.Equal("7", game.Label("StaminaLabel"));
-			game.Send("HUD", "OnBackButtonPress");
-			Assert.True(game.IsShown("MainMenuScreen"));
 		}
 	}
 

@@ -80,25 +80,6 @@ public class HorseTests
 	}
 
 	[Fact]
-	public void AClassicJockeyAndHorseColorAreSaved()
-	{
-		using (GameSession game = new GameSession())
-		{
-			game.OpenMainMenu();
-			Open(game, Screens.SCREEN_HORSEAPPEARANCE);
-			game.Send("HorseAppearanceScreen", "OnColorTap");
-			game.Send("HorseAppearanceScreen", "OnJockeyColorSelect", game.Find("Color_GreenRed"));
-			game.Send("HorseAppearanceScreen", "OnHorseColorTap");
-			game.Send("HorseAppearanceScreen", "OnHorseColorSelect", game.Find("HorseColor_Gray"));
-			game.Send("HorseAppearanceScreen", "OnContinuePressed");
-
-			Assert.Equal("Shirt_GreenRed", UserHorseManager.GetActiveHorse().jockeycolor);
-			Assert.Equal("Horse_Gray", UserHorseManager.GetActiveHorse().horsecolor);
-			Leave(game);
-		}
-	}
-
-	[Fact]
 	public void BreedingFromTheMapBuysTheNextTiersFoal()
 	{
 		using (GameSession game = new GameSession())

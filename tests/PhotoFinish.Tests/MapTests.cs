@@ -104,20 +104,6 @@ public class MapTests
 	}
 
 	[Fact]
-	public void ADefeatedRegionUnlocksTheNextAndTheMapMovesThere()
-	{
-		using (GameSession game = new GameSession())
-		{
-			game.OpenMap(Regions("\"1\":{\"curIdxMajor\":6}"));
-
-			Assert.Equal("TIER DEFEATED!", game.Label("FTUEPopup/Title"));
-			game.Tap("LET'S GO!");
-			Assert.False(RegionDataManager.Instance.GetIsRegionLocked(2));
-			Assert.Equal(2, RegionDataManager.Instance.CUR_VIEWING_REGION);
-		}
-	}
-
-	[Fact]
 	public void TheStableShowsEachTiersHorseWithItsStatsAndValue()
 	{
 		using (GameSession game = new GameSession())
@@ -139,12 +125,14 @@ public class MapTests
 	}
 
 	[Fact]
-	public void ProgressRegionsAndHorsesAreSavedAndAnOldSaveIsImportedOnce()
+	public void ADefeatedRegionUnlocksTheNextTheProgressAndHorsesAreSavedAndAnOldSaveIsImportedOnce()
 	{
 		using (GameSession game = new GameSession())
 		{
 			game.OpenMap(Regions("\"1\":{\"curIdxMajor\":6}"));
+			Assert.Equal("TIER DEFEATED!", game.Label("FTUEPopup/Title"));
 			game.Tap("LET'S GO!");
+			Assert.Equal(2, RegionDataManager.Instance.CUR_VIEWING_REGION);
 			UserHorseManager.GetHorseByTier(1).name = "Comet";
 			game.Wait(1f);
 

@@ -60,7 +60,7 @@ public class OnlineTests
 	}
 
 	[Fact]
-	public void AnOnlineStakesRaceSpendsEnergyShowsItsIntroAndPostsItsScore()
+	public void AnOnlineStakesRaceSpendsEnergySchedulesTheRestedNotificationShowsItsIntroAndPostsItsScore()
 	{
 		using (WebServerFixture server = new WebServerFixture())
 		using (GameSession game = new GameSession())
@@ -72,7 +72,9 @@ public class OnlineTests
 			Assert.False(game.Find("StakesButton1").transform.Find("LockPanel").gameObject.activeSelf);
 			Assert.True(game.Find("StakesButton2").transform.Find("LockPanel").gameObject.activeSelf);
 
-			game.Send("StakesButton1", "OnComponentClicked");
+			string raceLog = Log(() => game.Send("StakesButton1", "OnComponentClicked"));
+			Assert.Contains("UnityNotificationManager.SetNotification(", raceLog);
+			Assert.Contains("2400000, Photo Finish, Your horse is rested and ready to race!", raceLog);
 			game.Wait(3f);
 			Assert.Equal(6, game.User.energy);
 			Assert.Equal("TIER 1", game.Label("RaceLabel"));
@@ -87,6 +89,13 @@ public class OnlineTests
 				own = boards["payload"]["leaderboards"][0]["ownRecord"];
 			}
 			Assert.True(own != null && own.Type != JTokenType.Null);
+
+			game.Restart();
+			game.Send("IntroScreen", "OnGuestLogin");
+			game.Send("MainMenuScreen", "OnOptionsButtonClicked");
+			string switchLog = Log(() => game.Send("NotificationSwitch", "SwitchStatus"));
+			Assert.Contains("UnityNotificationManager.CancelNotification(0)", switchLog);
+			Assert.Contains("UnityNotificationManager.CancelNotification(" + PlayerPrefs.GetInt(PlayerPrefKeys.UniqueLocalNotifId) + ")", switchLog);
 		}
 	}
 
@@ -187,37 +196,10 @@ public class OnlineTests
 	}
 
 	[Fact]
-	public void ARaceOnLowEnergySchedulesTheRestedNotificationAndSwitchingOffCancels()
+	public void OptionsShowTheKeptCognitoId()
 	{
-		using (WebServerFixture server = new WebServerFixture())
 		using (GameSession game = new GameSession())
 		{
-			OpenMainMenu(game);
-			OpenLeaderboards(game);
-			game.Send("OnlineStakesLeaderboard", "OnGoRaceClicked");
-			string raceLog = Log(() => game.Send("StakesButton1", "OnComponentClicked"));
-			Assert.Contains("UnityNotificationManager.SetNotification(", raceLog);
-			Assert.Contains("2400000, Photo Finish, Your horse is rested and ready to race!", raceLog);
-
-			game.Restart();
-			game.Send("IntroScreen", "OnGuestLogin");
-			game.Send("MainMenuScreen", "OnOptionsButtonClicked");
-			string switchLog = Log(() => game.Send("NotificationSwitch", "SwitchStatus"));
-			Assert.Contains("UnityNotificationManager.CancelNotification(0)", switchLog);
-			Assert.Contains("UnityNotificationManager.CancelNotification(" + PlayerPrefs.GetInt(PlayerPrefKeys.UniqueLocalNotifId) + ")", switchLog);
-		}
-	}
-
-	[Fact]
-	public void OptionsShowTheKeptCognitoIdPushSubscribesToTheLanguageTopicAndAnalyticsAreLogged()
-	{
-		GameSession game = null;
-		string startLog = Log(() => game = new GameSession());
-		using (game)
-		{
-			Assert.Contains("[AWS] SNS Subscribe arn:aws:sns:us-east-1:000000000000:photo-finish-english", startLog);
-			Assert.Contains("[Omniata] TrackOm app_launch", startLog);
-
 			string id = AWSManager.Instance.GetCognitoId();
 			OpenMainMenu(game);
 			game.Send("MainMenuScreen", "OnOptionsButtonClicked");

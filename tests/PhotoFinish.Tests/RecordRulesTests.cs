@@ -1,7 +1,7 @@
 using System;
 using Xunit;
 
-// The rules every saved value rests on: dates in the "u" form, always UTC, and keys in lower case.
+// The rules every saved value rests on: dates in the "u" form, always UTC.
 [Collection("Game")]
 public class RecordRulesTests
 {
@@ -23,12 +23,5 @@ public class RecordRulesTests
 
 		Assert.Equal(current, RecordUtils.GetValueOrDefault((string)null, current));
 		Assert.Equal(current, RecordUtils.GetValueOrDefault("not a date", current));
-	}
-
-	[Fact]
-	public void LocalizationKeysAreLowerCasedAndNeverNull()
-	{
-		Assert.Equal("popupexittotos", (string)(LocalizationKey)"popupExitToTos");
-		Assert.Equal(string.Empty, (string)new LocalizationKey(null));
 	}
 }

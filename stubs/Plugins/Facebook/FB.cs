@@ -16,7 +16,6 @@ namespace Facebook.Unity
 	public class AccessToken
 	{
 		public string UserId;
-		public string TokenString;
 	}
 
 	public static class FB

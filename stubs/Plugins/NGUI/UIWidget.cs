@@ -20,7 +20,6 @@ public class UIWidget : MonoBehaviour
 	}
 
 	public AnchorPoint leftAnchor = new AnchorPoint();
-	public AnchorPoint rightAnchor = new AnchorPoint();
 	public AnchorPoint bottomAnchor = new AnchorPoint();
 	public AnchorPoint topAnchor = new AnchorPoint();
 
@@ -40,7 +39,7 @@ public class UIWidget : MonoBehaviour
 	public void SetAnchor(UnityEngine.Object target)
 	{
 		Transform t = target is GameObject go ? go.transform : target as Transform;
-		leftAnchor.target = rightAnchor.target = bottomAnchor.target = topAnchor.target = t;
+		leftAnchor.target = bottomAnchor.target = topAnchor.target = t;
 	}
 
 	// Nothing is laid out on a screen here, so anchors move nothing.
