@@ -45,11 +45,6 @@ public class InGameFlowManager : MonoBehaviour
 		}
 	}
 
-	public FlowState GetState()
-	{
-		return _state;
-	}
-
 	public void SetState(FlowState state)
 	{
 		if (_hasState)
@@ -262,11 +257,6 @@ public class InGameFlowManager : MonoBehaviour
 		{
 			TTUtils.SetTimeScale(_timeScaleBeforePause);
 		}
-	}
-
-	public bool IsPaused()
-	{
-		return _isPaused;
 	}
 
 	// Back to the Main scene through the loading screen; the map opens once it is loaded.

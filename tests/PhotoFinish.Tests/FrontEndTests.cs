@@ -33,7 +33,10 @@ public class FrontEndTests
 			game.Send("IntroScreen", "OnGuestLogin");
 			Assert.True(game.IsShown("HorseAppearanceScreen"));
 
+			game.Send("HorseAppearanceScreen", "OnHorseColorTap");
+			game.Send("HorseAppearanceScreen", "OnHorseColorSelect", game.Find("HorseColor_Gray"));
 			game.Send("HorseAppearanceScreen", "OnContinuePressed");
+			Assert.Equal("standard", UserHorseManager.GetActiveHorse().breed);
 			game.Send("ShareScreen", "OnContinueClicked");
 			Assert.True(game.IsShown("MainMenuScreen"));
 			game.Restart();
@@ -77,7 +80,7 @@ public class FrontEndTests
 	}
 
 	[Fact]
-	public void TheMainMenuOpensOptionsAndCreditsAndEscapeAsksToQuit()
+	public void TheMainMenuOpensOptionsUnderTheHudAndCreditsAndEscapeAsksToQuit()
 	{
 		using (GameSession game = new GameSession())
 		{
@@ -86,6 +89,9 @@ public class FrontEndTests
 
 			game.Send("MainMenuScreen", "OnOptionsButtonClicked");
 			Assert.True(game.IsShown("OptionsScreen"));
+			Assert.Equal("1,500", game.Label("CashLabel"));
+			Assert.Equal("25", game.Label("PremiumLabel"));
+			Assert.Equal("7", game.Label("StaminaLabel"));
 			game.Send("HUD", "OnBackButtonPress");
 			game.Send("MainMenuScreen", "OnLogoClicked");
 			Assert.True(game.IsShown("CreditsScreen"));
@@ -96,22 +102,6 @@ public class FrontEndTests
 			Assert.Equal("Do you really want to quit Photo Finish?", game.Label("Body"));
 			game.Tap("YES");
 			Assert.True(Engine.QuitRequested);
-		}
-	}
-
-	[Fact]
-	public void TheHudShowsTheSavedCurrenciesAndGoesBack()
-	{
-		using (GameSession game = new GameSession())
-		{
-			game.OpenMainMenu();
-			game.Send("MainMenuScreen", "OnOptionsButtonClicked");
-
-			Assert.Equal("1,500", game.Label("CashLabel"));
-			Assert.Equal("25", game.Label("PremiumLabel"));
-			Assert.Equal("7", game.Label("StaminaLabel"));
-			game.Send("HUD", "OnBackButtonPress");
-			Assert.True(game.IsShown("MainMenuScreen"));
 		}
 	}
 
