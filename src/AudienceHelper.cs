@@ -10,7 +10,7 @@ public class AudienceHelper : MonoBehaviour
 	    var anims = gameObject.GetComponentsInChildren<Animation>();
         foreach (var anim in anims)
 	    {
-	        var randomname = names[UnityEngine.Random.Range(0, 5)];
+	        var randomname = names[UnityEngine.Random.Range(0, names.Length)];
             anim.wrapMode = WrapMode.Loop;
             anim.CrossFade(randomname);
 	        anim[randomname].time = UnityEngine.Random.Range(0f, 3f);

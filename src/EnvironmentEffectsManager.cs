@@ -81,7 +81,7 @@ public class EnvironmentEffectsManager : MonoBehaviour
     {
         bool isAssignedIntro = false;
         bool isAssignedGameplay = false;
-        while (!isAssignedIntro && !isAssignedGameplay)
+        while (!isAssignedIntro || !isAssignedGameplay)
         {
             if (!isAssignedGameplay && InGameCameraManager.Instance != null)
             {

@@ -71,6 +71,7 @@ public class GameplayHudScript : MonoBehaviour
     private void OnRaceStartTextAnimateIn()
     {
         ProgressLabel.transform.localPosition = new Vector3(-493f, 89f, 0f);
+        CancelInvoke("HideText");
         Invoke("HideText", 3f);
     }
 

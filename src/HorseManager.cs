@@ -60,11 +60,15 @@ public class HorseManager : MonoBehaviour
 		}
 	}
 
+	// Made inactive so that a CPU horse's controller finds its AI when both wake.
 	HorseController CreateHorse(string objectName, bool isCpu)
 	{
 		GameObject go = new GameObject(objectName);
+		go.SetActive(false);
 		go.transform.SetParent(transform, false);
-		return isCpu ? go.AddComponent<SlingshotAI>().GetComponent<HorseController>() : go.AddComponent<HorseController>();
+		HorseController hc = isCpu ? go.AddComponent<SlingshotAI>().GetComponent<HorseController>() : go.AddComponent<HorseController>();
+		go.SetActive(true);
+		return hc;
 	}
 
 	// A CPU horse is as strong as the race asks, spread a little across the field and moved by the user's fudge;

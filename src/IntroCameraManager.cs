@@ -31,6 +31,10 @@ public class IntroCameraManager : MonoBehaviour {
 	}
 
 
+	void OnDestroy() {
+		CameraMover.OnCameraMoveComplete -= HandleOnCameraMoveComplete;
+	}
+
 	// Use this for initialization
 	void Start () {
 

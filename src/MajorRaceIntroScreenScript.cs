@@ -49,7 +49,10 @@ public class MajorRaceIntroScreenScript : MonoBehaviour
 	
 	public void OnTapToContinue()
 	{
-		AudioManager.instance.PlayButtonSound();
+		if(AudioManager.instance != null)
+		{
+			AudioManager.instance.PlayButtonSound();
+		}
 		InGameFlowManager.Instance.SetState(InGameFlowManager.FlowState.Countdown);
 		
 		if(AudioManager.instance != null)

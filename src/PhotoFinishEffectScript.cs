@@ -23,7 +23,7 @@ public class PhotoFinishEffectScript : MonoBehaviour {
                 _alpha += FLASH_SPEED * Time.deltaTime;
                 Flash.alpha = _alpha;
             }else {
-                _canvas.enabled = false;
+                _canvas.enabled = _flareInProgress;
                 _alpha = 0f;
                 _flashInProgress = false;
                 Flash.alpha = 0f;
@@ -36,7 +36,7 @@ public class PhotoFinishEffectScript : MonoBehaviour {
                 Flare.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, _flareSize);
                 Flare.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, _flareSize);
             } else {
-                _canvas.enabled = false;
+                _canvas.enabled = _flashInProgress;
                 _flareInProgress = false;
                 _flareSize = 0f;
                 Flare.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, _flareSize);

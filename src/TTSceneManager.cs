@@ -25,7 +25,7 @@ public class TTSceneManager : MonoBehaviour {
 		Helpers.instance.IsInRace = false;
 
         if (additive){
-        	SceneManager.LoadScene("Main");
+        	SceneManager.LoadScene("Main", LoadSceneMode.Additive);
         }else{
         	LoadScene("Main");
         }

@@ -58,6 +58,7 @@ public class TextAssetManager : MonoBehaviour
             Logger.Info("Loading file! " + sourceFile.FullName, "yellow");
             StreamReader reader = sourceFile.OpenText();
             string rawJson = reader.ReadToEnd();
+            reader.Close();
             try
             {
                 LocalDynamicData cachedData = JsonConvert.DeserializeObject<LocalDynamicData>(rawJson);

@@ -248,6 +248,22 @@ public class RaceTests
 	}
 
 	[Fact]
+	public void AMajorRaceCountsDownWithNoAudioManager()
+	{
+		using (GameSession game = new GameSession())
+		{
+			OpenMainMenu(game, true);
+			LoadRace(game, RegionDataManager.Instance.GetCurMajorMission(1));
+			AudioManager audio = AudioManager.instance;
+			AudioManager.instance = null;
+			game.Find("MajorRaceIntroScreen").GetComponent<MajorRaceIntroScreenScript>().OnTapToContinue();
+			AudioManager.instance = audio;
+			game.Wait(5f);
+			Assert.True(game.IsShown("GameplayHud"));
+		}
+	}
+
+	[Fact]
 	public void AWinAddsThreeCrownsUnlessTheCrownBoxIsCoolingDown()
 	{
 		using (GameSession game = new GameSession())
