@@ -288,19 +288,19 @@ public class HUDScript : MonoBehaviour
         {
             while (StaminaBar.fillAmount > pct && this.gameObject != null && this != null)
             {
-                StaminaBar.fillAmount--;
+                StaminaBar.fillAmount -= 1f / _staminaBarWidth;
                 yield return new WaitForSeconds(0.01f);
             }
-            StaminaBar.fillAmount = _staminaBarWidth;
+            StaminaBar.fillAmount = pct;
         }
         else
         {
-            while (StaminaBar.width < pct && this.gameObject != null && this != null)
+            while (StaminaBar.fillAmount < pct && this.gameObject != null && this != null)
             {
-                StaminaBar.width++;
+                StaminaBar.fillAmount += 1f / _staminaBarWidth;
                 yield return new WaitForSeconds(0.01f);
             }
-            StaminaBar.width = _staminaBarWidth;
+            StaminaBar.fillAmount = pct;
         }
     }
 

@@ -58,7 +58,7 @@ public class HideDuringTransition : MonoBehaviour
         TweenColor.Begin(gameObject, 0.15f, _spriteColor);
     }
 
-    void Destroy()
+    void OnDestroy()
     {
         ScreenManager.OnScreenTransitionOut -= HandleOnScreenTransitionOut;
         ScreenManager.OnScreenTransitionIn -= HandleOnScreenTransitionIn;

@@ -697,7 +697,10 @@ public class MapScreenScript : MonoBehaviour
                 PlayerPrefs.SetInt(PlayerPrefKeys.CurLocalEnergyNotifIndex, notif.id);
             }
 
-            Logger.Info("Energy is less than 10, scheduling local notif for " + notif.scheduleTime + ", id=" + notif.id, "cyan");
+            if (notif != null)
+            {
+                Logger.Info("Energy is less than 10, scheduling local notif for " + notif.scheduleTime + ", id=" + notif.id, "cyan");
+            }
         }
 
         HUDScript.Instance.DoHUDUpdate();
@@ -780,7 +783,7 @@ public class MapScreenScript : MonoBehaviour
         SilkUnlock.SetActive(false);
 
         #region silk unlock check
-        if (UserDataManager.Instance._activeMission.type == TTMissionTypes.championship)
+        if (UserDataManager.Instance._activeMission != null && UserDataManager.Instance._activeMission.type == TTMissionTypes.championship)
         {
             // header image
             MapHeader.SetFlag(RegionDataManager.Instance.CUR_VIEWING_REGION);

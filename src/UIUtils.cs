@@ -26,8 +26,7 @@ public class UIUtils : MonoBehaviour {
     {
         if (callback != null)
         {
-            callbackFunction = callback;
-            btn.transform.DOLocalMoveY(-1000, time).OnComplete(DoCallback);
+            btn.transform.DOLocalMoveY(-1000, time).OnComplete(() => callback());
         }
         else
         {

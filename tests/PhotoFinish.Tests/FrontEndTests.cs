@@ -1,3 +1,6 @@
+using System;
+using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityStandIn;
 using Xunit;
@@ -138,6 +141,24 @@ public class FrontEndTests
 			Assert.Equal(0, PlayerPrefs.GetInt("setting.sfx"));
 			Assert.Equal(0, PlayerPrefs.GetInt("setting.notifications"));
 			Assert.Equal(1500u, game.User.cash);
+		}
+	}
+
+	[Fact]
+	public void EachSlideDownRunsItsOwnCallbackAndADestroyedHiderLeavesTheTransitions()
+	{
+		using (GameSession game = new GameSession())
+		{
+			string done = "";
+			UIUtils.SlideDown(new GameObject("First"), 0.3f, () => done += "1");
+			UIUtils.SlideDown(new GameObject("Second"), 0.3f, () => done += "2");
+			HideDuringTransition hider = new GameObject("Hider").AddComponent<HideDuringTransition>();
+			UnityEngine.Object.Destroy(hider.gameObject);
+			game.Wait(1f);
+
+			Assert.Equal("12", done);
+			Delegate handlers = (Delegate)typeof(ScreenManager).GetField("OnScreenTransitionIn", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+			Assert.True(handlers == null || !handlers.GetInvocationList().Any(handler => handler.Target == (object)hider));
 		}
 	}
 }

@@ -104,6 +104,28 @@ public class MapTests
 	}
 
 	[Fact]
+	public void TheFirstFreeRefillFillsTheStaminaBarAndABeginnerPagesToALockedTierAndBack()
+	{
+		using (GameSession game = new GameSession())
+		{
+			game.OpenMap(",\"user\":{\"energy\":0,\"ftuePhaseIndex\":3,\"age\":30,\"isNewUser\":false,\"firstTimeEnergyGrant\":false}");
+			UISprite bar = game.Find("StaminaBar").GetComponent<UISprite>();
+			Assert.Equal(0f, bar.fillAmount);
+			game.Tap("THANKS!");
+			Assert.InRange(bar.fillAmount, 0.1f, 0.9f);
+			game.Wait(2f);
+			Assert.Equal(1f, bar.fillAmount);
+
+			game.StartWithSave(",\"user\":{\"energy\":7,\"ftuePhaseIndex\":1,\"age\":30,\"isNewUser\":false}");
+			game.Send("IntroScreen", "OnGuestLogin");
+			game.Send("MainMenuScreen", "OnPlayButtonClicked");
+			game.Send("MapScreenScroll", "OnNextPageClicked");
+			game.Send("MapScreenScroll", "OnPrevPageClicked");
+			Assert.Equal(1, RegionDataManager.Instance.CUR_VIEWING_REGION);
+		}
+	}
+
+	[Fact]
 	public void TheStableShowsEachTiersHorseWithItsStatsAndValue()
 	{
 		using (GameSession game = new GameSession())
