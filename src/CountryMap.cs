@@ -254,7 +254,8 @@ public class CountryMap : MonoBehaviour {
     private void AnimateMapNodes() {
         _animatingNode ++;
         if(_animatingNode < Cities.Length ) {
-            Cities[_animatingNode].transform.DOScale(Vector3.one, DotAnimInTime).OnComplete(PunchCityScale);
+            int node = _animatingNode;
+            Cities[_animatingNode].transform.DOScale(Vector3.one, DotAnimInTime).OnComplete(() => PunchCityScale(node));
         }
 
         if(_animatingNode < Cities.Length - 1) {
@@ -266,9 +267,9 @@ public class CountryMap : MonoBehaviour {
         }
     }
 
-    private void PunchCityScale() {
+    private void PunchCityScale(int node) {
         AudioManager.instance.PlayTickSound();
-        Cities[_animatingNode].transform.DOPunchScale(Vector3.one * DotPunchScaleAmount, DotPunchScaleTime, 10, 1f);
+        Cities[node].transform.DOPunchScale(Vector3.one * DotPunchScaleAmount, DotPunchScaleTime, 10, 1f);
     }
 
     private void AnimateDottedLine() {

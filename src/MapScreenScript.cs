@@ -1088,7 +1088,7 @@ public class MapScreenScript : MonoBehaviour
 
     void SetUpBoxes(GameObject btnName)
     {
-        Horse currentHorse = UserHorseManager.GetHorseByTier(RegionDataManager.Instance.CUR_REGION);
+        Horse currentHorse = UserHorseManager.GetHorseByTier(RegionDataManager.Instance.CUR_VIEWING_REGION);
         Mission mission = UserDataManager.Instance._activeMission;
         Check.gameObject.SetActive(false);
         float userReqAmount = 0;

@@ -233,7 +233,7 @@ public class ScreenManager : MonoBehaviour
 		DOTween.To(() => current, x => {
 			current = x;
 			label.text = ((long)Mathf.Round(x)).ToString("#,0");
-		}, to, duration);
+		}, to, duration).OnComplete(() => label.text = to.ToString("#,0"));
 	}
 	#endregion
 
