@@ -186,7 +186,7 @@ public class Helpers : MonoBehaviour
 
 	private void GenerateLevelTable()
 	{
-		LEVELS = new int[30];
+		LEVELS = new int[10];
 		
 		LEVELS[0] = -2;
 		LEVELS[1] = -1;
@@ -211,7 +211,7 @@ public class Helpers : MonoBehaviour
 		public const int SEVEN_DAYS       	= 604800;
 		public const int FOURTEEN_DAYS    	= 1209600;
 		public const int TWENTYONE_DAYS   	= 1814400;
-		public const int THIRTY_DAYS      	= 2505600;
+		public const int THIRTY_DAYS      	= 2592000;
 		public const int MINUTE           	= 60;
 		public const int HOUR             	= 3600;
 	}
@@ -677,6 +677,7 @@ public class Helpers : MonoBehaviour
 		if (!pi)
 		{
 			Logger.Error("Failed to parse " + str);
+			i = defaultInt;
 		}
 		return i;
 	}

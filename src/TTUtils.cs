@@ -48,7 +48,7 @@ public static class TTUtils {
 	
 	public static string ColorToRGBAString(Color color)
 	{
-		string str = color.r + "," + color.g + "," + color.b + "," + color.a;
+		string str = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0},{1},{2},{3}", color.r, color.g, color.b, color.a);
 		return str;
 	}
 	
@@ -60,10 +60,10 @@ public static class TTUtils {
 			
 			if (strArray.Length == 4) {
 				try {
-					color.r = float.Parse(strArray[0]);
-					color.g = float.Parse(strArray[1]);
-					color.b = float.Parse(strArray[2]);
-					color.a = float.Parse(strArray[3]);
+					color.r = float.Parse(strArray[0], System.Globalization.CultureInfo.InvariantCulture);
+					color.g = float.Parse(strArray[1], System.Globalization.CultureInfo.InvariantCulture);
+					color.b = float.Parse(strArray[2], System.Globalization.CultureInfo.InvariantCulture);
+					color.a = float.Parse(strArray[3], System.Globalization.CultureInfo.InvariantCulture);
 				} catch (System.Exception e) {
 					Logger.Warning(e.Message);
 				}
@@ -108,9 +108,9 @@ public static class TTUtils {
     } 
 
     public static void SetLocalRotationY(this Transform trans, float yRotation) {
-        Quaternion rot = trans.localRotation;
+        Vector3 rot = trans.localEulerAngles;
         rot.y = yRotation;
-        trans.localRotation = rot;
+        trans.localEulerAngles = rot;
     } 
 		
     public static void SetLocalPosX (this Transform trans, float xPos) {
@@ -119,7 +119,7 @@ public static class TTUtils {
         trans.localPosition = pos;
     }
 
-	public static void SwitchToColor32 (this Color c) {
+	public static void SwitchToColor32 (this ref Color c) {
 		Color color = new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
 		c = color;
 	}
@@ -133,7 +133,7 @@ public static class TTUtils {
     public static float MapRange (float srcVal, float srcMin, float srcMax, float tgtMin, float tgtMax) {
 
         // clamping input; if value is out of the original range, bring it inside the src range!
-        srcVal = Mathf.Clamp (srcVal, srcMin, srcMax);
+        srcVal = Mathf.Clamp (srcVal, Mathf.Min(srcMin, srcMax), Mathf.Max(srcMin, srcMax));
 
         float retVal = tgtMin + (srcVal - srcMin) * (tgtMax - tgtMin) / (srcMax - srcMin);
 

@@ -183,7 +183,7 @@ public class iLoc : MonoBehaviour, RecordWriter
 
 		foreach (string line in lines)
 		{
-			string[] parts = line.Split(new char[]{'='});
+			string[] parts = line.Split(new char[]{'='}, 2);
 			if (parts.Length > 1)
 			{
 				string key = parts[0].ToLower();

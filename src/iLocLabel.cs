@@ -37,9 +37,9 @@ public class iLocLabel : MonoBehaviour
     {
         this.label.text = (string)iLoc.T(key);
 
-        if (iLoc.Instance.CurLanguage == iLoc.Language.Arabic)
+        if (FORCE_UPPER)
         {
-            label.text = ArabicFixer.Fix(label.text);
+            label.text = label.text.ToUpper();
         }
 
     }

@@ -140,4 +140,21 @@ public class FrontEndTests
 			Assert.Equal(1500u, game.User.cash);
 		}
 	}
+
+	[Fact]
+	public void ALabelThatFollowsTheLanguageShowsArabicInItsDisplayOrder()
+	{
+		using (GameSession game = new GameSession())
+		{
+			iLoc.Instance.TextArabic = new TextAsset("welcome=\u0645\u0631\u062d\u0628\u0627 \u0628\u0643");
+			GameObject welcome = new GameObject("Welcome");
+			welcome.SetActive(false);
+			welcome.AddComponent<UILabel>().text = "welcome";
+			welcome.AddComponent<iLocLabel>().SUBSCRIBE_TO_CHANGES = true;
+			welcome.SetActive(true);
+
+			iLoc.Instance.SetLanguage(iLoc.Language.Arabic);
+			Assert.Equal("\u0643\u0628 \u0627\u0628\u062d\u0631\u0645", welcome.GetComponent<UILabel>().text);
+		}
+	}
 }

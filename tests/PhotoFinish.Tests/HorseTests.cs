@@ -311,4 +311,26 @@ public class HorseTests
 			Leave(game);
 		}
 	}
+
+	[Fact]
+	public void AHybridsTintIsKeptAcrossARestartWhereDecimalsTakeACommaToo()
+	{
+		System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+		System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+		try
+		{
+			using (GameSession game = new GameSession())
+			{
+				game.StartWithSave();
+				UserHorseManager.GetActiveHorse().hybridColorMod = new Color(0.5f, 0.25f, 1f, 1f);
+				game.Wait(1f);
+				game.Restart();
+				Assert.Equal(new Color(0.5f, 0.25f, 1f, 1f), UserHorseManager.GetActiveHorse().hybridColorMod);
+			}
+		}
+		finally
+		{
+			System.Globalization.CultureInfo.CurrentCulture = culture;
+		}
+	}
 }

@@ -1,4 +1,5 @@
 using System;
+using UnityEngine;
 using Xunit;
 
 // The rules every saved value rests on: dates in the "u" form, always UTC.
@@ -23,5 +24,42 @@ public class RecordRulesTests
 
 		Assert.Equal(current, RecordUtils.GetValueOrDefault((string)null, current));
 		Assert.Equal(current, RecordUtils.GetValueOrDefault("not a date", current));
+	}
+
+	[Fact]
+	public void ADateMadeFromItsDayIsThatDayEastOfUtcToo()
+	{
+		string zone = Environment.GetEnvironmentVariable("TZ");
+		Environment.SetEnvironmentVariable("TZ", "Asia/Tokyo");
+		TimeZoneInfo.ClearCachedData();
+		try
+		{
+			Assert.Equal("2016-12-18 00:00:00Z", RecordUtils.Serialize(new TTDateTime(2016, 12, 18)));
+		}
+		finally
+		{
+			Environment.SetEnvironmentVariable("TZ", zone);
+			TimeZoneInfo.ClearCachedData();
+		}
+	}
+
+	// The shared helpers: the level from XP, a number with its default, an inverted range, a turn and a colour.
+	[Fact]
+	public void TheSharedHelpersGiveWhatTheyPromise()
+	{
+		using (GameSession game = new GameSession())
+		{
+			Assert.Equal(9, Helpers.instance.GetLevelFromXP(3000));
+			Assert.Equal(-1, Helpers.SafeInt("free", -1));
+			Assert.Equal(80f, TTUtils.MapRange(2f, 10f, 0f, 0f, 100f));
+
+			Transform turned = new GameObject("Turned").transform;
+			turned.SetLocalRotationY(90f);
+			Assert.Equal(90f, turned.localEulerAngles.y, 3);
+
+			Color color = new Color(255f, 0f, 0f, 255f);
+			color.SwitchToColor32();
+			Assert.Equal(new Color(1f, 0f, 0f, 1f), color);
+		}
 	}
 }
