@@ -73,6 +73,7 @@ public class HybridHorseHelper : MonoBehaviour
 		Material material = BodyRenderer.material;
 		material.mainTexture = _textureOne;
 		material.SetTexture("_BlendTex", _textureTwo);
+		material.SetFloat("_Blend", _blendAmount);
 		material.color = _color;
 	}
 }

@@ -100,6 +100,7 @@ public class HybridTextureManager : MonoBehaviour
 			}
 
 			hybrid = new Texture2D(width, height, TextureFormat.RGBA32, false);
+			hybrid.LoadImage(png);
 			hybrid.name = key;
 			_hybridTextures[key] = hybrid;
 			return hybrid;

@@ -29,6 +29,10 @@ public class SecretTrainingButton : MonoBehaviour
 		FoalTrainingManager.OnFoalTrainingStarted += OnFoalTrainingStarted;
 		FoalTrainingManager.OnFoalTrainingFinished += OnFoalTrainingFinished;
 		Init();
+	}
+	
+	void OnEnable()
+	{
 		StartCoroutine(OptimizedUpdate());
 	}
 	

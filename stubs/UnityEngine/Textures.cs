@@ -25,20 +25,26 @@ namespace UnityEngine
 		public void ReadPixels(Rect source, int destX, int destY) { }
 		public void Apply() { }
 
-		// Takes the size from a PNG header; other data gives Unity's 8x8 "?" size.
-		internal void LoadImage(byte[] data)
+		byte[] image;
+
+		// Takes the size from a PNG header and keeps the image; other data gives Unity's 8x8 "?" size.
+		public bool LoadImage(byte[] data)
 		{
 			if (data != null && data.Length >= 24 && data[0] == 0x89 && data[1] == (byte)'P')
 			{
 				width = (data[16] << 24) | (data[17] << 16) | (data[18] << 8) | data[19];
 				height = (data[20] << 24) | (data[21] << 16) | (data[22] << 8) | data[23];
+				image = data;
+				return true;
 			}
-			else width = height = 8;
+			width = height = 8;
+			return false;
 		}
 
-		/// <summary>A valid PNG of the texture's size (transparent: nothing is rendered).</summary>
+		/// <summary>The image loaded, else a valid PNG of the texture's size (transparent: nothing is rendered).</summary>
 		public byte[] EncodeToPNG()
 		{
+			if (image != null) return (byte[])image.Clone();
 			var raw = new MemoryStream();
 			for (int y = 0; y < height; y++) raw.Write(new byte[1 + width * 4]);
 			var png = new MemoryStream();
@@ -93,6 +99,8 @@ namespace UnityEngine
 		public Color GetColor(string name) => props.TryGetValue(name, out var v) && v is Color c ? c : Color.white;
 		public void SetTexture(string name, Texture value) => props[name] = value;
 		public Texture GetTexture(string name) => props.TryGetValue(name, out var v) ? v as Texture : null;
+		public void SetFloat(string name, float value) => props[name] = value;
+		public float GetFloat(string name) => props.TryGetValue(name, out var v) && v is float f ? f : 0f;
 	}
 
 	public class Sprite : Object { }

@@ -148,6 +148,7 @@ public class HorseTests
 			Assert.Equal("20", game.Label("HybridContainer/CostLabel"));
 			game.Find("BlendSlider").GetComponent<UISlider>().value = 0.5f;
 			game.Find("ColorSlider").GetComponent<UISlider>().value = 0.4f;
+			Assert.Equal(0.5f, BarnHelpers.Instance.HybridHorse.BodyRenderer.material.GetFloat("_Blend"));
 			game.Send("HorseBreedingScreen", "OnHybridComplete");
 			game.Tap("YES");
 			game.Wait(4f);
@@ -160,6 +161,12 @@ public class HorseTests
 			Assert.Equal("Horse_Premium_Heart", foal.hybridtexturetwo);
 			Assert.Equal(0.5f, foal.hybridblendamount);
 			Assert.Equal(UIUtils.GetSpriteColorFromRGB(122, 122, 255), foal.hybridColorMod);
+
+			// the baked look, a red pixel here, is read back after a restart
+			byte[] look = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8z8DwHwAFBQIAX8jx0gAAAABJRU5ErkJggg==");
+			File.WriteAllBytes(Path.Combine(game.DataPath, "HybridTextures", "customhybrid_1.png"), look);
+			game.Restart();
+			Assert.Equal(look, ((Texture2D)HybridTextureManager.Instance.GetHybridTexture("customhybrid_1")).EncodeToPNG());
 			Leave(game);
 		}
 	}
@@ -223,6 +230,10 @@ public class HorseTests
 			foal.adultDate = foal.bornDate.AddSeconds(8 * 3600);
 			game.Send("FoalHomeScreen", "OnStartTraining", game.Find("training06"));
 			Assert.Equal(TrainingActivity.State.InProgress, FoalTrainingManager.GetActivityFromId("training06").TrainingState);
+			GameObject button = game.Find("training06");
+			button.SetActive(false);
+			game.Wait(1f);
+			button.SetActive(true);
 
 			FoalTrainingManager.GetActivityFromId("training06").CompletionDate = TTDateTime.Now.AddSeconds(-1);
 			game.Wait(1f);
@@ -231,6 +242,7 @@ public class HorseTests
 			game.Tap("OKAY");
 			game.Send("FoalHomeScreen", "OnClaimTraining", game.Find("training06"));
 			Assert.True(foal.completedSecretTrainingOne);
+			Assert.Equal("COMPLETE", game.Label("training06/LockedTimeLeftTitle"));
 			game.Send("FoalHomeScreen", "OnStartTraining", game.Find("training06"));
 			Assert.Equal("This secret training is not open right now.", game.Label("Body"));
 			Leave(game);

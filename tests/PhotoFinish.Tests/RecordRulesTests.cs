@@ -1,7 +1,9 @@
 using System;
+using System.IO;
+using UnityStandIn;
 using Xunit;
 
-// The rules every saved value rests on: dates in the "u" form, always UTC.
+// The rules every saved value rests on: dates in the "u" form, always UTC, and the import of an old version's save.
 [Collection("Game")]
 public class RecordRulesTests
 {
@@ -23,5 +25,23 @@ public class RecordRulesTests
 
 		Assert.Equal(current, RecordUtils.GetValueOrDefault((string)null, current));
 		Assert.Equal(current, RecordUtils.GetValueOrDefault("not a date", current));
+	}
+
+	[Fact]
+	public void AnOldSavesHorseOfAHigherTierKeepsItsTier()
+	{
+		using (GameSession game = new GameSession())
+		{
+			// an old version's save, kept in PlayerPrefs alone
+			Engine.Reset();
+			File.Delete(Path.Combine(game.DataPath, "save.json"));
+			File.WriteAllText(Path.Combine(game.DataPath, "playerprefs.json"), "{\"device_id\":\"old\",\"horse2.attr1\":300.0,\"region.2.isLocked\":0}");
+			game.Restart();
+
+			Horse horse = UserHorseManager.GetHorseByTier(2);
+			Assert.Equal(2, horse.tier);
+			Assert.Equal(300f, horse.attr1);
+			Assert.Equal(Horse.LifeStage.ADULT, horse.lifeStage);
+		}
 	}
 }

@@ -318,7 +318,8 @@ namespace PhotoFinish.Storage
 
 		private Horse GetHorseWithAttribs(string tier)
 		{
-			Horse horseInstance = new Horse(1);
+			Horse horseInstance = new Horse(int.Parse(tier));
+			horseInstance.lifeStage = Horse.LifeStage.ADULT;     // a saved horse is grown up, as the import expects
 
 			horseInstance.attr1 = PlayerPrefs.GetFloat("horse" + tier + ".attr1", horseInstance.attr1);
 			horseInstance.attr2 = PlayerPrefs.GetFloat("horse" + tier + ".attr2", horseInstance.attr2);
