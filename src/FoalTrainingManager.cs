@@ -65,7 +65,7 @@ public class FoalTrainingManager : MonoBehaviour, RecordWriter
 
 		RaiseActivityFinished(activity);
 		RaiseActivityClaimed(activity);
-        _foalTrainer.CompleteTraining(activity);
+        _foalTrainer.UnlockTraining(activity);
 	}
 
 	public void BeginTrainingActivity( TrainingActivity activity)

@@ -534,7 +534,7 @@ public class Horse
 		_adultDate = RecordUtils.GetValueOrDefault(record.adultDate, _adultDate);
 		_completedSecretTrainingOne = RecordUtils.GetValueOrDefault(record.completedSecretTrainingOne, _completedSecretTrainingOne);
 		_completedSecretTrainingTwo = RecordUtils.GetValueOrDefault(record.completedSecretTrainingTwo, _completedSecretTrainingTwo);
-		_totalTrainingSessions = record.totalTrainingSessions;
+		_totalTrainingSessions = RecordUtils.GetValueOrDefault(record.totalTrainingSessions, _totalTrainingSessions);
 		_hybridtextureone = RecordUtils.GetValueOrDefault(record.hybridtextureone, _hybridtextureone);
 		_hybridtexturetwo = RecordUtils.GetValueOrDefault(record.hybridtexturetwo, _hybridtexturetwo);
 		if (record.hybridcolormodstring != null)

@@ -49,6 +49,11 @@ public class HorseAppearanceIcon : MonoBehaviour
 
     public void SetHorseIcon(Horse myHorse)
     {
+        if (myHorse == null)
+        {
+            return;
+        }
+
         SetHorseIconFromJockeyColorAndHorseColor(myHorse.jockeycolor, myHorse.horsecolor, Color.white);
 
         if (myHorse != null && myHorse.hybridtexturetwo != string.Empty)

@@ -40,6 +40,7 @@ public class HorseAppearanceScreenScript : MonoBehaviour {
 
     private string _jockeyColor;
     private string _horseColor;
+    private string _horseBreed;
     private string _jockeySkin;
 
     private GameObject _jockeyShirt;
@@ -82,6 +83,7 @@ public class HorseAppearanceScreenScript : MonoBehaviour {
 
         _jockeyColor    = UserHorseManager.GetActiveHorse().jockeycolor;
         _horseColor     = UserHorseManager.GetActiveHorse().horsecolor;
+        _horseBreed     = UserHorseManager.GetActiveHorse().breed;
         _jockeySkin     = UserHorseManager.GetActiveHorse().jockeyskin;
         Logger.Debug("JOCKEY SKIN! " + _jockeySkin);
 
@@ -139,6 +141,7 @@ public class HorseAppearanceScreenScript : MonoBehaviour {
             _jockeyHead.GetComponent<Renderer>().material.mainTexture   = Helpers.instance.GetTexture("Jockey_Face",    _jockeySkin);
 
             Texture hTexture = Helpers.instance.GetTexture("Horse", _horseColor);
+            UserHorseManager.GetActiveHorse().breed = _horseBreed;
             if(hTexture == null) {
                 UserHorseManager.GetActiveHorse().breed = "hybrid";
                 hTexture = Helpers.instance.GetTexture("Horse_Hybrid", _horseColor);

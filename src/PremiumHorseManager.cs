@@ -227,7 +227,7 @@ public class PremiumHorseManager : MonoBehaviour {
 				msg += "[" + kvp.Key + "] " + kvp.Value + "\n";
 			}
 			Logger.Debug(msg);
-			int rand = UnityEngine.Random.Range(0, _maxRareTextureIndex + 1);
+			int rand = UnityEngine.Random.Range(0, _maxRareTextureIndex);
 			foreach(var kvp in _premiumHorseTextureNamesByRarity) {
 				if(rand < kvp.Key) {
 					Logger.Info(rand + "  rolled --  GOT THIS ONE -> " + kvp.Value, "cyan");

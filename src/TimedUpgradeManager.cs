@@ -230,6 +230,6 @@ public class TimedUpgradeManager : MonoBehaviour
 
 public class DynamicUpgradeTimeOverride
 {
-    [JsonProperty(Required = Newtonsoft.Json.Required.Always)]
+    [JsonProperty(Required = Newtonsoft.Json.Required.Default)]
     public int? time;
 }

@@ -29,7 +29,7 @@ public class HorseRecord
 
     public bool? completedSecretTrainingOne;
     public bool? completedSecretTrainingTwo;
-    public int totalTrainingSessions;
+    public int? totalTrainingSessions;
 
     // hybrid appearance
     public string hybridtextureone;
