@@ -1,8 +1,10 @@
 using System;
+using System.IO;
 using UnityEngine;
+using UnityStandIn;
 using Xunit;
 
-// The rules every saved value rests on: dates in the "u" form, always UTC.
+// The rules every saved value rests on: dates in the "u" form, always UTC, and the import of an old version's save.
 [Collection("Game")]
 public class RecordRulesTests
 {
@@ -60,6 +62,24 @@ public class RecordRulesTests
 			Color color = new Color(255f, 0f, 0f, 255f);
 			color.SwitchToColor32();
 			Assert.Equal(new Color(1f, 0f, 0f, 1f), color);
+		}
+	}
+
+	[Fact]
+	public void AnOldSavesHorseOfAHigherTierKeepsItsTier()
+	{
+		using (GameSession game = new GameSession())
+		{
+			// an old version's save, kept in PlayerPrefs alone
+			Engine.Reset();
+			File.Delete(Path.Combine(game.DataPath, "save.json"));
+			File.WriteAllText(Path.Combine(game.DataPath, "playerprefs.json"), "{\"device_id\":\"old\",\"horse2.attr1\":300.0,\"region.2.isLocked\":0}");
+			game.Restart();
+
+			Horse horse = UserHorseManager.GetHorseByTier(2);
+			Assert.Equal(2, horse.tier);
+			Assert.Equal(300f, horse.attr1);
+			Assert.Equal(Horse.LifeStage.ADULT, horse.lifeStage);
 		}
 	}
 }
