@@ -48,7 +48,7 @@ public class OnlineStakesButton : MonoBehaviour {
 		if(newHorse != null && newHorse.lifeStage != Horse.LifeStage.BABY) {
 			HorseIcon.SetHorseIcon(newHorse);
 			HorseNameLabel.text = newHorse.name;
-			if(RegionDataManager.Instance.GetIsRegionLocked(tier) || newHorse.lifeStage != Horse.LifeStage.ADULT) {
+			if(RegionDataManager.Instance.GetIsRegionLocked(tier) || newHorse.lifeStage != Horse.LifeStage.ADULT || newMission == null) {
 				LockPanel.SetActive(true);
 				_isLocked = true;
 			} else {
@@ -68,7 +68,7 @@ public class OnlineStakesButton : MonoBehaviour {
 			{
 				DoActiveMission();
 			}
-			else if (UserDataManager.Instance.userData.energy == 0) {
+			else {
 				if (!UserDataManager.Instance.userData.firstTimeEnergyGrant) {
 					HUDScript.Instance.ShowFirstTimeEnergyRefill();
 				}
@@ -101,7 +101,10 @@ public class OnlineStakesButton : MonoBehaviour {
                 NotificationManager.Instance.KillNotificationById(previousEnergyNotifIndex);
                 PlayerPrefs.SetInt(PlayerPrefKeys.CurLocalEnergyNotifIndex, newLocalNotif.id);
             }
-            Logger.Info("Energy is less than 10, scheduling local notif for " + newLocalNotif.scheduleTime + ", id=" + newLocalNotif.id, "cyan");
+            if (newLocalNotif != null)
+            {
+                Logger.Info("Energy is less than 10, scheduling local notif for " + newLocalNotif.scheduleTime + ", id=" + newLocalNotif.id, "cyan");
+            }
         }
 		HUDScript.Instance.DoHUDUpdate();
 		InputThief.Instance.ActivateHidden();

@@ -242,7 +242,7 @@ public class OnlineStakesLeaderboardScreenScript : MonoBehaviour {
 
         foreach (LeaderboardInterface.LeaderboardEntry entry in ldrBoard.entries) {
 
-            if (_LeaderboardListIndex <= _rowCount) {
+            if (rowIndex < _rowCount) {
                 _rows[rowIndex].SetData(entry.rank, entry.metadata.nickName, entry.metadata.tier, entry.score, entry.metadata.jockeyColor
                     , entry.metadata.horseColor, entry.countryCode, entry.metadata.profilePicUrl, entry.metadata.horseColorMod);
 
@@ -473,13 +473,15 @@ public class OnlineStakesLeaderboardScreenScript : MonoBehaviour {
         yield return www;
         if (this.gameObject != null && this != null) {
             if (queue.onComplete != null) {
-                if (www.texture != null) {
-                    Helpers.instance.AddTextureToPictureCache(queue.url, www.texture);
-                    queue.onComplete(queue.url, www.texture);
+                Texture2D tex = new Texture2D(2, 2);
+                if (string.IsNullOrEmpty(www.error) && tex.LoadImage(www.bytes)) {
+                    Helpers.instance.AddTextureToPictureCache(queue.url, tex);
+                    queue.onComplete(queue.url, tex);
                 }
             }
         }
         Logger.Info("Downloaded and cached " + queue.url, "orange");
+        www.Dispose();
         _downloadInProgress = false;
     }
 }

@@ -19,7 +19,7 @@ public class OnlineStakesScreenScript : MonoBehaviour {
             for (int i = 0; i < 10; i++) {
                 GameObject stakeButton = GameObject.Instantiate(StakesButtonTemplate) as GameObject;
                 stakeButton.name = "StakesButton" + (i + 1);
-                stakeButton.transform.SetParent(StakeButtonContainer);
+                stakeButton.transform.SetParent(StakeButtonContainer, false);
                 float xLocation = startX + (i * (width + interval));
                 stakeButton.transform.localPosition = new Vector3(xLocation+20, 0, 0);
                 OnlineStakesButton stakeScript = stakeButton.GetComponent<OnlineStakesButton>();

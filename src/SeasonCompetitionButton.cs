@@ -114,19 +114,6 @@ public class SeasonCompetitionButton : MonoBehaviour
 	{	
 		if(awardList != null && awardList.Count > 0)
 		{
-			
-			int cashToAward = GetPendingRewards(awardList)["cash"];
-			int premiumToAward = GetPendingRewards(awardList)["premium"];
-			
-			if(cashToAward > 0)
-			{
-				ResourceManager.Instance.AddCash(cashToAward, ResourceManager.Category.Leaderboard, "winner");
-			}
-			if(premiumToAward > 0)
-			{
-				ResourceManager.Instance.AddPremium(premiumToAward, ResourceManager.Category.Leaderboard, "winner");
-			}
-			
 			AwardsInterface.MarkAwardsClaimed(awardList,OnRewardsMarkedClaimed,OnClaimFail);
 		}
 		else
@@ -140,6 +127,18 @@ public class SeasonCompetitionButton : MonoBehaviour
 		_inAwardsPurgatory = false;
 		HasRewardsPending = false;
 		InputThief.Instance.Deactivate();
+		
+		int cashToAward = GetPendingRewards(awardList)["cash"];
+		int premiumToAward = GetPendingRewards(awardList)["premium"];
+		
+		if(cashToAward > 0)
+		{
+			ResourceManager.Instance.AddCash(cashToAward, ResourceManager.Category.Leaderboard, "winner");
+		}
+		if(premiumToAward > 0)
+		{
+			ResourceManager.Instance.AddPremium(premiumToAward, ResourceManager.Category.Leaderboard, "winner");
+		}
 		
 		ScreenManager.Instance.CreateLeaderboardResultsRewardPopup(GetPendingRewards(awardList)["cash"],GetPendingRewards(awardList)["premium"],awardList);
 	}

@@ -62,7 +62,7 @@ public class UserPopup : TTPopupBase
 		}
 		else 
 		{
-			FlagIcon.enabled = true;
+			FlagIcon.enabled = false;
 		}
 		if (!isBlocked && !string.IsNullOrEmpty(userMetaData.profilePicUrl))
 		{
@@ -117,8 +117,13 @@ public class UserPopup : TTPopupBase
 	{
 		WWW www = new WWW(url);
 		yield return www;
-		SetProfilePicTexture(www.texture);
-		Helpers.instance.AddTextureToPictureCache(url, www.texture);
+		Texture2D tex = new Texture2D(2, 2);
+		if (string.IsNullOrEmpty(www.error) && tex.LoadImage(www.bytes))
+		{
+			SetProfilePicTexture(tex);
+			Helpers.instance.AddTextureToPictureCache(url, tex);
+		}
+		www.Dispose();
 	}
 
 	private void InitButton(GameObject btnObj, PopupButton btnScript)

@@ -16,7 +16,7 @@ namespace UnityEngine
 
 	public class Texture2D : Texture
 	{
-		internal Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
+		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
 		public Texture2D(int width, int height, TextureFormat format, bool mipChain)
 		{
 			this.width = Math.Max(1, width);
@@ -25,15 +25,17 @@ namespace UnityEngine
 		public void ReadPixels(Rect source, int destX, int destY) { }
 		public void Apply() { }
 
-		// Takes the size from a PNG header; other data gives Unity's 8x8 "?" size.
-		internal void LoadImage(byte[] data)
+		// Takes the size from a PNG header; other data gives Unity's 8x8 "?" size, and false unless it is a JPEG.
+		public bool LoadImage(byte[] data)
 		{
 			if (data != null && data.Length >= 24 && data[0] == 0x89 && data[1] == (byte)'P')
 			{
 				width = (data[16] << 24) | (data[17] << 16) | (data[18] << 8) | data[19];
 				height = (data[20] << 24) | (data[21] << 16) | (data[22] << 8) | data[23];
+				return true;
 			}
-			else width = height = 8;
+			width = height = 8;
+			return data != null && data.Length >= 3 && data[0] == 0xFF && data[1] == 0xD8 && data[2] == 0xFF;
 		}
 
 		/// <summary>A valid PNG of the texture's size (transparent: nothing is rendered).</summary>

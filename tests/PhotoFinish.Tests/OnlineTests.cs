@@ -66,8 +66,11 @@ public class OnlineTests
 		using (GameSession game = new GameSession())
 		{
 			OpenMainMenu(game);
+			// NGUI's UI root scales itself to the screen.
+			game.Find("UI Root").transform.localScale = Vector3.one * (2f / 720);
 			OpenLeaderboards(game);
 			game.Send("OnlineStakesLeaderboard", "OnGoRaceClicked");
+			Assert.Equal(Vector3.one, game.Find("StakesButton1").transform.localScale);
 			Assert.Equal("TIER 1", game.Find("StakesButton1").transform.Find("TitleLabel").GetComponent<UILabel>().text);
 			Assert.False(game.Find("StakesButton1").transform.Find("LockPanel").gameObject.activeSelf);
 			Assert.True(game.Find("StakesButton2").transform.Find("LockPanel").gameObject.activeSelf);
@@ -139,6 +142,30 @@ public class OnlineTests
 		}
 	}
 
+	[Fact]
+	public void APlayersPopupHidesAnEmptyFlagAndKeepsNoPictureThatFailedToLoad()
+	{
+		using (GameSession game = new GameSession())
+		{
+			string text = Path.Combine(game.DataPath, "picture.txt");
+			File.WriteAllText(text, "no picture");
+			string[] urls = { new Uri(Path.Combine(game.DataPath, "missing.png")).AbsoluteUri, new Uri(text).AbsoluteUri };
+			UserPopup[] popups = urls.Select(url =>
+			{
+				UserPopup popup = new GameObject("UserPopup").AddComponent<UserPopup>();
+				popup.InitializeNewPopup(new LeaderboardRow.UserMetadata { nickName = "Rival", tier = "1", horseColorMod = "", countryCodeSpriteName = "", profilePicUrl = url }, true, null, null);
+				return popup;
+			}).ToArray();
+			WaitFor(game, () => urls.Any(Helpers.instance.ProfilePictureCache.ContainsKey));
+			foreach (UserPopup popup in popups)
+			{
+				Assert.False(popup.FlagIcon.enabled);
+				Assert.True(popup.PlayerPic.gameObject.activeSelf);
+			}
+			Assert.DoesNotContain(urls, Helpers.instance.ProfilePictureCache.ContainsKey);
+		}
+	}
+
 	static string JsonString(string s)
 	{
 		return new JValue(s).ToString(Newtonsoft.Json.Formatting.None);
@@ -168,6 +195,28 @@ public class OnlineTests
 				OpenLeaderboards(game);
 				Assert.Equal(6500u, game.User.cash);
 				Assert.True(game.IsShown("OnlineStakesLeaderboard"));
+			}
+		}
+	}
+
+	[Fact]
+	public void AFailedClaimOfSeasonAwardsCreditsNothing()
+	{
+		using (GameSession game = new GameSession())
+		{
+			string id = AWSManager.Instance.GetCognitoId();
+			// The numeric id of an award claimed before makes the server refuse the player's claims.
+			string state = "{\"awards\":[{\"userId\":\"" + id + "\",\"type\":\"leaderboard\",\"id\":\"aw-1\",\"awards\":{\"cash\":5000,\"premium\":20},\"metadata\":\"{}\"},"
+				+ "{\"userId\":\"" + id + "\",\"type\":\"leaderboard\",\"id\":7,\"claimed\":true}]}";
+			using (WebServerFixture server = new WebServerFixture(state))
+			{
+				OpenMainMenu(game);
+				WaitFor(game, () => game.Label("CountdownLabel") == "YOU WON!");
+				game.Send("MainMenuScreen", "OnNewPlayButtonClicked", game.Find("BtnSeasonCompetition"));
+				WaitFor(game, () => game.Shows("ERROR"));
+				Assert.True(game.Shows("ERROR"));
+				Assert.Equal(1500u, game.User.cash);
+				Assert.Equal(25, game.User.premium);
 			}
 		}
 	}
