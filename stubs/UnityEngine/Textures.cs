@@ -16,7 +16,7 @@ namespace UnityEngine
 
 	public class Texture2D : Texture
 	{
-		internal Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
+		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
 		public Texture2D(int width, int height, TextureFormat format, bool mipChain)
 		{
 			this.width = Math.Max(1, width);
@@ -27,7 +27,7 @@ namespace UnityEngine
 
 		byte[] image;
 
-		// Takes the size from a PNG header and keeps the image; other data gives Unity's 8x8 "?" size.
+		// Takes the size from a PNG header and keeps the image; other data gives Unity's 8x8 "?" size, and false unless it is a JPEG.
 		public bool LoadImage(byte[] data)
 		{
 			if (data != null && data.Length >= 24 && data[0] == 0x89 && data[1] == (byte)'P')
@@ -38,7 +38,7 @@ namespace UnityEngine
 				return true;
 			}
 			width = height = 8;
-			return false;
+			return data != null && data.Length >= 3 && data[0] == 0xFF && data[1] == 0xD8 && data[2] == 0xFF;
 		}
 
 		/// <summary>The image loaded, else a valid PNG of the texture's size (transparent: nothing is rendered).</summary>
