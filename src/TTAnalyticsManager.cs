@@ -117,7 +117,10 @@ public class TTAnalyticsManager : MonoBehaviour
 
 		//Initialize GCM plugin and register to listen to Notifications.
 		GCM.Initialize();
-		Omniata.Instance.AutoEnableOmPushNotifications("GCM_SENDER_ID");
+		if (Omniata.Instance != null)
+		{
+			Omniata.Instance.AutoEnableOmPushNotifications("GCM_SENDER_ID");
+		}
 
 		//This event will get triggered when sending a message through GCM fails.
 		// NOTE: the sender id is the project number found in the Google developer console.

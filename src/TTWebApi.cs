@@ -47,7 +47,7 @@ public class TTWebApi
             uri, HTTPMethods.Post,
             (innerReq, innerResp) =>
             {
-                if (innerReq.State == HTTPRequestStates.Finished)
+                if (innerReq.State == HTTPRequestStates.Finished && innerResp.IsSuccess)
                 {
                     Logger.Info("Request Finished Successfully!", "cyan");
                     Logger.Debug(string.Format("Received response: {0}", innerResp.DataAsText));
@@ -135,7 +135,7 @@ public class TTWebApi
             uri, HTTPMethods.Get,
             (innerReq, innerResp) =>
             {
-                if (innerReq.State == HTTPRequestStates.Finished)
+                if (innerReq.State == HTTPRequestStates.Finished && innerResp.IsSuccess)
                 {
                     Logger.Info("Request Finished Successfully!", "cyan");
                     Logger.Debug(string.Format("Received response: {0}", innerResp.DataAsText));

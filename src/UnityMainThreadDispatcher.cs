@@ -78,6 +78,9 @@ public class UnityMainThreadDispatcher : MonoBehaviour
 
     void OnDestroy()
     {
-        _instance = null;
+        if (_instance == this)
+        {
+            _instance = null;
+        }
     }
 }

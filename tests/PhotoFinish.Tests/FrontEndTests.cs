@@ -18,6 +18,21 @@ public class FrontEndTests
 		}
 	}
 
+	// A second dispatcher, as when the scene holding its prefab loads again, goes and leaves the first in place.
+	[Fact]
+	public void ASecondMainThreadDispatcherGoesAndTheFirstStillRunsWork()
+	{
+		using (GameSession game = new GameSession())
+		{
+			Object.Destroy(new GameObject("MainThreadExecutor").AddComponent<UnityMainThreadDispatcher>().gameObject);
+			game.Wait(0.1f);
+			bool ran = false;
+			UnityMainThreadDispatcher.Instance.Enqueue(() => ran = true);
+			game.Wait(0.1f);
+			Assert.True(ran);
+		}
+	}
+
 	[Fact]
 	public void AGuestGoesToTheAgeScreenThenTheHorseThenTheMenu()
 	{

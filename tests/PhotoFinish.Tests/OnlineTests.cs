@@ -1,6 +1,10 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
@@ -135,6 +139,50 @@ public class OnlineTests
 				Assert.Equal("The leaderboards could not be loaded. Please try again later.", game.Label("ScrimMessage"));
 				game.Send("HUD", "OnBackButtonPress");
 				Assert.True(game.IsShown("MainMenuScreen"));
+			}
+		}
+	}
+
+	// A server that answers every call with the status 500 and a body of the answer's shape: the call fails.
+	[Fact]
+	public void AnErrorStatusFromTheServerIsAFailureWhateverItsBody()
+	{
+		string previousUrl = Environment.GetEnvironmentVariable("PHOTOFINISH_WEB_URL");
+		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+		probe.Start();
+		string url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
+		probe.Stop();
+		using (GameSession game = new GameSession())
+		using (HttpListener listener = new HttpListener())
+		{
+			listener.Prefixes.Add(url);
+			listener.Start();
+			Task.Run(() =>
+			{
+				byte[] body = Encoding.UTF8.GetBytes("{\"errorType\":\"SUCCESS\",\"errorMessage\":\"\",\"payload\":{\"leaderboards\":[]}}");
+				while (listener.IsListening)
+				{
+					HttpListenerResponse response = listener.GetContext().Response;
+					response.StatusCode = 500;
+					response.OutputStream.Write(body, 0, body.Length);
+					response.Close();
+				}
+			});
+			Environment.SetEnvironmentVariable("PHOTOFINISH_WEB_URL", url);
+			try
+			{
+				game.StartWithSave();
+				string posted = null;
+				LeaderboardInterface.ReportScore(2500, (live, previous) => posted = "success", score => posted = "failure");
+				string got = null;
+				TTWebApi.Get<JObject>(url + "event", answer => got = "success", () => got = "failure");
+				WaitFor(game, () => posted != null && got != null);
+				Assert.Equal("failure", posted);
+				Assert.Equal("failure", got);
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable("PHOTOFINISH_WEB_URL", previousUrl);
 			}
 		}
 	}

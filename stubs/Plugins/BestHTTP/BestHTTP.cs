@@ -17,8 +17,10 @@ namespace BestHTTP
 	public class HTTPResponse
 	{
 		readonly byte[] data;
-		internal HTTPResponse(byte[] data) { this.data = data; }
+		readonly int statusCode;
+		internal HTTPResponse(byte[] data, int statusCode) { this.data = data; this.statusCode = statusCode; }
 		public string DataAsText { get { return Encoding.UTF8.GetString(data); } }
+		public bool IsSuccess { get { return (statusCode >= 200 && statusCode < 300) || statusCode == 304; } }
 	}
 
 	public class HTTPRequest
@@ -64,7 +66,7 @@ namespace BestHTTP
 							if (!message.Headers.TryAddWithoutValidation(header.Key, header.Value))
 								message.Content?.Headers.TryAddWithoutValidation(header.Key, header.Value);
 						using (var reply = await client.SendAsync(message))
-							response = new HTTPResponse(await reply.Content.ReadAsByteArrayAsync());
+							response = new HTTPResponse(await reply.Content.ReadAsByteArrayAsync(), (int)reply.StatusCode);
 					}
 				}
 				catch (TaskCanceledException e) { state = HTTPRequestStates.TimedOut; error = e; }
