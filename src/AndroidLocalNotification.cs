@@ -27,6 +27,7 @@ class AndroidLocalNotification
                 message, message, sound ? 1 : 0, vibrate ? 1 : 0, lights ? 1 : 0, bigIcon,
                 "notify_icon_small", bgColor.r * 65536 + bgColor.g * 256 + bgColor.b, (int)executeMode, mainActivityClassName);
         }
+        pluginClass.Dispose();
     }
 	
 	
@@ -37,6 +38,7 @@ class AndroidLocalNotification
 		{
 			pluginClass.CallStatic("CancelNotification", id);
 		}
+		pluginClass.Dispose();
 	}
 
 	public static void CancelAllNotifications()

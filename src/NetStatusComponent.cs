@@ -54,7 +54,7 @@ public class NetStatusComponent : MonoBehaviour
             StatusIcon.DOKill();
             StatusIcon.color = new Color(1.0f, 1.0f, 1.0f, 0.5f);
 
-            DOTween.ToAlpha(() => StatusIcon.color, x => StatusIcon.color = x, 0.0f, 1.0f).SetLoops(-1, LoopType.Yoyo);
+            DOTween.ToAlpha(() => StatusIcon.color, x => StatusIcon.color = x, 0.0f, 1.0f).SetLoops(-1, LoopType.Yoyo).SetTarget(StatusIcon);
         }
         else if (TTNetworkTester.IsOnline())
         {

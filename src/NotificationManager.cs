@@ -91,7 +91,7 @@ public class NotificationManager : MonoBehaviour {
         ScheduleLocalNotif(604800, iLoc.T("LocalRetentionNotif_DaySeven"), NotifType.COME_BACK_D7, true, true, true);
         ScheduleLocalNotif(1209600, iLoc.T("LocalRetentionNotif_DayFourteen"), NotifType.COME_BACK_D14, true, true, true);
         ScheduleLocalNotif(1814400, iLoc.T("LocalRetentionNotif_DayTwentyOne"), NotifType.COME_BACK_D21, true, true, true);
-        ScheduleLocalNotif(2505600, iLoc.T("LocalRetentionNotif_DayThirty"), NotifType.COME_BACK_D30, true, true, true);
+        ScheduleLocalNotif(2592000, iLoc.T("LocalRetentionNotif_DayThirty"), NotifType.COME_BACK_D30, true, true, true);
     }
 
     public void KillNotificationById(int id) {

@@ -234,7 +234,7 @@ public class TTAnalyticsManager : MonoBehaviour
 		arg_params.Add("current_point"		, (foal.attr1 + foal.attr2 + foal.attr3 + foal.attr4).ToString());
 		arg_params.Add("point_to_gain"		, activity.TrainingRewardTotal.ToString());
 		arg_params.Add("training_count"		, foal.totalTrainingSessions.ToString());
-		arg_params.Add("time_remain"		, (foal.adultDate - foal.bornDate).TotalSeconds.ToString());
+		arg_params.Add("time_remain"		, (foal.adultDate - TTDateTime.Now).TotalSeconds.ToString());
 		arg_params.Add("hc_spend"			, activity.TrainingCostPremium.ToString());
 
 		SafeTrackOm("horse_breed_training", TTUtils.CombineDictionaries(arg_params.Dictionary,
@@ -314,7 +314,7 @@ public class TTAnalyticsManager : MonoBehaviour
 		OmniataDictionary arg_params 	= new OmniataDictionary();
 		arg_params.Add("item_name"			                , string.Empty);
 		arg_params.Add("offering_id"		                , string.Empty);
-		arg_params.Add("type"				                , string.Empty);
+		arg_params.Add("type"				                , type);
 		arg_params.Add("reward_name"		                , string.Empty);
 		arg_params.Add("hc_gained"			                , premiumGained.ToString());
 		arg_params.Add("sc_gained"			                , cashGained.ToString());

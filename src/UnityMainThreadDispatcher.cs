@@ -9,12 +9,15 @@ public class UnityMainThreadDispatcher : MonoBehaviour
 
     public void Update()
     {
+        Action[] actions;
         lock (_executionQueue)
         {
-            while (_executionQueue.Count > 0)
-            {
-                _executionQueue.Dequeue().Invoke();
-            }
+            actions = _executionQueue.ToArray();
+            _executionQueue.Clear();
+        }
+        foreach (Action action in actions)
+        {
+            action.Invoke();
         }
     }
 

@@ -213,7 +213,8 @@ public class User : RecordWriter
 				else
 				{
 					// if we didn't do this in the UI, let's just generate a random guest name now.
-					return UIUtils.GenerateGuestUsername();
+					nickName = UIUtils.GenerateGuestUsername();
+					return _nickName;
 				}
 			}
 			else

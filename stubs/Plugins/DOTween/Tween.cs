@@ -6,7 +6,7 @@ namespace DG.Tweening
 {
 	public abstract class Tween
 	{
-		internal readonly UnityEngine.Object target;
+		internal UnityEngine.Object target;
 		readonly float duration;
 		readonly Func<Action<float>> startup;    // reads the start value, gives the setter of an eased position
 		Action<float> apply;
@@ -119,6 +119,7 @@ namespace DG.Tweening
 			return t;
 		}
 		public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween { t.unscaled = isIndependentUpdate; return t; }
+		public static T SetTarget<T>(this T t, object target) where T : Tween { t.target = target as UnityEngine.Object; return t; }
 		public static T OnStart<T>(this T t, TweenCallback action) where T : Tween { t.onStart = action; return t; }
 		public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween { t.onUpdate = action; return t; }
 		public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
