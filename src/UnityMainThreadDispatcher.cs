@@ -9,12 +9,15 @@ public class UnityMainThreadDispatcher : MonoBehaviour
 
     public void Update()
     {
+        Action[] actions;
         lock (_executionQueue)
         {
-            while (_executionQueue.Count > 0)
-            {
-                _executionQueue.Dequeue().Invoke();
-            }
+            actions = _executionQueue.ToArray();
+            _executionQueue.Clear();
+        }
+        foreach (Action action in actions)
+        {
+            action.Invoke();
         }
     }
 
@@ -78,6 +81,9 @@ public class UnityMainThreadDispatcher : MonoBehaviour
 
     void OnDestroy()
     {
-        _instance = null;
+        if (_instance == this)
+        {
+            _instance = null;
+        }
     }
 }
