@@ -219,9 +219,11 @@ public class TTOfferWallManager : MonoBehaviour {
 			cashAwarded = currencyAmounts["cash"];
 			premiumAwarded = currencyAmounts["premium"];
 		} else if(currencyAmounts.ContainsKey("premium") && currencyAmounts["premium"] > 0) {
+			TTAnalyticsManager.Instance.TrackResourceEvent("source", "premium", currencyAmounts["premium"], ResourceManager.Category.OfferWall, "tapjoy");
 			ScreenManager.Instance.CreateRewardPopup(0, currencyAmounts["premium"], "SUCCESS");
 			premiumAwarded = currencyAmounts["premium"];
 		} else if(currencyAmounts.ContainsKey("cash") && currencyAmounts["cash"] > 0) {
+			TTAnalyticsManager.Instance.TrackResourceEvent("source", "cash", currencyAmounts["cash"], ResourceManager.Category.OfferWall, "tapjoy");
 			ScreenManager.Instance.CreateRewardPopup(currencyAmounts["cash"], 0, "SUCCESS");
 			cashAwarded = currencyAmounts["cash"];
 		}
@@ -282,11 +284,17 @@ public class TTOfferWallManager : MonoBehaviour {
 
 	public void ShowCashOfferWall() {
 		Log("ShowCashOfferWall()");
+		if (_cashPlacement == null) {
+			_cashPlacement = TJPlacement.CreatePlacement("BuyCash");
+		}
 		ShowContent(_cashPlacement);
 	}
 
 	public void ShowPremiumOfferWall() {
 		Log("ShowPremiumOfferWall()");
+		if(_premiumPlacement == null) {
+			_premiumPlacement = TJPlacement.CreatePlacement("BuyPremium");
+		}
 		ShowContent(_premiumPlacement);
 	}
 	private void ShowContent(TJPlacement content){
@@ -346,6 +354,7 @@ public class TTOfferWallManager : MonoBehaviour {
 
 		InputThief.Instance.Deactivate();
 		if (_userInitiated) {
+			_userInitiated = false;
 			// Kill the hard-coded timeout if we weren't pending.
 			if(_timeout != null) {
 				_timeout.Kill();
@@ -360,6 +369,13 @@ public class TTOfferWallManager : MonoBehaviour {
 	void OnContentRequestFailure(TJPlacement content, string error) {
 		Log("OnContentRequestFailure(" + content.GetName() + ") with error " + error);
 		InputThief.Instance.Deactivate();
+		if (!_userInitiated) {
+			return;
+		}
+		_userInitiated = false;
+		if(_timeout != null) {
+			_timeout.Kill();
+		}
 
 		var okayBtn = new PopupButton("OKAY", null, String.Empty, new Color(0, 0, 0, 0));
 		ScreenManager.Instance.CreateMiniPopup(iLoc.T("tapjoyFailedDownload") + " Error: " + error, okayBtn, null);

@@ -208,4 +208,28 @@ public class EconomyTests
 			Assert.False(game.User.isFirstTimeOfferAvailable);
 		}
 	}
+
+	[Fact]
+	public void TheOfferWallOpensOnALaterConnectAndBackgroundRequestsFailSilently()
+	{
+		using (GameSession game = new GameSession())
+		{
+			// Tapjoy did not connect at start, so no placement was made
+			OpenMainMenu(game);
+			game.Send("HUD", "OnAddButtonPress");
+			game.Tap("TapjoyButton");
+			Assert.Equal("The offers could not be loaded. Please try again later.", game.Label("Body"));
+			game.Tap("OKAY");
+
+			// the SDK connects later: the wall the user asked for is requested
+			TTOfferWallManager.Instance.OnConnectSuccess();
+			game.Wait(1f);
+			Assert.Equal("The offers could not be loaded. Please try again later. Error: Tapjoy is not connected", game.Label("Body"));
+			game.Tap("OKAY");
+
+			TTOfferWallManager.Instance.RequestContentForPlacements();
+			game.Wait(1f);
+			Assert.False(game.IsShown("MiniPopup"));
+		}
+	}
 }
