@@ -95,11 +95,11 @@ public class TimedEnergyManager : MonoBehaviour
         TimeSpan time = TimeSpan.FromMinutes(minutesBetweenFills);
         TimeSpan timeToIncrement = time.Subtract(curSessionTimeSinceEnergyFill);
         Logger.Debug(timeToIncrement.TotalSeconds + " seconds in span");
-        if (timeToIncrement.TotalMinutes > 10f || timeToIncrement.TotalSeconds < -1f)
+        if (timeToIncrement > time || timeToIncrement.TotalSeconds < -1f)
         {
             UserDataManager.Instance.userData.lastEnergyFill = TTDateTime.Now; //set it to now, before it adds below
-            timeToIncrement = new TimeSpan(0, 10, 0);
-            Logger.Debug("Resetting 10 minutes in span");
+            timeToIncrement = time;
+            Logger.Debug("Resetting " + minutesBetweenFills + " minutes in span");
         }
 
         return timeToIncrement;

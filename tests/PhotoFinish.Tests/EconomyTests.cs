@@ -75,6 +75,21 @@ public class EconomyTests
 	}
 
 	[Fact]
+	public void ARechargeIntervalOverTenMinutesKeepsTheRechargeUnderWay()
+	{
+		using (GameSession game = new GameSession())
+		{
+			OpenMainMenu(game, ",\"lastEnergyFill\":\"" + TTDateTime.Now.AddMinutes(-5) + "\"");
+			TTRuntime.Instance.Variables.minBetweenEnergyRecharge = 30;
+			string lastFill = game.User.lastEnergyFill.ToString();
+			HUDScript.Instance.ShowEnergyPoppit();
+			game.Wait(1f);
+			Assert.Matches("^Next energy in 2[0-4]m ", game.Label("TimeUntilRecharge"));
+			Assert.Equal(lastFill, game.User.lastEnergyFill.ToString());
+		}
+	}
+
+	[Fact]
 	public void TheFreeSpinPaysThePrizeItStopsOnAndComesBackADayLater()
 	{
 		using (GameSession game = new GameSession())
