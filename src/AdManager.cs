@@ -167,7 +167,7 @@ public class AdManager : MonoBehaviour {
 			_maxAdsAllowed = TTRuntime.Instance.Variables.maxWatchToEarnPerSession;
 
 			// play ad
-			if (UserDataManager.Instance.userData.adsWatchedToday <= _maxAdsAllowed) {
+			if (UserDataManager.Instance.userData.adsWatchedToday < _maxAdsAllowed) {
 				if (Supersonic.Agent.isRewardedVideoAvailable ()) {
 					#if UNITY_ANDROID
 					TTAnalyticsManager.Instance.TrackWatchAd("started", 0, string.Empty, string.Empty);
@@ -177,10 +177,12 @@ public class AdManager : MonoBehaviour {
 				} else { // no valid ad/video available
 					Logger.Info("No rewarded video available", "cyan");
 					// no reward since no video shown
+					_onCompleteCallback = null;
 					PopupButton confirm = new PopupButton ((LocalizationKey)"YES", this.gameObject);
-					ScreenManager.Instance.CreateMiniPopup (iLoc.T ((LocalizationKey)"popupTooManyAds"), confirm);
+					ScreenManager.Instance.CreateMiniPopup (iLoc.T ((LocalizationKey)"popupNoVideoAvailable"), confirm);
 				}
 			} else { // seems that user has watched too many videos per session
+				_onCompleteCallback = null;
 				PopupButton confirm = new PopupButton ((LocalizationKey)"YES", this.gameObject);
 				ScreenManager.Instance.CreateMiniPopup (iLoc.T ((LocalizationKey)"popupTooManyAds"), confirm);
 			}

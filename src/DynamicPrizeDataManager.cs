@@ -6,8 +6,8 @@ public class DynamicPrizeDataManager : MonoBehaviour
 {
     public static DynamicPrizeDataManager Instance;
 
-    private List<DynamicPrize> _freePrizes;
-    private List<DynamicPrize> _premiumPrizes;
+    private List<DynamicPrize> _freePrizes = new List<DynamicPrize>();
+    private List<DynamicPrize> _premiumPrizes = new List<DynamicPrize>();
     private int _maxFreeRarity = 0;
     private int _maxPremiumRarity = 0;
 

@@ -194,6 +194,16 @@ public class MysteryBoxManager : MonoBehaviour {
 			}
 		}
 
+		foreach(var reward in retval.CollectibleRewards) {
+			if(reward.Item.ItemType == CollectibleType.HorseSkin) {
+				PremiumHorse horseSkin = PremiumHorseManager.Instance.GetRandomHorseOfRarity(ConvertCollectibleClassToHorseRarity(retval.Class), true);
+				if(horseSkin != null) {
+					reward.Item.SpriteName = horseSkin.id;
+					reward.Item.HorseSkin = horseSkin;
+				}
+			}
+		}
+
 		return retval;
 	}
 

@@ -114,8 +114,10 @@ public class MysteryBoxPresentation : MonoBehaviour {
     public void ClosePopup()
     {
         rewardsShown++;
-        if(ParentPopup != null && rewardsShown >= _collectiblesToAward.Count) {
-            ParentPopup.OnCloseClicked();
+        if(rewardsShown >= _collectiblesToAward.Count) {
+            if(ParentPopup != null) {
+                ParentPopup.OnCloseClicked();
+            }
         } else {
             Reset();
         }

@@ -215,7 +215,7 @@ public class PrizeWheelManager : MonoBehaviour
 
         string numberField = coll.Replace("PegCollider", string.Empty);
 
-        bool success = int.TryParse(numberField, out prizeID);
+        bool success = int.TryParse(numberField, out prizeID) && prizeID >= 0;
 
         CollectibleReward wonReward = null;
 
@@ -234,7 +234,7 @@ public class PrizeWheelManager : MonoBehaviour
         }
 
         // Notify popup of spin result
-        if (_onWheelSpinComplete != null)
+        if (_onWheelSpinComplete != null && wonReward != null)
         {
             _onWheelSpinComplete(wonReward);
         }

@@ -125,7 +125,7 @@ public class TTStoreItemManager : MonoBehaviour
             {
                 returnItem = GetFirstStoreItemByTag(TTStoreItemTag.premium);
             }
-            Logger.Info("Targeted item = " + returnItem.storeItemId, "cyan");
+            Logger.Info("Targeted item = " + (returnItem != null ? returnItem.storeItemId : "none"), "cyan");
         }
         return returnItem;
     }

@@ -69,7 +69,7 @@ public class EconomyTests
 			game.Tap("THANKS!");
 
 			game.Send("HUD", "OnWatchAdPressed");
-			Assert.Equal("You have watched all the videos for now. Please come back later.", game.Label("Body"));
+			Assert.Equal("No video is available right now. Please try again later.", game.Label("Body"));
 			Assert.Equal(10, game.User.energy);
 		}
 	}
