@@ -69,8 +69,23 @@ public class EconomyTests
 			game.Tap("THANKS!");
 
 			game.Send("HUD", "OnWatchAdPressed");
-			Assert.Equal("You have watched all the videos for now. Please come back later.", game.Label("Body"));
+			Assert.Equal("No video is available right now. Please try again later.", game.Label("Body"));
 			Assert.Equal(10, game.User.energy);
+		}
+	}
+
+	[Fact]
+	public void ARechargeIntervalOverTenMinutesKeepsTheRechargeUnderWay()
+	{
+		using (GameSession game = new GameSession())
+		{
+			OpenMainMenu(game, ",\"lastEnergyFill\":\"" + TTDateTime.Now.AddMinutes(-5) + "\"");
+			TTRuntime.Instance.Variables.minBetweenEnergyRecharge = 30;
+			string lastFill = game.User.lastEnergyFill.ToString();
+			HUDScript.Instance.ShowEnergyPoppit();
+			game.Wait(1f);
+			Assert.Matches("^Next energy in 2[0-4]m ", game.Label("TimeUntilRecharge"));
+			Assert.Equal(lastFill, game.User.lastEnergyFill.ToString());
 		}
 	}
 
@@ -206,6 +221,30 @@ public class EconomyTests
 			game.User.elapsedGameTime = FirstTimeOfferScreenScript.FIRSTTIME_OFFER_DURATION + 1f;
 			game.Wait(31f);
 			Assert.False(game.User.isFirstTimeOfferAvailable);
+		}
+	}
+
+	[Fact]
+	public void TheOfferWallOpensOnALaterConnectAndBackgroundRequestsFailSilently()
+	{
+		using (GameSession game = new GameSession())
+		{
+			// Tapjoy did not connect at start, so no placement was made
+			OpenMainMenu(game);
+			game.Send("HUD", "OnAddButtonPress");
+			game.Tap("TapjoyButton");
+			Assert.Equal("The offers could not be loaded. Please try again later.", game.Label("Body"));
+			game.Tap("OKAY");
+
+			// the SDK connects later: the wall the user asked for is requested
+			TTOfferWallManager.Instance.OnConnectSuccess();
+			game.Wait(1f);
+			Assert.Equal("The offers could not be loaded. Please try again later. Error: Tapjoy is not connected", game.Label("Body"));
+			game.Tap("OKAY");
+
+			TTOfferWallManager.Instance.RequestContentForPlacements();
+			game.Wait(1f);
+			Assert.False(game.IsShown("MiniPopup"));
 		}
 	}
 }
