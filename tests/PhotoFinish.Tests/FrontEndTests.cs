@@ -27,7 +27,7 @@ public class FrontEndTests
 	{
 		using (GameSession game = new GameSession())
 		{
-			Object.Destroy(new GameObject("MainThreadExecutor").AddComponent<UnityMainThreadDispatcher>().gameObject);
+			UnityEngine.Object.Destroy(new GameObject("MainThreadExecutor").AddComponent<UnityMainThreadDispatcher>().gameObject);
 			game.Wait(0.1f);
 			bool ran = false;
 			UnityMainThreadDispatcher.Instance.Enqueue(() => ran = true);
