@@ -1,6 +1,5 @@
 using UnityEngine;
 using DG.Tweening;
-using EllaBex.i18n;
 
 public class CountryMap : MonoBehaviour {
 

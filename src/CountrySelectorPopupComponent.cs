@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
 
-using ZenneNia.UserProfile;
-
 public class CountrySelectorPopupComponent : MonoBehaviour {
 	public Transform CountryScroll;
 	public UITable FlagTable;

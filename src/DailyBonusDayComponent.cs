@@ -1,5 +1,4 @@
 using UnityEngine;
-using EllaBex.i18n;
 
 public class DailyBonusDayComponent : MonoBehaviour {
 	public UILabel Label;

@@ -1,7 +1,5 @@
 using UnityEngine;
 
-using EllaBex.i18n;
-
 public class Doober : MonoBehaviour
 {
     public enum DooberType

@@ -2,11 +2,6 @@ using System;
 
 using DG.Tweening;
 
-using ZenneNia.Modding;
-using ZenneNia.UserProfile;
-
-using EllaBex.i18n;
-
 using UnityEngine;
 
 using Random = UnityEngine.Random;

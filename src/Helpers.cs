@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using System.IO;
-using obdeLin.UI;
 
 /// <summary>
 /// Some methods that are useful in many scenarios and don't fit in any particular other class.

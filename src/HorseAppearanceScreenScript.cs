@@ -4,8 +4,6 @@ using DG.Tweening;
 
 using UnityEngine;
 
-using iHorse;
-
 public class HorseAppearanceScreenScript : MonoBehaviour {
 
     public UILabel HorseNameLabel;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System;
-using Jasper.Application;
 
 public class TimedEnergyManager : MonoBehaviour
 {

@@ -147,3 +147,9 @@ namespace UnityEngine
 		public static void Label(Rect position, string text, GUIStyle style) { }
 	}
 }
+
+// The game imports UnityEngine.UI and takes nothing from it; a namespace shows in another assembly only through a type.
+namespace UnityEngine.UI
+{
+	internal static class NamespaceMarker { }
+}
