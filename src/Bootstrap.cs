@@ -188,7 +188,7 @@ public class Bootstrap : MonoBehaviour
 		barn.FrontEndHorses = new GameObject[4];
 		for (int i = 0; i < barn.FrontEndHorses.Length; i++)
 		{
-			barn.FrontEndHorses[i] = (GameObject)Instantiate(Resources.Load<GameObject>("Prefabs/FrontEndHorse"), barn.transform);
+			barn.FrontEndHorses[i] = Instantiate(Resources.Load<GameObject>("Prefabs/FrontEndHorse"), barn.transform);
 			barn.FrontEndHorses[i].name = "FrontEndHorse" + i;
 		}
 		new GameObject("Foal").AddComponent<FoalManager>();

@@ -266,9 +266,9 @@ public class HUDScript : MonoBehaviour
 
     public void ShowFirstTimeEnergyRefill()
     {
-        PopupButton okBtn = new PopupButton((LocalizationKey) "THANKS!", gameObject, "AnimateEnergyRefill");
-        ScreenManager.Instance.CreateFTUEPopup((LocalizationKey) "tutFirstOutOfEnergyTitle",
-            (LocalizationKey) "tutFirstOutOfEnergyBody", okBtn);
+        PopupButton okBtn = new PopupButton("THANKS!", gameObject, "AnimateEnergyRefill");
+        ScreenManager.Instance.CreateFTUEPopup("tutFirstOutOfEnergyTitle",
+            "tutFirstOutOfEnergyBody", okBtn);
 
         ResourceManager.Instance.RefillEnergy(ResourceManager.Category.Gift, PlayerPrefKeys.FirstTimeEnergyGrant);
         UserDataManager.Instance.userData.firstTimeEnergyGrant = true;
@@ -350,8 +350,8 @@ public class HUDScript : MonoBehaviour
         {
             AudioManager.instance.PlayButtonSound();
         }
-        PopupButton yesRefillBtn = new PopupButton((LocalizationKey) "YES!", gameObject, "OnRefillEnergy");
-        ScreenManager.Instance.CreateMiniPopup(iLoc.T((LocalizationKey) "popupRefillPrompt"), yesRefillBtn);
+        PopupButton yesRefillBtn = new PopupButton("YES!", gameObject, "OnRefillEnergy");
+        ScreenManager.Instance.CreateMiniPopup(iLoc.T("popupRefillPrompt"), yesRefillBtn);
     }
 
     private void OnRefillEnergy()
@@ -362,16 +362,16 @@ public class HUDScript : MonoBehaviour
 
     private void OnEnergyRefillSuccess(TTStoreItem storeItem)
     {
-        PopupButton okBtn = new PopupButton((LocalizationKey) "OK", gameObject);
-        ScreenManager.Instance.CreateMiniPopup(iLoc.T((LocalizationKey) "popupEnergyRefilled"), okBtn);
+        PopupButton okBtn = new PopupButton("OK", gameObject);
+        ScreenManager.Instance.CreateMiniPopup(iLoc.T("popupEnergyRefilled"), okBtn);
         ResourceManager.Instance.RefillEnergy(ResourceManager.Category.IAP, "energyRefill");
         Instance.DoHUDUpdate();
     }
 
     private void OnEnergyRefillFailure(string reason)
     {
-        PopupButton okBtn = new PopupButton((LocalizationKey) "OK", gameObject);
-        ScreenManager.Instance.CreateMiniPopup(iLoc.T((LocalizationKey) "popupEnergyRefillFail") + reason, okBtn);
+        PopupButton okBtn = new PopupButton("OK", gameObject);
+        ScreenManager.Instance.CreateMiniPopup(iLoc.T("popupEnergyRefillFail") + reason, okBtn);
     }
 
     public void OnWatchAdPressed()
@@ -381,16 +381,16 @@ public class HUDScript : MonoBehaviour
 
     public void OnVideoComplete(bool success)
     {
-        PopupButton okBtn = new PopupButton((LocalizationKey) "OKAY", gameObject, string.Empty);
-        LocalizedString messageString = iLoc.T((LocalizationKey) "popupEarnedOneEnergy");
+        PopupButton okBtn = new PopupButton("OKAY", gameObject, string.Empty);
+        LocalizedString messageString = iLoc.T("popupEarnedOneEnergy");
         if (success)
         {
             ResourceManager.Instance.AddEnergy(1, ResourceManager.Category.ADS, "HUD");
-            messageString = iLoc.T((LocalizationKey) "popupEarnedOneEnergy");
+            messageString = iLoc.T("popupEarnedOneEnergy");
         }
         else
         {
-            messageString = iLoc.T((LocalizationKey) "popupEnergyRefillFail") +
+            messageString = iLoc.T("popupEnergyRefillFail") +
                                     " Connection error to ad manager.";
         }
         ScreenManager.Instance.CreateMiniPopup(messageString, okBtn);

@@ -113,7 +113,7 @@ public class MagazineCoverScreenScript : MonoBehaviour
 
         ShareButton.SetActive(false);
 
-        TTScreenshotMaker.Instance.GetScreenshot(new System.Action<Texture2D>(OnShareReady));
+        TTScreenshotMaker.Instance.GetScreenshot(OnShareReady);
 
 
 

@@ -75,9 +75,9 @@ public class MainMenuScreenScript : MonoBehaviour
 	{
 		if(Input.GetKeyUp(KeyCode.Escape) && !ScreenManager.Instance.IsPopupActive)
 		{
-			PopupButton okButton = new PopupButton((LocalizationKey)"YES", gameObject, "KillTheApp");
-			PopupButton cancelButton = new PopupButton((LocalizationKey)"NO THANKS", null, "");
-			ScreenManager.Instance.CreatePopup(iLoc.T((LocalizationKey)"CONFIRMATION"), iLoc.T((LocalizationKey)"lblExitConfirmation"), true, okButton, cancelButton);
+			PopupButton okButton = new PopupButton("YES", gameObject, "KillTheApp");
+			PopupButton cancelButton = new PopupButton("NO THANKS", null, "");
+			ScreenManager.Instance.CreatePopup(iLoc.T("CONFIRMATION"), iLoc.T("lblExitConfirmation"), true, okButton, cancelButton);
 		}
 	}
 	
@@ -101,8 +101,8 @@ public class MainMenuScreenScript : MonoBehaviour
 				// Skip OTHER popups if we're showing the version upgrade popup
 				if (shouldShowVersionUpgradePopup)
 				{            
-					LocalizedString title = iLoc.T((LocalizationKey)"newUpdateTitle");
-					LocalizedString message = iLoc.T((LocalizationKey)"newUpdateDetails");
+					LocalizedString title = iLoc.T("newUpdateTitle");
+					LocalizedString message = iLoc.T("newUpdateDetails");
 					string buttonClickFunction = "GoToAppStore";
 					
 					if (isForced)
@@ -110,7 +110,7 @@ public class MainMenuScreenScript : MonoBehaviour
 						buttonClickFunction = "GoToAppStoreForced";
 					}
 					
-					PopupButton button = new PopupButton((LocalizationKey)"GET IT NOW", gameObject, buttonClickFunction);
+					PopupButton button = new PopupButton("GET IT NOW", gameObject, buttonClickFunction);
 					ScreenManager.Instance.CreateFTUEPopup(title, message, button, !isForced, false);
 				}
 				
@@ -148,11 +148,11 @@ public class MainMenuScreenScript : MonoBehaviour
 					else if (!PlayerPrefs.HasKey(PlayerPrefKeys.HasLearnedAboutOnlineStakes) && Helpers.instance.BOOT_PROMPT)
 					{
 						PlayerPrefs.SetInt(PlayerPrefKeys.HasLearnedAboutOnlineStakes, 1);
-						LocalizedString title = iLoc.T((LocalizationKey)"ONLINE STAKES");
-						LocalizedString message = iLoc.T((LocalizationKey)"onlineStakesDetails");
+						LocalizedString title = iLoc.T("ONLINE STAKES");
+						LocalizedString message = iLoc.T("onlineStakesDetails");
 						string buttonClickFunction = "OnNewPlayButtonClicked";
 						
-						PopupButton button = new PopupButton((LocalizationKey)"LET'S GO!", gameObject, buttonClickFunction);
+						PopupButton button = new PopupButton("LET'S GO!", gameObject, buttonClickFunction);
 						ScreenManager.Instance.CreateFTUEPopup(title, message, button, true, false);
 					}
 				}

@@ -328,7 +328,7 @@ public class ScreenManager : MonoBehaviour
 			Logger.Error("No screen named " + screenName);
 			return null;
 		}
-		GameObject screen = (GameObject)Instantiate(prefab, transform);
+		GameObject screen = Instantiate(prefab, transform);
 		screen.name = screenName;
 		return screen;
 	}
