@@ -33,22 +33,22 @@ public class Doober : MonoBehaviour
         _animator.speed = 0.0f;
     }
 
-    public void DecreaseDoober(DooberType Doober, Vector3 StartPosition)
+    public void DecreaseDoober(DooberType type, Vector3 startPosition)
     {
         if(_animator == null) {
             _animator = DooberImage.gameObject.GetComponent<Animator>();
         }
-        SetDooberImage(Doober);
-        transform.position = StartPosition;
+        SetDooberImage(type);
+        transform.position = startPosition;
         _animator = DooberImage.gameObject.GetComponent<Animator>();
         _animator.Play(_dooberDecreaseAnimation, -1, 0.0f);
         _animator.speed = 1.0f;   
     }
 
-    private void SetDooberImage(DooberType Doober)
+    private void SetDooberImage(DooberType type)
     {
         DooberImage.color = Color.white;
-        switch (Doober)
+        switch (type)
         {
             case DooberType.CASH:
                 DooberImage.spriteName = Helpers.IconCashSpriteName;

@@ -5,7 +5,7 @@ using Random = UnityEngine.Random;
 public class DooberLarge : MonoBehaviour {
     private UISprite _dooberImage;
     private Vector3 _spawnPosition;
-    private float hieght;
+    private float height;
 
 	void Awake() {
         _dooberImage = GetComponent<UISprite>();
@@ -47,7 +47,7 @@ public class DooberLarge : MonoBehaviour {
             side = -1;
         }
         float tilt = Random.Range(20, 80);
-        hieght = Random.Range(100, 400);
+        height = Random.Range(100, 400);
         float width = Random.Range(100, 400);
 
         transform.localPosition = _spawnPosition;
@@ -58,11 +58,11 @@ public class DooberLarge : MonoBehaviour {
         transform.DOScale(Vector3.one, 0.25f).SetDelay(delay);
         transform.DOLocalMoveX(transform.localPosition.x + width * side, 1.5f).SetDelay(delay);
         transform.DOLocalRotate(new Vector3(0, 0, tilt * -side), 1.5f);
-        transform.DOLocalMoveY(transform.localPosition.y + hieght, 0.5f).SetDelay(delay).SetEase(Ease.OutSine).OnComplete(Fall);
+        transform.DOLocalMoveY(transform.localPosition.y + height, 0.5f).SetDelay(delay).SetEase(Ease.OutSine).OnComplete(Fall);
     }
 
     private void Fall() {
-        transform.DOLocalMoveY(transform.localPosition.y - hieght * 2 - ScreenManager.Instance.GetNGUIScreenSize().y * 0.5f, 1f).SetEase(Ease.InSine).OnComplete(Finish);
+        transform.DOLocalMoveY(transform.localPosition.y - height * 2 - ScreenManager.Instance.GetNGUIScreenSize().y * 0.5f, 1f).SetEase(Ease.InSine).OnComplete(Finish);
     }
 
     private void Finish() {

@@ -192,9 +192,9 @@ public class UIUtils : MonoBehaviour {
     {
         float discount = 0.0f;
         float expectedCost = GetExpectedCostFromExchange(amtPremium, amtCash, costUsd);
-        float trommelDiscount = costUsd * 0.05f + costUsd;
+        float discountThreshold = costUsd * 0.05f + costUsd;
 
-        if (trommelDiscount < expectedCost)
+        if (discountThreshold < expectedCost)
         {
             float discountRatio = (expectedCost - costUsd) / expectedCost;
             discount = discountRatio * 100;
@@ -266,11 +266,11 @@ public class UIUtils : MonoBehaviour {
     {
         int minutes = (int)Mathf.Floor(toConvert / 60);
         int seconds = (int)Mathf.Floor(toConvert % 60);
-        int dyes = (int)Mathf.Floor(toConvert * 1000 % 1000);
+        int millis = (int)Mathf.Floor(toConvert * 1000 % 1000);
 
         string minStr = "00";
         string secStr = "00";
-        string dyeStr = "000";
+        string milliStr = "000";
 
         if(minutes < 10)
         {
@@ -290,21 +290,20 @@ public class UIUtils : MonoBehaviour {
             secStr = seconds.ToString("##");
         }
 
-        if(dyes < 10)
+        if(millis < 10)
         {
-            dyeStr = "00" + dyes.ToString("0");
+            milliStr = "00" + millis.ToString("0");
         }
-        else if(dyes < 100)
+        else if(millis < 100)
         {
-            dyeStr = "0" + dyes.ToString("##");
+            milliStr = "0" + millis.ToString("##");
         }
         else
         {
-            dyeStr = dyes.ToString("##");
+            milliStr = millis.ToString("##");
         }
 
-        string toReturn = minStr + ":" + secStr + ":" + dyeStr;
-        return toReturn;
+        return minStr + ":" + secStr + ":" + milliStr;
     }
 
     // this function screens for arabic characters
