@@ -179,35 +179,35 @@ public class MainMenuScreenScript : MonoBehaviour
 	/* animations */
 	private void DoCustomScreenTransitionIn()
 	{
-		float delayAmount = 0.1f;
-		float delayAmount2 = 0.3f;
-		float delayAmount3 = 0.4f;
-		float delayAmount4 = 0.5f;
-		float delayAmount5 = 0.7f;
+		float backingDelay = 0.1f;
+		float specialsDelay = 0.3f;
+		float optionsDelay = 0.4f;
+		float playDelay = 0.5f;
+		float logoDelay = 0.7f;
 		
-		float delayAmount7 = 0.75f;
-		float delayAmount8 = 1.2f;
+		float shareDelay = 0.75f;
+		float seasonCompetitionDelay = 1.2f;
 		
-		StartCoroutine(ScreenManager.Instance.CustomTransitionUpFromBottom(BottomBacking, delayAmount));
-		StartCoroutine(ScreenManager.Instance.CustomTransitionUpFromBottom(BtnSpecials, delayAmount2));
-		StartCoroutine(ScreenManager.Instance.CustomTransitionUpFromBottom(BtnOptions, delayAmount3));
-		StartCoroutine(ScreenManager.Instance.CustomTransitionUpFromBottom(BtnPlay, delayAmount4));
-		StartCoroutine(ScreenManager.Instance.CustomTransitionLeftFromRight(Logo, delayAmount5));
-		StartCoroutine(ScreenManager.Instance.CustomTransitionLeftFromRight(BtnShare, delayAmount7));
-		StartCoroutine(ScreenManager.Instance.CustomTransitionLeftFromRight(BtnSeasonCompetition, delayAmount8));
+		StartCoroutine(ScreenManager.Instance.CustomTransitionUpFromBottom(BottomBacking, backingDelay));
+		StartCoroutine(ScreenManager.Instance.CustomTransitionUpFromBottom(BtnSpecials, specialsDelay));
+		StartCoroutine(ScreenManager.Instance.CustomTransitionUpFromBottom(BtnOptions, optionsDelay));
+		StartCoroutine(ScreenManager.Instance.CustomTransitionUpFromBottom(BtnPlay, playDelay));
+		StartCoroutine(ScreenManager.Instance.CustomTransitionLeftFromRight(Logo, logoDelay));
+		StartCoroutine(ScreenManager.Instance.CustomTransitionLeftFromRight(BtnShare, shareDelay));
+		StartCoroutine(ScreenManager.Instance.CustomTransitionLeftFromRight(BtnSeasonCompetition, seasonCompetitionDelay));
 		
-		Invoke("UnlockInput", delayAmount5);
+		Invoke("UnlockInput", logoDelay);
 		
 		if (_showFreeHorseshoes)
 		{
-			float delayAmount6 = delayAmount5 + 0.4f;
-			StartCoroutine(ScreenManager.Instance.CustomTransitionRightFromLeft(BtnFreeHorseshoes, delayAmount6));
+			float sideButtonsDelay = logoDelay + 0.4f;
+			StartCoroutine(ScreenManager.Instance.CustomTransitionRightFromLeft(BtnFreeHorseshoes, sideButtonsDelay));
 		}
 		else
 		{
-			float delayAmount6 = delayAmount5 + 0.4f;
-			StartCoroutine(ScreenManager.Instance.CustomTransitionRightFromLeft(BtnFacebook, delayAmount6));
-			StartCoroutine(ScreenManager.Instance.CustomTransitionRightFromLeft(BtnAskFriends, delayAmount6));
+			float sideButtonsDelay = logoDelay + 0.4f;
+			StartCoroutine(ScreenManager.Instance.CustomTransitionRightFromLeft(BtnFacebook, sideButtonsDelay));
+			StartCoroutine(ScreenManager.Instance.CustomTransitionRightFromLeft(BtnAskFriends, sideButtonsDelay));
 		}
 	}
 	
