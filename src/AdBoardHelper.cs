@@ -11,7 +11,7 @@ public class AdBoardHelper : MonoBehaviour
 	    var mission = UserDataManager.Instance._activeMission;
         if (mission != null)
 	    {
-            if (mission.type == "championship")
+            if (mission.type == TTMissionTypes.championship)
             {
                 var countryEnum = TTCountry.GetCountryFromRegion(RegionDataManager.Instance.CUR_REGION);
                 var str = "championship" + countryEnum.ToString().ToLower();

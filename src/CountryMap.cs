@@ -105,7 +105,7 @@ public class CountryMap : MonoBehaviour {
     public void SetMap() {
     	SetMapImage();
         bool locked = RegionDataManager.Instance.GetIsRegionLocked(RegionDataManager.Instance.CUR_VIEWING_REGION);
-        bool region_complete = RegionDataManager.Instance.IsEventTypeComplete("major", RegionDataManager.Instance.CUR_VIEWING_REGION);
+        bool region_complete = RegionDataManager.Instance.IsEventTypeComplete(TTMissionTypes.major, RegionDataManager.Instance.CUR_VIEWING_REGION);
 
         if(MajorButon != null) {
             MajorButon.SetActive(false);

@@ -44,6 +44,6 @@ public class DebugRaceSelectScreenScript : MonoBehaviour
 		UserDataManager.Instance._activeMission = RegionDataManager.Instance.GetCurAmateurMission(RegionDataManager.Instance.CUR_REGION);
 		HUDScript.Instance.HideHUD();
 		Helpers.instance.SCENE_TO_LOAD = "Gameplay";
-		ScreenManager.Instance.InitializeNewScreen(Screens.SCREEN_LOADING, "TWEEN_NONE");
+		ScreenManager.Instance.InitializeNewScreen(Screens.SCREEN_LOADING, ScreenTweens.NONE);
 	}
 }

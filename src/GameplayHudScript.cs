@@ -50,7 +50,7 @@ public class GameplayHudScript : MonoBehaviour
         BoostGuide.SetActive(false);
 
         PauseButton.localScale = Vector3.zero;
-        if (UserDataManager.Instance._activeMission.type != "onlinestakes")
+        if (UserDataManager.Instance._activeMission.type != TTMissionTypes.onlinestakes)
         {
             PauseButton.DOScale(1f, 0.4f).SetDelay(2f);
         }
@@ -80,7 +80,7 @@ public class GameplayHudScript : MonoBehaviour
         ProgressLabel.text = string.Empty;
 
         // Logic to show Swipe bubble as a ftue hint if mission is ftue
-        if (UserDataManager.Instance._activeMission.type == "ftue")
+        if (UserDataManager.Instance._activeMission.type == TTMissionTypes.ftue)
         {
             CameraHelper.SetActive(true);
             GameplayCameraManager.OnCameraSwiped += HandleOnCameraSwiped;

@@ -266,7 +266,7 @@ public class InGameFlowManager : MonoBehaviour
 		UserDataManager.Instance._activeMission.wager = null;
 		Helpers.instance.SCENE_TO_LOAD = "Main";
 		LoadingScreenScript.OnLoadComplete += HandleOnMainLoaded;
-		ScreenManager.Instance.InitializeNewScreen(Screens.SCREEN_LOADING, "TWEEN_NONE");
+		ScreenManager.Instance.InitializeNewScreen(Screens.SCREEN_LOADING, ScreenTweens.NONE);
 	}
 
 	static void HandleOnMainLoaded()

@@ -38,10 +38,10 @@ public class IntroCameraManager : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 
-        if(UserDataManager.Instance._activeMission.type == "onlinestakes") {
+        if(UserDataManager.Instance._activeMission.type == TTMissionTypes.onlinestakes) {
             OnlineCamera.SetActive(true);
         }
-        else if(UserDataManager.Instance._activeMission.type == "major") {
+        else if(UserDataManager.Instance._activeMission.type == TTMissionTypes.major) {
             if(UnityEngine.Random.Range(0.0f, 100.0f) > 50f) {
                 _camerasForRaceType = Randomize(MajorRaceIntroCameras);
             }

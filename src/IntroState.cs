@@ -20,9 +20,9 @@ public class IntroState :MonoBehaviour
 			
 			Mission m = UserDataManager.Instance._activeMission;
 			
-			if (m.type == "onlinestakes")
+			if (m.type == TTMissionTypes.onlinestakes)
 			{
-				ScreenManager.Instance.InitializeNewScreen(Screens.SCREEN_ONLINERACEINTRO, "TWEEN_NONE", true);
+				ScreenManager.Instance.InitializeNewScreen(Screens.SCREEN_ONLINERACEINTRO, ScreenTweens.NONE, true);
 				if (AudioManager.instance != null)
 				{
 					AudioManager.instance.PlayBugleSound();
@@ -32,14 +32,14 @@ public class IntroState :MonoBehaviour
 			else
 			{
 				HorseManager.Instance.StartHorsesWalkingToGate();
-				if (m.type == "major")
+				if (m.type == TTMissionTypes.major)
 				{
-					ScreenManager.Instance.InitializeNewScreen(Screens.SCREEN_MAJORRACEINTRO, "TWEEN_NONE", true);
+					ScreenManager.Instance.InitializeNewScreen(Screens.SCREEN_MAJORRACEINTRO, ScreenTweens.NONE, true);
 					AudioManager.instance.PlayWinStinger();
 				}
 				else
 				{
-					ScreenManager.Instance.InitializeNewScreen(Screens.SCREEN_RACEINTRO, "TWEEN_NONE", true);
+					ScreenManager.Instance.InitializeNewScreen(Screens.SCREEN_RACEINTRO, ScreenTweens.NONE, true);
 					
 					if (AudioManager.instance != null)
 					{

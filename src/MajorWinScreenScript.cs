@@ -31,7 +31,7 @@ public class MajorWinScreenScript : MonoBehaviour
 		JockeySilkUnlockHolder.SetActive(false);
 		int championCount = 5;
 		
-		if (UserDataManager.Instance._activeMission.type == "championship")
+		if (UserDataManager.Instance._activeMission.type == TTMissionTypes.championship)
 		{
 			//Championship win
 			championCount = UserDataManager.Instance._activeMission.idx;
@@ -41,7 +41,7 @@ public class MajorWinScreenScript : MonoBehaviour
 			RaceNameLabel.text = (iLoc.T((LocalizationKey)country) + " " + iLoc.T((LocalizationKey)"Championship") + " " + championCount).ToUpper();
 			
 			//Check if the championship is finished them show the silk unlock ui
-			if (RegionDataManager.Instance.IsEventTypeComplete("championship", RegionDataManager.Instance.CUR_REGION))
+			if (RegionDataManager.Instance.IsEventTypeComplete(TTMissionTypes.championship, RegionDataManager.Instance.CUR_REGION))
 			{
 				JockeySilkUnlockHolder.SetActive(true);
 				JockeySilkUnlockHolder.transform.DOScale(0.9f, 1f).SetEase(Ease.Linear).SetLoops(-1, LoopType.Yoyo);

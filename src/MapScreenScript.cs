@@ -537,7 +537,7 @@ public class MapScreenScript : MonoBehaviour
                 PopupButton cancelButton = new PopupButton("CANCEL",gameObject);
                 ScreenManager.Instance.CreatePopup(iLoc.T("popupNotEnoughEnergyTitle"),iLoc.T("popupNotEnoughEnergyBody"),true,refillButton,cancelButton);
             }
-            else if (UserDataManager.Instance._activeMission.type == "championship" && !RegionDataManager.Instance.IsChampionshipUnlockedInRegion(-1))
+            else if (UserDataManager.Instance._activeMission.type == TTMissionTypes.championship && !RegionDataManager.Instance.IsChampionshipUnlockedInRegion(-1))
             {
                 canRace = false;
                 PopupButton okayButton = new PopupButton("OKAY",gameObject);
@@ -713,7 +713,7 @@ public class MapScreenScript : MonoBehaviour
     {
         HUDScript.Instance.HideHUD();
         Helpers.instance.SCENE_TO_LOAD = "Gameplay";
-		ScreenManager.Instance.InitializeNewScreen(Screens.SCREEN_LOADING, "TWEEN_NONE");
+		ScreenManager.Instance.InitializeNewScreen(Screens.SCREEN_LOADING, ScreenTweens.NONE);
 		TTAnalyticsManager.Instance.TrackCustomEvent(TTAMEventType.Race,"start",UserDataManager.Instance.GetAnalyticsCodeForActiveMission());
         TTAnalyticsManager.Instance.TrackRaceEvent(TTEventNames.RaceAction.Start);
         InputThief.Instance.Deactivate();

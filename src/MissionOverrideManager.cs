@@ -67,19 +67,19 @@ public class MissionOverrideManager : MonoBehaviour {
 
                         if(regionData != null) {
                             switch(raceTypeStr) {
-                                case "championship":
+                                case TTMissionTypes.championship:
                                     SafelyModifyMission(regionData.ChampionshipMissions, race, value);
                                     break;
-                                case "circuit":
+                                case TTMissionTypes.circuit:
                                     SafelyModifyMission(regionData.AmateurMissions, race, value);
                                     break;
-                                case "ftue":
+                                case TTMissionTypes.ftue:
                                     SafelyModifyMission(regionData.FTUEMissions, race, value);
                                     break;
-                                case "major":
+                                case TTMissionTypes.major:
                                     SafelyModifyMission(regionData.MajorMissions, race, value);
                                     break;
-                                case "onlinestakes":
+                                case TTMissionTypes.onlinestakes:
                                     SafelyModifyMission(regionData.TrainingMissions, race, value);
                                     break;
                             }

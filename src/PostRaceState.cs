@@ -21,7 +21,7 @@ public class PostRaceState :MonoBehaviour
 	
 	public void StateStart()
 	{
-		ScreenManager.Instance.InitializeNewScreen(Screens.SCREEN_RACEFINISHFULL, "TWEEN_NONE", true);
+		ScreenManager.Instance.InitializeNewScreen(Screens.SCREEN_RACEFINISHFULL, ScreenTweens.NONE, true);
 		_isActive = true;
 	}
 	
