@@ -15,7 +15,7 @@ public class AdBoardHelper : MonoBehaviour
             {
                 var countryEnum = TTCountry.GetCountryFromRegion(RegionDataManager.Instance.CUR_REGION);
                 var str = "championship" + countryEnum.ToString().ToLower();
-                var localized = (string)iLoc.T(str, null);
+                string localized = iLoc.T(str);
 
                 foreach (var m in TextMeshes)
                 {

@@ -54,21 +54,21 @@ public class BettingButtonComponent : MonoBehaviour
         _myWager = wager;
 
         if(_myWager.BetAmount == 0) {
-            BetAmountLabel.text = iLoc.T((LocalizationKey)("FREE"));
+            BetAmountLabel.text = iLoc.T("FREE");
         }
         else {
-            BetAmountLabel.text = iLoc.T((LocalizationKey)("BET")) + " " + _myWager.BetAmount.ToString("#,0");
+            BetAmountLabel.text = iLoc.T("BET") + " " + _myWager.BetAmount.ToString("#,0");
         }
 
         WinAmountLabel.text = (_myWager.WinAmount + _myWager.BetAmount).ToString("#,0");
 
         if(wager.PremiumCost > 0 && PremiumCostContainer != null && PremiumCostLabel != null) {
             PremiumCostContainer.SetActive(true);
-            PremiumCostLabel.text = TTRuntime.Instance.Variables.allInBetPremiumCost.ToString() + " " + iLoc.T((LocalizationKey)"HORSESHOES");
+            PremiumCostLabel.text = TTRuntime.Instance.Variables.allInBetPremiumCost.ToString() + " " + iLoc.T("HORSESHOES");
         }
 
         if(isBetCapped) {
-            TitleLabel.text = iLoc.T((LocalizationKey)("MAX WAGER"));
+            TitleLabel.text = iLoc.T("MAX WAGER");
         }
     }
 

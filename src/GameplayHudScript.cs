@@ -243,7 +243,7 @@ public class GameplayHudScript : MonoBehaviour
             Logger.Debug("Active boost is " + distFromPerfect + " distfromperfect");
             horseController.UserHorseWhip(power);
             BoostStatusLabel.color = statusColor;
-            BoostStatusLabel.text = iLoc.T((LocalizationKey)statusMessage);
+            BoostStatusLabel.text = iLoc.T(statusMessage);
             FullScaleBarBacking.color = statusColor;
 
             if (this.gameObject != null)

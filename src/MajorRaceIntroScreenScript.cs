@@ -25,7 +25,7 @@ public class MajorRaceIntroScreenScript : MonoBehaviour
 		
 
 		string str = "t" + RegionDataManager.Instance.CUR_VIEWING_REGION + "major" + curMission.idx + "_name";
-		RaceLabel.text = (string)iLoc.T((LocalizationKey)str);
+		RaceLabel.text = iLoc.T(str);
 		RaceRewardLabel.text = curMission.reward.ToString("#,##0");
 		
 		RaceLabel.transform.localPosition = new Vector3(-1200, RaceLabel.transform.localPosition.y, 0f);

@@ -38,7 +38,7 @@ public class MajorWinScreenScript : MonoBehaviour
 			//Setup the race title for championship win screen
 			string country = TTCountry.GetCountryFromRegion(RegionDataManager.Instance.CUR_REGION).ToString();
 			string flag = TTCountry.GetSpriteNameFromCountry(TTCountry.GetCountryFromRegion(RegionDataManager.Instance.CUR_REGION));
-			RaceNameLabel.text = (iLoc.T((LocalizationKey)country) + " " + iLoc.T((LocalizationKey)"Championship") + " " + championCount).ToUpper();
+			RaceNameLabel.text = (iLoc.T(country) + " " + iLoc.T("Championship") + " " + championCount).ToUpper();
 			
 			//Check if the championship is finished them show the silk unlock ui
 			if (RegionDataManager.Instance.IsEventTypeComplete(TTMissionTypes.championship, RegionDataManager.Instance.CUR_REGION))
@@ -48,7 +48,7 @@ public class MajorWinScreenScript : MonoBehaviour
 				//Setup the jockey test
 				JockeySilkFlag.spriteName = flag;
 				JockeyShirtFlag.spriteName = flag;
-				JockeySilkMessage.text = (iLoc.T((LocalizationKey)country) + " " + iLoc.T((LocalizationKey)"Jockey Silk") + " " + iLoc.T((LocalizationKey)"Unlocked")).ToUpper();
+				JockeySilkMessage.text = (iLoc.T(country) + " " + iLoc.T("Jockey Silk") + " " + iLoc.T("Unlocked")).ToUpper();
 			}
 		}
 		else
@@ -58,7 +58,7 @@ public class MajorWinScreenScript : MonoBehaviour
 				championCount = RegionDataManager.Instance.GetCurMajorMission().idx - 1;
 			string missionNameString = "t" + RegionDataManager.Instance.CUR_VIEWING_REGION + "major" + championCount + "_name";
 			//Setup the race title for Major race win screent
-			RaceNameLabel.text = (iLoc.T((LocalizationKey)missionNameString).ToUpper() + " " + iLoc.T((LocalizationKey)"CHAMPION").ToUpper());
+			RaceNameLabel.text = (iLoc.T(missionNameString).ToUpper() + " " + iLoc.T("CHAMPION").ToUpper());
 		}
 		
 		HUDScript.Instance.HideHUD();
@@ -83,7 +83,7 @@ public class MajorWinScreenScript : MonoBehaviour
 		int championCount = 5;
 		if (RegionDataManager.Instance.GetCurMajorMission() != null)
 			championCount = RegionDataManager.Instance.GetCurMajorMission().idx - 1;
-		string str = (string)iLoc.T((LocalizationKey)("tweetMajorRace" + championCount));
+		string str = iLoc.T("tweetMajorRace" + championCount);
 		TTNativeUtils.Instance.ShareMedia(str, screenGrab);
 		
 		// Remove the screenshot out of memory to avoid leak

@@ -1294,7 +1294,7 @@ public class MapScreenScript : MonoBehaviour
                     upgradeName = "crop";
                 }
                 LocalizedString body = "upgradeAvailable_part1".T() + " " + upgradeName + "upgradeAvailable_part2".T();
-                ScreenManager.Instance.CreateFTUEPopup((LocalizationKey)"UPGRADE NOW",body,goButton);
+                ScreenManager.Instance.CreateFTUEPopup("UPGRADE NOW",body,goButton);
             }
         }
     }
