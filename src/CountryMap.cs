@@ -93,8 +93,8 @@ public class CountryMap : MonoBehaviour {
     }
 
     private void HideDots() {
-        foreach (var a in Cities) {
-            a.transform.localScale = Vector3.zero;
+        foreach (var city in Cities) {
+            city.transform.localScale = Vector3.zero;
         }
 
         foreach (var dl in DottedLines) {
@@ -123,25 +123,25 @@ public class CountryMap : MonoBehaviour {
 
         //MapNodes
         int city_id = 1;
-        foreach (var m in Cities) {
-            Transform t = Nodes[_curRegion-1].transform.FindChild("Node_"+city_id);
-            if(t != null) {
-                m.transform.position = t.position;
+        foreach (var city in Cities) {
+            Transform node = Nodes[_curRegion-1].transform.FindChild("Node_"+city_id);
+            if(node != null) {
+                city.transform.position = node.position;
                 //Start all dots at 0
-                m.transform.localScale = Vector3.zero;
+                city.transform.localScale = Vector3.zero;
 	            if(locked) {
-		            m.GetComponent<MapMajorCity>().SetIcon(MapMajorCity.CityIconTypes.LOCKED);
+		            city.GetComponent<MapMajorCity>().SetIcon(MapMajorCity.CityIconTypes.LOCKED);
 	            }
 	            else  {
 		            if(current_major == city_id) {
-		                m.GetComponent<MapMajorCity>().SetIcon(MapMajorCity.CityIconTypes.CURRENT);
-                        _currentMapRegionPosition = m.transform.position;
+		                city.GetComponent<MapMajorCity>().SetIcon(MapMajorCity.CityIconTypes.CURRENT);
+                        _currentMapRegionPosition = city.transform.position;
 		            } else if(current_major > city_id) {
-		                m.GetComponent<MapMajorCity>().SetIcon(MapMajorCity.CityIconTypes.COMPLETE);
+		                city.GetComponent<MapMajorCity>().SetIcon(MapMajorCity.CityIconTypes.COMPLETE);
                     } else if(current_major == -1) {
-                        m.GetComponent<MapMajorCity>().SetIcon(MapMajorCity.CityIconTypes.COMPLETE);
+                        city.GetComponent<MapMajorCity>().SetIcon(MapMajorCity.CityIconTypes.COMPLETE);
 		            } else {
-		            	m.GetComponent<MapMajorCity>().SetIcon(MapMajorCity.CityIconTypes.CURRENT);
+		            	city.GetComponent<MapMajorCity>().SetIcon(MapMajorCity.CityIconTypes.CURRENT);
 		            }
 	            }
             }
@@ -150,14 +150,14 @@ public class CountryMap : MonoBehaviour {
 
         //Dotted Lines
         int i = 0;
-        foreach (var obj in DottedLines) {
+        foreach (var dottedLine in DottedLines) {
         	if(Cities[i] != null) {
-		    	obj.transform.position = Cities[i].transform.position;
-		    	obj.transform.LookAt(Cities[i+1].transform.position);
+		    	dottedLine.transform.position = Cities[i].transform.position;
+		    	dottedLine.transform.LookAt(Cities[i+1].transform.position);
 		    	float dist = Mathf.Abs(Vector3.Distance(Cities[i+1].transform.localPosition, Cities[i].transform.localPosition));
-                obj.GetComponentInChildren<UISprite>().width = (int)dist;
+                dottedLine.GetComponentInChildren<UISprite>().width = (int)dist;
                 //Start all lines at 0 width and disabled
-                obj.GetComponentInChildren<UISprite>().enabled = false;
+                dottedLine.GetComponentInChildren<UISprite>().enabled = false;
 		    }
 		    i++;
         }

@@ -119,12 +119,12 @@ public class DebugRaceSimManager : MonoBehaviour
 		string filePrefix = System.DateTime.Now.ToFileTimeUtc().ToString();
 		string filenameStr = filePrefix + ".txt";
 	
-		FileInfo t = new FileInfo(Path.Combine(Application.persistentDataPath, filenameStr));
-		if( t.Exists )
+		FileInfo file = new FileInfo(Path.Combine(Application.persistentDataPath, filenameStr));
+		if( file.Exists )
 		{
-			t.Delete();
+			file.Delete();
 		}
-		StreamWriter sw = new StreamWriter( t.FullName );
+		StreamWriter sw = new StreamWriter( file.FullName );
 		sw.WriteLine("Race report: " + filePrefix);
 		sw.WriteLine("- Tier " + CurConfig().Tier);
 		sw.WriteLine("- " + CurConfig().FriendlyName);
@@ -142,22 +142,22 @@ public class DebugRaceSimManager : MonoBehaviour
 		sw.Close();
 		sw.Dispose();
 
-		t = new FileInfo(Path.Combine(Application.persistentDataPath, "aggregate.txt"));
+		file = new FileInfo(Path.Combine(Application.persistentDataPath, "aggregate.txt"));
 		List<string> existingLines = new List<string>();
-		if( t.Exists )
+		if( file.Exists )
 		{
-			StreamReader readIn = t.OpenText();
+			StreamReader readIn = file.OpenText();
 			string line;
 			while((line = readIn.ReadLine() ) != null)
 			{
 				existingLines.Add(line);
 			}
 			readIn.Close();
-			t.Delete();
+			file.Delete();
 		}
 
 		existingLines.Add( CurConfig().FriendlyName + "\t" + didUserWin + "\t" + parameters.Dictionary["user_horse_finishtime"] );
-		sw = new StreamWriter( t.FullName );
+		sw = new StreamWriter( file.FullName );
 		foreach ( string s in existingLines )
 		{
 			sw.WriteLine(s);

@@ -121,9 +121,9 @@ public class IntroCameraManager : MonoBehaviour {
 			camera.gameObject.SetActive (true);
 			camera.StartMoving ();
 
-            var whb = camera.gameObject.GetComponent<HexBokeh>();
-            if(whb != null) {
-                whb.enabled = false;
+            var bokeh = camera.gameObject.GetComponent<HexBokeh>();
+            if(bokeh != null) {
+                bokeh.enabled = false;
             }
 		}
         
@@ -134,9 +134,9 @@ public class IntroCameraManager : MonoBehaviour {
 			CameraMover.OnCameraMoveComplete -= HandleOnCameraMoveComplete;
 
 		if (_camerasForRaceType != null) {
-			foreach(CameraMover cameram in _camerasForRaceType){
-				if (gameObject != null && gameObject.activeSelf && cameram != null) {
-					cameram.StopAndKill ();
+			foreach(CameraMover cam in _camerasForRaceType){
+				if (gameObject != null && gameObject.activeSelf && cam != null) {
+					cam.StopAndKill ();
 				}
 			}
 		}

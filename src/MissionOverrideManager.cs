@@ -48,15 +48,15 @@ public class MissionOverrideManager : MonoBehaviour {
                 string key = missionPair.Key;
                 int value = missionPair.Value;
 
-                string[] missionType = key.Split('_');
+                string[] keyParts = key.Split('_');
 
-                if(missionType.Length == 3) {
+                if(keyParts.Length == 3) {
                     int tier = -1;
                     int race = -1;
 
-                    string tierStr = missionType[0].Replace("tier", string.Empty);
-                    string raceTypeStr = missionType[1];
-                    string raceStr = missionType[2].Replace("race", string.Empty);
+                    string tierStr = keyParts[0].Replace("tier", string.Empty);
+                    string raceTypeStr = keyParts[1];
+                    string raceStr = keyParts[2].Replace("race", string.Empty);
 
                     bool successTierStr = int.TryParse(tierStr, out tier);
                     bool successRaceTypeStr = RaceType.IsStringRaceType(raceTypeStr);
