@@ -301,8 +301,6 @@ public class GameplayHudScript : MonoBehaviour
         float alpha = 1f;
         Color origColor = widg.color;
 
-        Color tempColor = origColor;
-        tempColor.a = .4f;
         while (alpha > 0f && this.gameObject != null && widg.gameObject != null)
         {
             origColor.a = alpha;
@@ -331,9 +329,7 @@ public class GameplayHudScript : MonoBehaviour
                 distTraveled += Mathf.Abs(Vector3.Distance(horse.transform.position, _lastPos));
                 _lastPos = horse.transform.position;
 
-                float dist;
-                dist = distTraveled / distToFinish;
-                Track.UpdateTrackPosition(dist);
+                Track.UpdateTrackPosition(distTraveled / distToFinish);
             }
         }
     }
