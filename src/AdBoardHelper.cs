@@ -11,11 +11,11 @@ public class AdBoardHelper : MonoBehaviour
 	    var mission = UserDataManager.Instance._activeMission;
         if (mission != null)
 	    {
-            if (mission.type == "championship")
+            if (mission.type == TTMissionTypes.championship)
             {
                 var countryEnum = TTCountry.GetCountryFromRegion(RegionDataManager.Instance.CUR_REGION);
                 var str = "championship" + countryEnum.ToString().ToLower();
-                var localized = (string)iLoc.T(str, null);
+                string localized = iLoc.T(str);
 
                 foreach (var m in TextMeshes)
                 {

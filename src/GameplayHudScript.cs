@@ -50,7 +50,7 @@ public class GameplayHudScript : MonoBehaviour
         BoostGuide.SetActive(false);
 
         PauseButton.localScale = Vector3.zero;
-        if (UserDataManager.Instance._activeMission.type != "onlinestakes")
+        if (UserDataManager.Instance._activeMission.type != TTMissionTypes.onlinestakes)
         {
             PauseButton.DOScale(1f, 0.4f).SetDelay(2f);
         }
@@ -80,7 +80,7 @@ public class GameplayHudScript : MonoBehaviour
         ProgressLabel.text = string.Empty;
 
         // Logic to show Swipe bubble as a ftue hint if mission is ftue
-        if (UserDataManager.Instance._activeMission.type == "ftue")
+        if (UserDataManager.Instance._activeMission.type == TTMissionTypes.ftue)
         {
             CameraHelper.SetActive(true);
             GameplayCameraManager.OnCameraSwiped += HandleOnCameraSwiped;
@@ -243,7 +243,7 @@ public class GameplayHudScript : MonoBehaviour
             Logger.Debug("Active boost is " + distFromPerfect + " distfromperfect");
             horseController.UserHorseWhip(power);
             BoostStatusLabel.color = statusColor;
-            BoostStatusLabel.text = iLoc.T((LocalizationKey)statusMessage);
+            BoostStatusLabel.text = iLoc.T(statusMessage);
             FullScaleBarBacking.color = statusColor;
 
             if (this.gameObject != null)
@@ -301,8 +301,6 @@ public class GameplayHudScript : MonoBehaviour
         float alpha = 1f;
         Color origColor = widg.color;
 
-        Color tempColor = origColor;
-        tempColor.a = .4f;
         while (alpha > 0f && this.gameObject != null && widg.gameObject != null)
         {
             origColor.a = alpha;
@@ -331,9 +329,7 @@ public class GameplayHudScript : MonoBehaviour
                 distTraveled += Mathf.Abs(Vector3.Distance(horse.transform.position, _lastPos));
                 _lastPos = horse.transform.position;
 
-                float dist;
-                dist = distTraveled / distToFinish;
-                Track.UpdateTrackPosition(dist);
+                Track.UpdateTrackPosition(distTraveled / distToFinish);
             }
         }
     }

@@ -38,10 +38,10 @@ public class IntroCameraManager : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 
-        if(UserDataManager.Instance._activeMission.type == "onlinestakes") {
+        if(UserDataManager.Instance._activeMission.type == TTMissionTypes.onlinestakes) {
             OnlineCamera.SetActive(true);
         }
-        else if(UserDataManager.Instance._activeMission.type == "major") {
+        else if(UserDataManager.Instance._activeMission.type == TTMissionTypes.major) {
             if(UnityEngine.Random.Range(0.0f, 100.0f) > 50f) {
                 _camerasForRaceType = Randomize(MajorRaceIntroCameras);
             }
@@ -121,9 +121,9 @@ public class IntroCameraManager : MonoBehaviour {
 			camera.gameObject.SetActive (true);
 			camera.StartMoving ();
 
-            var whb = camera.gameObject.GetComponent<HexBokeh>();
-            if(whb != null) {
-                whb.enabled = false;
+            var bokeh = camera.gameObject.GetComponent<HexBokeh>();
+            if(bokeh != null) {
+                bokeh.enabled = false;
             }
 		}
         
@@ -134,9 +134,9 @@ public class IntroCameraManager : MonoBehaviour {
 			CameraMover.OnCameraMoveComplete -= HandleOnCameraMoveComplete;
 
 		if (_camerasForRaceType != null) {
-			foreach(CameraMover cameram in _camerasForRaceType){
-				if (gameObject != null && gameObject.activeSelf && cameram != null) {
-					cameram.StopAndKill ();
+			foreach(CameraMover cam in _camerasForRaceType){
+				if (gameObject != null && gameObject.activeSelf && cam != null) {
+					cam.StopAndKill ();
 				}
 			}
 		}

@@ -537,7 +537,7 @@ public class MapScreenScript : MonoBehaviour
                 PopupButton cancelButton = new PopupButton("CANCEL",gameObject);
                 ScreenManager.Instance.CreatePopup(iLoc.T("popupNotEnoughEnergyTitle"),iLoc.T("popupNotEnoughEnergyBody"),true,refillButton,cancelButton);
             }
-            else if (UserDataManager.Instance._activeMission.type == "championship" && !RegionDataManager.Instance.IsChampionshipUnlockedInRegion(-1))
+            else if (UserDataManager.Instance._activeMission.type == TTMissionTypes.championship && !RegionDataManager.Instance.IsChampionshipUnlockedInRegion(-1))
             {
                 canRace = false;
                 PopupButton okayButton = new PopupButton("OKAY",gameObject);
@@ -713,7 +713,7 @@ public class MapScreenScript : MonoBehaviour
     {
         HUDScript.Instance.HideHUD();
         Helpers.instance.SCENE_TO_LOAD = "Gameplay";
-		ScreenManager.Instance.InitializeNewScreen(Screens.SCREEN_LOADING, "TWEEN_NONE");
+		ScreenManager.Instance.InitializeNewScreen(Screens.SCREEN_LOADING, ScreenTweens.NONE);
 		TTAnalyticsManager.Instance.TrackCustomEvent(TTAMEventType.Race,"start",UserDataManager.Instance.GetAnalyticsCodeForActiveMission());
         TTAnalyticsManager.Instance.TrackRaceEvent(TTEventNames.RaceAction.Start);
         InputThief.Instance.Deactivate();
@@ -1294,7 +1294,7 @@ public class MapScreenScript : MonoBehaviour
                     upgradeName = "crop";
                 }
                 LocalizedString body = "upgradeAvailable_part1".T() + " " + upgradeName + "upgradeAvailable_part2".T();
-                ScreenManager.Instance.CreateFTUEPopup((LocalizationKey)"UPGRADE NOW",body,goButton);
+                ScreenManager.Instance.CreateFTUEPopup("UPGRADE NOW",body,goButton);
             }
         }
     }
