@@ -189,8 +189,8 @@ public class HorseAppearanceScreenScript : MonoBehaviour {
         }
         else
         {
-            PopupButton OKAYAY = new PopupButton("OKAY", this.gameObject);
-            ScreenManager.Instance.CreateMiniPopup(iLoc.T("popupNoNickName"), OKAYAY);
+            PopupButton okButton = new PopupButton("OKAY", this.gameObject);
+            ScreenManager.Instance.CreateMiniPopup(iLoc.T("popupNoNickName"), okButton);
             return false;
         }
 
@@ -200,8 +200,8 @@ public class HorseAppearanceScreenScript : MonoBehaviour {
         }
         else
         {
-            PopupButton OKAYAY = new PopupButton("OKAY", this.gameObject, "OnNoHorseName");
-            ScreenManager.Instance.CreateMiniPopup(iLoc.T("popupNoHorseName"), OKAYAY);
+            PopupButton okButton = new PopupButton("OKAY", this.gameObject, "OnNoHorseName");
+            ScreenManager.Instance.CreateMiniPopup(iLoc.T("popupNoHorseName"), okButton);
             return false;
         }
 
@@ -211,8 +211,8 @@ public class HorseAppearanceScreenScript : MonoBehaviour {
         }
         else
         {
-            PopupButton OKAYAY = new PopupButton("OKAY", this.gameObject, "OnNoJockeyName");
-            ScreenManager.Instance.CreateMiniPopup(iLoc.T("popupNoJockeyName"), OKAYAY);
+            PopupButton okButton = new PopupButton("OKAY", this.gameObject, "OnNoJockeyName");
+            ScreenManager.Instance.CreateMiniPopup(iLoc.T("popupNoJockeyName"), okButton);
             return false;
         }
 

@@ -323,8 +323,8 @@ public class HorseBreedingScreenScript : TTScreenBase
 
         yield return new WaitForEndOfFrame();
 
-        Animation hybirdAnimation = _spawnedHybrid.GetComponent<Animation>();
-        hybirdAnimation.CrossFade("Idle_01", 0.1f);
+        Animation hybridAnimation = _spawnedHybrid.GetComponent<Animation>();
+        hybridAnimation.CrossFade("Idle_01", 0.1f);
 
         float tickTimer = 0.03f;
 
@@ -753,8 +753,8 @@ public class HorseBreedingScreenScript : TTScreenBase
     void OnShareReady(Texture2D screenGrab)
     {
        
-        string warning = "Check out my new thoroughbred foal in #photofinish! http://share.example/racing";
-        TTNativeUtils.Instance.ShareMedia(warning, screenGrab);
+        string shareMessage = "Check out my new thoroughbred foal in #photofinish! http://share.example/racing";
+        TTNativeUtils.Instance.ShareMedia(shareMessage, screenGrab);
         Destroy(screenGrab);
 
         ReEnableControls();

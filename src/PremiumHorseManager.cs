@@ -97,9 +97,9 @@ public class PremiumHorseManager : MonoBehaviour {
         List<PremiumHorse> retvals = new List<PremiumHorse>();
         if(_premiumHorses != null) {
             foreach(KeyValuePair<string,PremiumHorse> kvp in _premiumHorses) {
-                var hostSku = kvp.Value;
-                hostSku.id = kvp.Key;
-                retvals.Add(hostSku);
+                var premiumHorse = kvp.Value;
+                premiumHorse.id = kvp.Key;
+                retvals.Add(premiumHorse);
             }
         }
         return retvals;
