@@ -28,7 +28,7 @@ public class AttributeBarComponent : MonoBehaviour
         _rangeMin = rangeMin;
         _rangeMax = rangeMax;
         AttribValue.text = string.Empty;
-        AttribName.text = iLoc.T((LocalizationKey)attrName);
+        AttribName.text = iLoc.T(attrName);
         MaxContainer.SetActive(false);
         FillBar.height = 0;
     }

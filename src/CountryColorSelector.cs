@@ -20,8 +20,8 @@ public class CountryColorSelector : MonoBehaviour
     void Start()
     {
         CountryIcon.spriteName = TTCountry.GetSpriteNameFromCountry(Country);
-        int c = TTCountry.GetChampionshipRegionIndex(Country);
-        bool isCompleted = RegionDataManager.Instance.DidCompleteChampionshipInRegion(c);
+        int regionIndex = TTCountry.GetChampionshipRegionIndex(Country);
+        bool isCompleted = RegionDataManager.Instance.DidCompleteChampionshipInRegion(regionIndex);
         _isLocked = !(isCompleted) ;
         LockIcon.SetActive(_isLocked);
     }
@@ -34,8 +34,8 @@ public class CountryColorSelector : MonoBehaviour
         }
         else
         {
-            var okButton = new PopupButton((LocalizationKey)"OKAY");
-            var message = iLoc.T((LocalizationKey)("Defeat the Championship Series in this country to unlock this Jockey Silk!"));
+            var okButton = new PopupButton("OKAY");
+            var message = iLoc.T("Defeat the Championship Series in this country to unlock this Jockey Silk!");
             ScreenManager.Instance.CreateMiniPopup(message, okButton);
         }
     }

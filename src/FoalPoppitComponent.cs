@@ -69,25 +69,25 @@ public class FoalPoppitComponent : MonoBehaviour {
             }
             else {
                 TimeSpan left;
-                double maxAge = FoalManager.Instance.GetPercentageTilAdulthood(out left);
+                double pctGrown = FoalManager.Instance.GetPercentageTilAdulthood(out left);
                 FoalTimerFill.fillAmount = 0f; 
                 WaitTimerClock.UpdateFill(0f);
                 FoalTimerLabel.text = string.Empty;
                 FoalPoppitCheck.gameObject.SetActive(false);
                 HintLabel.text = iLoc.T("lblReadyToRace");
 
-                if(maxAge < 1)
+                if(pctGrown < 1)
                 {
                     FoalTimerLabel.text = UIUtils.GetTimeStringFromSecs(left.TotalSeconds);
-                    float pctFilled = TTUtils.MapRange((float)maxAge, 0f,1f,0.15f,1f);
+                    float pctFilled = TTUtils.MapRange((float)pctGrown, 0f,1f,0.15f,1f);
                     FoalTimerFill.fillAmount = pctFilled;
                     WaitTimerClock.UpdateFill(pctFilled);
 
                     // doublecheck
-                    maxAge = FoalManager.Instance.GetPercentageTilAdulthood(out left);
+                    pctGrown = FoalManager.Instance.GetPercentageTilAdulthood(out left);
                 }
 
-                if(maxAge >= 1)
+                if(pctGrown >= 1)
                 {
                     FoalTimerLabel.text = iLoc.T("READY") +"!";
                     HintLabel.text = iLoc.T("lblReadyToRaceHint");

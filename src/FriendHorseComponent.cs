@@ -18,15 +18,15 @@ public class FriendHorseComponent : MonoBehaviour {
 	}
 
 	public void SetData(FacebookManager.Friend friend, Horse horse) {
-        string[] cleanLastName = friend.Name.Split(' ');
-        string name = cleanLastName[0];
-        if (cleanLastName.Length > 1 && cleanLastName[1].Length > 0) {
-            name = cleanLastName[0] + " " + cleanLastName[1].Substring(0, 1) + ".";
+        string[] nameParts = friend.Name.Split(' ');
+        string name = nameParts[0];
+        if (nameParts.Length > 1 && nameParts[1].Length > 0) {
+            name = nameParts[0] + " " + nameParts[1].Substring(0, 1) + ".";
         }
 		ProfileName.text = name;
 		HorseName.text = horse.name;
 		HorseDetails.text = horse.tier + "\n" 
-			+ iLoc.T((LocalizationKey)horse.horsecolor) + "\n"
+			+ iLoc.T(horse.horsecolor) + "\n"
 			+ horse.attr1 + "\n"
 			+ horse.attr2 + "\n"
 			+ horse.attr3 + "\n"

@@ -21,18 +21,18 @@ public class HorseRatingComponent : MonoBehaviour
         gameObject.SetActive(true);
         Title.text = h.name;
 
-        var aT1 = Mathf.Clamp(h.attr1 + trainingRewards[0], h.attr1, h.maxAttr1);
-        var aT2 = Mathf.Clamp(h.attr2 + trainingRewards[1], h.attr2, h.maxAttr2);
-        var aT3 = Mathf.Clamp(h.attr3 + trainingRewards[2], h.attr3, h.maxAttr3);
-        var aT4 = Mathf.Clamp(h.attr4 + trainingRewards[3], h.attr4, h.maxAttr4);
+        var endAttr1 = Mathf.Clamp(h.attr1 + trainingRewards[0], h.attr1, h.maxAttr1);
+        var endAttr2 = Mathf.Clamp(h.attr2 + trainingRewards[1], h.attr2, h.maxAttr2);
+        var endAttr3 = Mathf.Clamp(h.attr3 + trainingRewards[2], h.attr3, h.maxAttr3);
+        var endAttr4 = Mathf.Clamp(h.attr4 + trainingRewards[3], h.attr4, h.maxAttr4);
 
         float rangeMin = Mathf.Min(h.minAttr1, h.minAttr2, h.minAttr3, h.minAttr4);
         float rangeMax = Mathf.Max(h.maxAttr1, h.maxAttr2, h.maxAttr3, h.maxAttr4);
 
-        CreateBarPrefabForAttribute(AttributeOneLocator, h.attr1, aT1, h.maxAttr1, "Speed", rangeMin, rangeMax);
-        CreateBarPrefabForAttribute(AttributeTwoLocator, h.attr2, aT2, h.maxAttr2,  "Acceleration", rangeMin, rangeMax);
-        CreateBarPrefabForAttribute(AttributeThreeLocator, h.attr3, aT3, h.maxAttr3,  "Stamina", rangeMin, rangeMax);
-        CreateBarPrefabForAttribute(AttributeFourLocator, h.attr4, aT4, h.maxAttr4,  "Finish", rangeMin, rangeMax);
+        CreateBarPrefabForAttribute(AttributeOneLocator, h.attr1, endAttr1, h.maxAttr1, "Speed", rangeMin, rangeMax);
+        CreateBarPrefabForAttribute(AttributeTwoLocator, h.attr2, endAttr2, h.maxAttr2,  "Acceleration", rangeMin, rangeMax);
+        CreateBarPrefabForAttribute(AttributeThreeLocator, h.attr3, endAttr3, h.maxAttr3,  "Stamina", rangeMin, rangeMax);
+        CreateBarPrefabForAttribute(AttributeFourLocator, h.attr4, endAttr4, h.maxAttr4,  "Finish", rangeMin, rangeMax);
 
         transform.DOScale(Vector3.one, 0.4f);
     }
@@ -48,9 +48,9 @@ public class HorseRatingComponent : MonoBehaviour
         var bar = GameObject.Instantiate(AttributeBarPrefab) as GameObject;
         bar.transform.SetParent(toParentTo);
         TTUtils.ResetToZero(bar.transform);
-        AttributeBarComponent bComp = bar.GetComponent<AttributeBarComponent>();
-        bComp.SetData(startAttrib, endAttrib, maxAttrib, attributeName, rangeMin, rangeMax);
-        bComp.Animate();
+        AttributeBarComponent barComponent = bar.GetComponent<AttributeBarComponent>();
+        barComponent.SetData(startAttrib, endAttrib, maxAttrib, attributeName, rangeMin, rangeMax);
+        barComponent.Animate();
     }
 
     public void OnBackingTapped()
