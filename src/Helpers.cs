@@ -479,67 +479,67 @@ public class Helpers : MonoBehaviour
 	/// <param name="textureName">Texture name.</param>
 	public Color32 GetColorFromHorseColor(string textureName)
 	{
-		Color32 result = new Color32((28), (27), (34), 255);
+		Color32 result = new Color32(28, 27, 34, 255);
 		switch(textureName)
 		{
 		case "Horse_Black": 
 		case "Horse_BlackWhite":
-			result = new Color32((28), (27), (34), 255);
+			result = new Color32(28, 27, 34, 255);
 			break;
 		case "Horse_Brown": 
-			result = new Color32((74), (29), (17), 255);
+			result = new Color32(74, 29, 17, 255);
 			break;
 		case "Horse_BrownCombo1": 
-			result = new Color32((52), (26), (20), 255);
+			result = new Color32(52, 26, 20, 255);
 			break;
 		case "Horse_BrownCombo2": 
-			result = new Color32((65), (35), (25), 255);
+			result = new Color32(65, 35, 25, 255);
 			break;
 		case "Horse_BrownCombo3": 
-			result = new Color32((80), (46), (33), 255);
+			result = new Color32(80, 46, 33, 255);
 			break;
 		case "Horse_BrownCombo4": 
-			result = new Color32((102), (74), (55), 255);
+			result = new Color32(102, 74, 55, 255);
 			break;
 		case "Horse_BrownCombo5": 
-			result = new Color32((58), (27), (19), 255);
+			result = new Color32(58, 27, 19, 255);
 			break;
 		case "Horse_BrownDark": 
-			result = new Color32((49), (23), (17), 255);
+			result = new Color32(49, 23, 17, 255);
 			break;
 		case "Horse_BrownLight": 
-			result = new Color32((141), (84), (62), 255);
+			result = new Color32(141, 84, 62, 255);
 			break;
 		case "Horse_BrownMedium": 
-			result = new Color32((98), (48), (34), 255);
+			result = new Color32(98, 48, 34, 255);
 			break;
 		case "Horse_Gray": 
-			result = new Color32((163), (154), (145), 255);
+			result = new Color32(163, 154, 145, 255);
 			break;
 		case "Horse_GrayCombo1": 
 		case "Horse_GrayCombo2": 
-			result = new Color32((90), (88), (88), 255);
+			result = new Color32(90, 88, 88, 255);
 			break;
 		case "Horse_GrayDark": 
-			result = new Color32((60), (56), (52), 255);
+			result = new Color32(60, 56, 52, 255);
 			break;
 		case "Horse_GrayMedium": 
-			result = new Color32((106), (100), (94), 255);
+			result = new Color32(106, 100, 94, 255);
 			break;
 		case "Horse_Slate": 
-			result = new Color32((63), (66), (71), 255);
+			result = new Color32(63, 66, 71, 255);
 			break;
 		case "Horse_TanDark": 
-			result = new Color32((147), (93), (70), 255);
+			result = new Color32(147, 93, 70, 255);
 			break;
 		case "Horse_TanLight": 
-			result = new Color32((177), (139), (102), 255);
+			result = new Color32(177, 139, 102, 255);
 			break;
 		case "Horse_TanMedium": 
-			result = new Color32((171), (117), (86), 255);
+			result = new Color32(171, 117, 86, 255);
 			break;
 		case "Horse_White": 
-			result = new Color32((208), (202), (197), 255);
+			result = new Color32(208, 202, 197, 255);
 			break;
 		default:
 			break;
@@ -673,8 +673,8 @@ public class Helpers : MonoBehaviour
 	public static int SafeInt(string str, int defaultInt = 0)
 	{
 		int	i	= defaultInt;
-		bool pi = int.TryParse(str, out i);
-		if (!pi)
+		bool parsedOK = int.TryParse(str, out i);
+		if (!parsedOK)
 		{
 			Logger.Error("Failed to parse " + str);
 			i = defaultInt;

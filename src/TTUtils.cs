@@ -48,8 +48,7 @@ public static class TTUtils {
 	
 	public static string ColorToRGBAString(Color color)
 	{
-		string str = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0},{1},{2},{3}", color.r, color.g, color.b, color.a);
-		return str;
+		return string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0},{1},{2},{3}", color.r, color.g, color.b, color.a);
 	}
 	
 	public static Color StringToColor(string colorStr) {
@@ -438,7 +437,7 @@ public static class TTUtils {
 	// Rounds given value to decimal places specified
 	public static float Round(float value, int digits)
 	{
-		float mult = Mathf.Pow(10.0f, (float)digits);
+		float mult = Mathf.Pow(10.0f, digits);
 		return Mathf.Round(value * mult) / mult;
 	}
 		
