@@ -13,12 +13,12 @@ public class iLocLabel : MonoBehaviour
 
     void Awake()
     {
-        this.label = base.GetComponent<UILabel>();
+        this.label = GetComponent<UILabel>();
         if (key == string.Empty)
         {
             key = label.text;
         }
-        string str = (string)iLoc.T(key);
+        string str = iLoc.T(key);
 
         if(FORCE_UPPER){
 			str = str.ToUpper();
@@ -35,7 +35,7 @@ public class iLocLabel : MonoBehaviour
     
 	void HandleOnLanguageChanged (iLoc.Language newLanguage)
     {
-        this.label.text = (string)iLoc.T(key);
+        this.label.text = iLoc.T(key);
 
         if (FORCE_UPPER)
         {
