@@ -20,20 +20,20 @@ public class FoalTrainer
     			if( activity.TrainingState == TrainingActivity.State.InProgress ||
     			   	activity.TrainingState == TrainingActivity.State.Complete )
     			{
-    				TrainingActivityRecord personal = new TrainingActivityRecord();
-    				personal.completionDate = RecordUtils.Serialize(activity.CompletionDate);
-    				personal.state = activity.TrainingState.ToString();
+    				TrainingActivityRecord activityRecord = new TrainingActivityRecord();
+    				activityRecord.completionDate = RecordUtils.Serialize(activity.CompletionDate);
+    				activityRecord.state = activity.TrainingState.ToString();
 
     				if( activity.TrainingRewards != null )
     				{
-    					personal.rewards = new float[activity.TrainingRewards.Length];
+    					activityRecord.rewards = new float[activity.TrainingRewards.Length];
 						for (int i = 0; i < activity.TrainingRewards.Length; i++)
 						{
-								personal.rewards[i] = activity.TrainingRewards[i];
+								activityRecord.rewards[i] = activity.TrainingRewards[i];
 						}
     				}
     						
-    				record.trainingManager.inProgressTraining.Add(activity.TrainingId, personal);
+    				record.trainingManager.inProgressTraining.Add(activity.TrainingId, activityRecord);
     			}
     		}
 	}
@@ -46,7 +46,7 @@ public class FoalTrainer
     		foreach (KeyValuePair<string, TrainingActivityRecord> pair in record.trainingManager.inProgressTraining)
     		{
     			string activityId = pair.Key;
-    			TrainingActivityRecord personal = pair.Value;
+    			TrainingActivityRecord activityRecord = pair.Value;
 
     			if( !TrainingActivities.ContainsKey(activityId) )
     			{
@@ -58,7 +58,7 @@ public class FoalTrainer
     			TrainingActivity activity = TrainingActivities[activityId];
 
     			string defaultState = activity.TrainingState.ToString();
-    			string stateStr = RecordUtils.GetValueOrDefault(personal.state, defaultState);
+    			string stateStr = RecordUtils.GetValueOrDefault(activityRecord.state, defaultState);
 				try 	
 				{
 					activity.TrainingState = (TrainingActivity.State)Enum.Parse(typeof(TrainingActivity.State), stateStr);
@@ -68,19 +68,19 @@ public class FoalTrainer
 					activity.TrainingState = TrainingActivity.State.Unlocked;
 				}
 
-    			activity.CompletionDate = RecordUtils.GetValueOrDefault(personal.completionDate,
+    			activity.CompletionDate = RecordUtils.GetValueOrDefault(activityRecord.completionDate,
     			 	activity.CompletionDate);
 
-				if( personal.rewards == null )
+				if( activityRecord.rewards == null )
 				{
 					activity.TrainingRewards = null;
 				}
 				else
 				{
 	    				activity.TrainingRewards = new float[4];
-						for (int i = 0; i < personal.rewards.Length; i++)
+						for (int i = 0; i < activityRecord.rewards.Length; i++)
 						{
-								activity.TrainingRewards[i] = personal.rewards[i];
+								activity.TrainingRewards[i] = activityRecord.rewards[i];
 						}
 				}
 

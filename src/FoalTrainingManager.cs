@@ -201,7 +201,6 @@ public class FoalTrainingManager : MonoBehaviour, RecordWriter
 
 	public void ReduceAdultTime( Horse foal, int secs )
 	{
-		TTDateTime reducedTime = foal.adultDate.AddSeconds( -secs );
-		foal.adultDate = reducedTime;
+		foal.adultDate = foal.adultDate.AddSeconds( -secs );
 	}
 }

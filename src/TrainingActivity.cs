@@ -67,13 +67,13 @@ public class TrainingActivity
 	{
 		string[] details = config.Split('~');
 
-		TrainingId = details[0].ToString();
-		TrainingLocTitle = details[1].ToString();
-		TrainingTimeSecs = Helpers.SafeInt(details[2].ToString(), 0);
-		TrainingRewardTotal = Helpers.SafeInt(details[3].ToString(), 0);
-		Reward = GenerateMysteryBoxFromClassIndex( Helpers.SafeInt(details[3].ToString(), 0) );
-		TrainingCostCash = Helpers.SafeInt(details[4].ToString(), -1);
-		TrainingCostPremium = Helpers.SafeInt(details[5].ToString(), -1);
+		TrainingId = details[0];
+		TrainingLocTitle = details[1];
+		TrainingTimeSecs = Helpers.SafeInt(details[2], 0);
+		TrainingRewardTotal = Helpers.SafeInt(details[3], 0);
+		Reward = GenerateMysteryBoxFromClassIndex( Helpers.SafeInt(details[3], 0) );
+		TrainingCostCash = Helpers.SafeInt(details[4], -1);
+		TrainingCostPremium = Helpers.SafeInt(details[5], -1);
 
 		_state = State.Unlocked;
 		_completionDate = null;
