@@ -183,14 +183,14 @@ namespace PhotoFinish.Storage
 				int amateurIndex = PlayerPrefs.GetInt("region." + idx + ".curIdxAmateur");
 				int trainingIndex = PlayerPrefs.GetInt("region." + idx + ".curIdxTraining");
 
-				bool losdefeated = false;
+				bool previousRegionDefeated = false;
 				if (idx > 1 && PlayerPrefs.GetInt("region." + (idx - 1) + ".curIdxMajor") == 11)
 				{
-					losdefeated = true;
+					previousRegionDefeated = true;
 				}
 
 				// if the user advanced in a region's race progression, it was indeed "unlocked" and will stay such
-				if (majorIndex > 1 || amateurIndex > 1 || trainingIndex > 1 || losdefeated)
+				if (majorIndex > 1 || amateurIndex > 1 || trainingIndex > 1 || previousRegionDefeated)
 				{
 					rData.isLocked = false;
 				}
@@ -294,15 +294,15 @@ namespace PhotoFinish.Storage
 				}
 			}
 
-			return importTime; ;
+			return importTime;
 		}
 
 		private Horse LoadHorseData(int tier)
 		{
 			// is this horse being used. This prefskey should exist if there is data about the horse
-			string exists1 = "horse" + tier + ".attr1";
+			string attr1Key = "horse" + tier + ".attr1";
 
-			if (PlayerPrefs.HasKey(exists1))
+			if (PlayerPrefs.HasKey(attr1Key))
 			{
 				return GetHorseWithAttribs(tier.ToString());
 			}
