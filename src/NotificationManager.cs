@@ -85,13 +85,13 @@ public class NotificationManager : MonoBehaviour {
 
         PlayerPrefs.SetInt("jalvenex.rollingretentionnotifs", 1);
 
-        ScheduleLocalNotif(86400, iLoc.T("LocalRetentionNotif_DayOne"), NotifType.COME_BACK_D1, true, true, true);
-        ScheduleLocalNotif(172800, iLoc.T("LocalRetentionNotif_DayTwo"), NotifType.COME_BACK_D2, true, true, true);
-        ScheduleLocalNotif(259200, iLoc.T("LocalRetentionNotif_DayThree"), NotifType.COME_BACK_D3, true, true, true);
-        ScheduleLocalNotif(604800, iLoc.T("LocalRetentionNotif_DaySeven"), NotifType.COME_BACK_D7, true, true, true);
-        ScheduleLocalNotif(1209600, iLoc.T("LocalRetentionNotif_DayFourteen"), NotifType.COME_BACK_D14, true, true, true);
-        ScheduleLocalNotif(1814400, iLoc.T("LocalRetentionNotif_DayTwentyOne"), NotifType.COME_BACK_D21, true, true, true);
-        ScheduleLocalNotif(2592000, iLoc.T("LocalRetentionNotif_DayThirty"), NotifType.COME_BACK_D30, true, true, true);
+        ScheduleLocalNotif(Helpers.SecondSpans.ONE_DAY, iLoc.T("LocalRetentionNotif_DayOne"), NotifType.COME_BACK_D1, true, true, true);
+        ScheduleLocalNotif(Helpers.SecondSpans.TWO_DAYS, iLoc.T("LocalRetentionNotif_DayTwo"), NotifType.COME_BACK_D2, true, true, true);
+        ScheduleLocalNotif(Helpers.SecondSpans.THREE_DAYS, iLoc.T("LocalRetentionNotif_DayThree"), NotifType.COME_BACK_D3, true, true, true);
+        ScheduleLocalNotif(Helpers.SecondSpans.SEVEN_DAYS, iLoc.T("LocalRetentionNotif_DaySeven"), NotifType.COME_BACK_D7, true, true, true);
+        ScheduleLocalNotif(Helpers.SecondSpans.FOURTEEN_DAYS, iLoc.T("LocalRetentionNotif_DayFourteen"), NotifType.COME_BACK_D14, true, true, true);
+        ScheduleLocalNotif(Helpers.SecondSpans.TWENTYONE_DAYS, iLoc.T("LocalRetentionNotif_DayTwentyOne"), NotifType.COME_BACK_D21, true, true, true);
+        ScheduleLocalNotif(Helpers.SecondSpans.THIRTY_DAYS, iLoc.T("LocalRetentionNotif_DayThirty"), NotifType.COME_BACK_D30, true, true, true);
     }
 
     public void KillNotificationById(int id) {

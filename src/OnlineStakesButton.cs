@@ -95,7 +95,7 @@ public class OnlineStakesButton : MonoBehaviour {
         if (UserDataManager.Instance.userData.energy < 10)
         {
             int previousEnergyNotifIndex = PlayerPrefs.GetInt(PlayerPrefKeys.CurLocalEnergyNotifIndex, 0);
-            NotificationManager.Notification newLocalNotif = NotificationManager.Instance.ScheduleLocalNotif(60 * (10 - UserDataManager.Instance.userData.energy) * 10, iLoc.T("notifRested"), NotificationManager.NotifType.ENERGY_RECHARGE);
+            NotificationManager.Notification newLocalNotif = NotificationManager.Instance.ScheduleLocalNotif(Helpers.SecondSpans.MINUTE * (10 - UserDataManager.Instance.userData.energy) * 10, iLoc.T("notifRested"), NotificationManager.NotifType.ENERGY_RECHARGE);
             if (newLocalNotif != null && newLocalNotif.id > previousEnergyNotifIndex)
             {
                 NotificationManager.Instance.KillNotificationById(previousEnergyNotifIndex);
