@@ -172,10 +172,10 @@ public class SeasonCompetitionButton : MonoBehaviour
 	
 	private void CacheNewExpirationTime()
 	{
-		LeaderboardInterface.GetLeaderboards(ListOfLeaderboards, true);
+		LeaderboardInterface.GetLeaderboards(OnLeaderboardsReceived, true);
 	}
 	
-	private void ListOfLeaderboards(Dictionary<LeaderboardInterface.LeaderboardType, LeaderboardInterface.Leaderboard> liveLeaderboards, Dictionary<LeaderboardInterface.LeaderboardType, LeaderboardInterface.Leaderboard> previousLeaderboards)
+	private void OnLeaderboardsReceived(Dictionary<LeaderboardInterface.LeaderboardType, LeaderboardInterface.Leaderboard> liveLeaderboards, Dictionary<LeaderboardInterface.LeaderboardType, LeaderboardInterface.Leaderboard> previousLeaderboards)
 	{
 		LeaderboardInterface.Leaderboard liveGlobal = liveLeaderboards[LeaderboardInterface.LeaderboardType.Global];
 		LeaderboardInterface.Leaderboard previousGlobal = previousLeaderboards[LeaderboardInterface.LeaderboardType.Global];
@@ -194,14 +194,14 @@ public class SeasonCompetitionButton : MonoBehaviour
 		Logger.Info("Caching off expiration date of leaderboard: " + _expirationDate.ToString(), "cyan");
 		
 		TimeSpan timeSpan = _expirationDate - TTDateTime.Now;
-		int timeThreshold = (int) timeSpan.TotalSeconds - (3600 * 24);
-		int timeThreshold2 = (int) timeSpan.TotalSeconds - (3600 * 2);
-		int timeThreshold3 = (int) timeSpan.TotalSeconds + (3600 * 10);
-		if(timeThreshold > 0)
-			NotificationManager.Instance.ScheduleLocalNotif(timeThreshold,iLoc.T("localNotifStakesOneDay"),NotificationManager.NotifType.LEADERBOARD_EXPIRES_DAY,true,true,true);
-		if(timeThreshold2 > 0)
-			NotificationManager.Instance.ScheduleLocalNotif(timeThreshold2,iLoc.T("localNotifStakesTwoHours"),NotificationManager.NotifType.LEADERBOARD_EXPIRES_SOON,true,true,true);
-		NotificationManager.Instance.ScheduleLocalNotif(timeThreshold3,iLoc.T("localNotifStakesNewSeason"),NotificationManager.NotifType.LEADERBOARD_NEW,true,true,true);		
+		int secsToOneDayLeft = (int) timeSpan.TotalSeconds - (Helpers.SecondSpans.HOUR * 24);
+		int secsToTwoHoursLeft = (int) timeSpan.TotalSeconds - (Helpers.SecondSpans.HOUR * 2);
+		int secsToNewSeason = (int) timeSpan.TotalSeconds + (Helpers.SecondSpans.HOUR * 10);
+		if(secsToOneDayLeft > 0)
+			NotificationManager.Instance.ScheduleLocalNotif(secsToOneDayLeft,iLoc.T("localNotifStakesOneDay"),NotificationManager.NotifType.LEADERBOARD_EXPIRES_DAY,true,true,true);
+		if(secsToTwoHoursLeft > 0)
+			NotificationManager.Instance.ScheduleLocalNotif(secsToTwoHoursLeft,iLoc.T("localNotifStakesTwoHours"),NotificationManager.NotifType.LEADERBOARD_EXPIRES_SOON,true,true,true);
+		NotificationManager.Instance.ScheduleLocalNotif(secsToNewSeason,iLoc.T("localNotifStakesNewSeason"),NotificationManager.NotifType.LEADERBOARD_NEW,true,true,true);		
 	}
 	
 	private void CheckCountdownStateUpdate()
