@@ -35,7 +35,7 @@ public class OnlineStakesLeaderboardScreenScript : MonoBehaviour {
     private UILabel[] TypeButtonLabels;
 
     private UnityEngine.Vector3 _pagingHeaderNormalPosition = new Vector3(244, -32, 0);
-    private UnityEngine.Vector3 _pagingHaderRegionPosition = new Vector3(244, -23, 0);
+    private UnityEngine.Vector3 _pagingHeaderRegionPosition = new Vector3(244, -23, 0);
 
     private Color32 _regionColor;
     public UILabel SeasonTitle;
@@ -123,7 +123,7 @@ public class OnlineStakesLeaderboardScreenScript : MonoBehaviour {
         SetSelectedToggle(-5);
         ViewButtonLabel.text = iLoc.T("Show Results");
         ShowScrim(iLoc.T("retreivingLeaderboards"), showSpinner: true);
-        LeaderboardInterface.GetLeaderboards(ListOfLeaderboards, force, () => ShowScrim(iLoc.T("lblLeaderboardsFailed")));
+        LeaderboardInterface.GetLeaderboards(OnLeaderboardsReceived, force, () => ShowScrim(iLoc.T("lblLeaderboardsFailed")));
     }
     
     private void SetActiveLeaderboard() {
@@ -156,7 +156,7 @@ public class OnlineStakesLeaderboardScreenScript : MonoBehaviour {
     private void CreateEmptyRows() {
         _rows = new List<LeaderboardRow>();
         for (int i = 0; i < _rowCount; i++) {
-            GameObject row = (GameObject)GameObject.Instantiate(Row, Row.transform.position, Quaternion.identity);
+            GameObject row = GameObject.Instantiate(Row, Row.transform.position, Quaternion.identity);
             row.transform.parent = RowMount;
             row.transform.localScale = Vector3.one;
             LeaderboardRow theRow = row.GetComponent<LeaderboardRow>();
@@ -167,11 +167,11 @@ public class OnlineStakesLeaderboardScreenScript : MonoBehaviour {
     }
 
     private void PostScore(List<LeaderboardInterface.Leaderboard> scores) {
-        LeaderboardInterface.GetLeaderboards(ListOfLeaderboards);
+        LeaderboardInterface.GetLeaderboards(OnLeaderboardsReceived);
         ShowScrim(iLoc.T("retreivingLeaderboards"), showSpinner: false);
 
     }
-    private void ListOfLeaderboards(Dictionary<LeaderboardInterface.LeaderboardType, LeaderboardInterface.Leaderboard> liveLeaderboards, Dictionary<LeaderboardInterface.LeaderboardType, LeaderboardInterface.Leaderboard> previousLeaderboards) {
+    private void OnLeaderboardsReceived(Dictionary<LeaderboardInterface.LeaderboardType, LeaderboardInterface.Leaderboard> liveLeaderboards, Dictionary<LeaderboardInterface.LeaderboardType, LeaderboardInterface.Leaderboard> previousLeaderboards) {
         if (this != null && this.gameObject!= null) {
             this._liveLeaderboards = liveLeaderboards;
             this._previousLeaderboards = previousLeaderboards;
@@ -232,7 +232,7 @@ public class OnlineStakesLeaderboardScreenScript : MonoBehaviour {
         }
 
         if (ldrBoard.type == LeaderboardInterface.LeaderboardType.Region) {
-            PagingHeaderLabel.transform.localPosition = _pagingHaderRegionPosition;
+            PagingHeaderLabel.transform.localPosition = _pagingHeaderRegionPosition;
             RegionNameLabel.text = iLoc.T(ldrBoard.region.ToString()).ToUpper();
         }
 
@@ -352,8 +352,8 @@ public class OnlineStakesLeaderboardScreenScript : MonoBehaviour {
 
     private void OnRegionButtonClicked() {
 
-        if (_currentLeaderboardTypeIndex != 1) {
-            SetSelectedToggle(1);
+        if (_currentLeaderboardTypeIndex != (int)LeaderboardInterface.LeaderboardType.Region) {
+            SetSelectedToggle((int)LeaderboardInterface.LeaderboardType.Region);
         }
         AudioManager.instance.PlayTickSound();
     }
