@@ -21,7 +21,7 @@ public class CountrySelectorPopupComponent : MonoBehaviour {
 	void Awake () {
 		UIAtlas atlas = FlagSpriteTemplate.atlas;
 		foreach (UISpriteData flagSpriteData in atlas.spriteList) {
-			GameObject flagContainer = (GameObject)Instantiate(FlagContainerTemplate);
+			GameObject flagContainer = Instantiate(FlagContainerTemplate);
 			flagContainer.transform.FindChild("FlagIcon").GetComponent<UISprite>().spriteName = flagSpriteData.name;
 			flagContainer.transform.FindChild("CountryCode").GetComponent<UILabel>().text = flagSpriteData.name.ToUpper();
 			flagContainer.name = flagSpriteData.name.ToUpper();

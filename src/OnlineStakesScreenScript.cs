@@ -17,7 +17,7 @@ public class OnlineStakesScreenScript : MonoBehaviour {
             float interval = 10.0f;
             float startX = widget.transform.localPosition.x;
             for (int i = 0; i < 10; i++) {
-                GameObject stakeButton = GameObject.Instantiate(StakesButtonTemplate) as GameObject;
+                GameObject stakeButton = GameObject.Instantiate(StakesButtonTemplate);
                 stakeButton.name = "StakesButton" + (i + 1);
                 stakeButton.transform.SetParent(StakeButtonContainer, false);
                 float xLocation = startX + (i * (width + interval));
