@@ -74,8 +74,6 @@ public class LeaderboardInterface
 
     static long _shard = 1;
 
-    static Dictionary<string, int> uz;
-
     public static void GetLeaderboards(Action<Dictionary<LeaderboardType, Leaderboard>,Dictionary<LeaderboardType, Leaderboard>> cb, bool force = false, Action errorCb = null)
     {
 
