@@ -71,9 +71,7 @@ public class TTNativeUtils : MonoBehaviour
 
   public bool HasAndroidPermissions()
   {
-    bool hasAccess = true;
-
-    hasAccess = false;
+    bool hasAccess = false;
 
     TPNativePermissions.StatusResponse GET_ACCOUNTS = TiltingPointSDK.Instance.GetAndroidPermissionStatus("android.permission.GET_ACCOUNTS");
     TPNativePermissions.StatusResponse WRITE_EXTERNAL_STORAGE = TiltingPointSDK.Instance.GetAndroidPermissionStatus("android.permission.WRITE_EXTERNAL_STORAGE");
@@ -113,14 +111,12 @@ public class TTNativeUtils : MonoBehaviour
 
   public string GetIDFA()
   {
-    string id = System.Guid.NewGuid().ToString();
-    return id;
+    return System.Guid.NewGuid().ToString();
   }
 
   public string GetIDFV()
   {
-    string id = System.Guid.NewGuid().ToString();
-    return id;
+    return System.Guid.NewGuid().ToString();
   }
 
   public string GetAndroidId()
