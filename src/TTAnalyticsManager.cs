@@ -554,9 +554,7 @@ public class TTAnalyticsManager : MonoBehaviour
 		_cachedCash = user.cash.ToString();
 		_cachedPremium = user.premium.ToString();
 
-		var mergedDict = TTUtils.CombineDictionaries(globalEventProps, playerProps.Dictionary);
-
-		return mergedDict;
+		return TTUtils.CombineDictionaries(globalEventProps, playerProps.Dictionary);
 	}
 	#endregion
 
@@ -626,9 +624,7 @@ public class TTAnalyticsManager : MonoBehaviour
 
 	private string GetAdjustTokenFromEventName(string evtName)
 	{
-		string token = "ADJUST_IOS_TOKEN_CUSTOMEVENT";
-
-		token = "ADJUST_ANDROID_TOKEN_CUSTOMEVENT";
+		string token = "ADJUST_ANDROID_TOKEN_CUSTOMEVENT";
 		if(_adjustEvents != null && _adjustEvents.ContainsKey(evtName))
 		{
 			token = _adjustEvents[evtName].androidToken;
