@@ -29,10 +29,10 @@ public class MysteryBoxManager : MonoBehaviour {
 
         var timePassed = (TTDateTime.Now - UserDataManager.Instance.userData.lastCrownBoxClaimDate);
 
-        int srSecondsOfCooldown = ((int) TimeSpan.FromDays(1).TotalSeconds);
+        int secondsOfCooldown = ((int) TimeSpan.FromDays(1).TotalSeconds);
 
-        if(timePassed.TotalSeconds < srSecondsOfCooldown) {
-            retVal = srSecondsOfCooldown - Convert.ToInt32(timePassed.TotalSeconds);
+        if(timePassed.TotalSeconds < secondsOfCooldown) {
+            retVal = secondsOfCooldown - Convert.ToInt32(timePassed.TotalSeconds);
         }
 
         return retVal;
@@ -175,20 +175,20 @@ public class MysteryBoxManager : MonoBehaviour {
 	}
 
 	public MysteryBox GetBoxFromClass(CollectibleClass colclass) {
-		int kenotot = 0;
-		Dictionary<int, MysteryBox> thesearesomeballs = new Dictionary<int, MysteryBox>();
+		int totalWeight = 0;
+		Dictionary<int, MysteryBox> boxesByWeight = new Dictionary<int, MysteryBox>();
 		foreach(var m in _mysteryBoxDefinitions) {
             if(m.Class == colclass) {
-                kenotot += m.Weight;
-                thesearesomeballs.Add(kenotot, m);
+                totalWeight += m.Weight;
+                boxesByWeight.Add(totalWeight, m);
             }
 		}
 
 		MysteryBox retval = new MysteryBox();
-		int rollValue = UnityEngine.Random.Range(0, kenotot);
-		foreach(var ball in thesearesomeballs) {
-			if(rollValue < ball.Key) {
-				retval = ball.Value;
+		int rollValue = UnityEngine.Random.Range(0, totalWeight);
+		foreach(var weightedBox in boxesByWeight) {
+			if(rollValue < weightedBox.Key) {
+				retval = weightedBox.Value;
                 Logger.Info("[MysteryBox] Keno Ball Number is -> " + rollValue + ", returning " + retval.Id, "cyan");
 				break;
 			}
