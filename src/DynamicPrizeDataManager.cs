@@ -176,10 +176,10 @@ public class DynamicPrizeDataManager : MonoBehaviour
 
         if (listToCheck != null)
         {
-            string str = string.Empty;
-            foreach (DynamicPrize temp in listToCheck)
-                str += temp.Type.ToString() + "-" + temp.amount + "\n";
-            Logger.Debug(str);
+            string prizeList = string.Empty;
+            foreach (DynamicPrize prize in listToCheck)
+                prizeList += prize.Type.ToString() + "-" + prize.amount + "\n";
+            Logger.Debug(prizeList);
 
             int random = UnityEngine.Random.Range(0, maxValue);
             foreach (DynamicPrize tempPrize in listToCheck)

@@ -49,28 +49,28 @@ public class TTStoreItem
 
 	public Texture2D InterstitialTexture, HudTexture, StoreItemTexture;
 
-	public bool HasTag(TTStoreItemTag Tag)
+	public bool HasTag(TTStoreItemTag tagToFind)
 	{
-		bool Flag = false;
+		bool found = false;
 
 		if (tags != null && tags.Count > 0)
 		{
 			foreach (TTStoreItemTag tag in tags)
 			{
-				if (Tag == tag)
+				if (tagToFind == tag)
 				{
-					Flag = true;
+					found = true;
 					break;
 				}
 			}
 		}
 
-		if (Flag == false && category == Tag.ToString().ToLower())
+		if (found == false && category == tagToFind.ToString().ToLower())
 		{
-			Flag = true;
+			found = true;
 		}
 
-		return Flag;
+		return found;
 	}
 
 	public string LocalizedTitle
