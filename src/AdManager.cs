@@ -8,8 +8,6 @@ public class AdManager : MonoBehaviour {
 	private int _maxAdsAllowed = 20;
 	private string _location = string.Empty;
 
-	public AdManager() {}
-
 	void Awake() {
 		Instance = this;
 	}
@@ -132,8 +130,8 @@ public class AdManager : MonoBehaviour {
 	// Video ad calls
 
 	private void PromptForPermissions() {
-		PopupButton confirm = new PopupButton((LocalizationKey)"TRY AGAIN", this.gameObject, "RequestPermissions", default(Color));
-		ScreenManager.Instance.CreateFTUEPopup((LocalizationKey)"PERMISSIONS NEEDED", (LocalizationKey)"In order to earn horseshoes from ads, we need permission to access and write data to your device.", confirm, true);
+		PopupButton confirm = new PopupButton("TRY AGAIN", this.gameObject, "RequestPermissions");
+		ScreenManager.Instance.CreateFTUEPopup("PERMISSIONS NEEDED", "In order to earn horseshoes from ads, we need permission to access and write data to your device.", confirm, true);
 	}
 
 	private void RequestPermissions() {
@@ -143,7 +141,7 @@ public class AdManager : MonoBehaviour {
 	public void ShowVideoAd(System.Action<bool> callback, int reward, string location) {
 		if (UnityEngine.Application.isEditor) {
 			Logger.Info("ShowVideoAd simulating in Unity Editor.", "cyan");
-			InputThief.Instance.Activate(iLoc.T((LocalizationKey)"SIMULATING AD", null), 1);
+			InputThief.Instance.Activate(iLoc.T("SIMULATING AD"), 1);
 			int val = 0;
 			DOTween.To(() => { return val; }, x => val = x, 1, 3f).SetUpdate(true).OnComplete(() => {
 				InputThief.Instance.Deactivate();
@@ -178,13 +176,13 @@ public class AdManager : MonoBehaviour {
 					Logger.Info("No rewarded video available", "cyan");
 					// no reward since no video shown
 					_onCompleteCallback = null;
-					PopupButton confirm = new PopupButton ((LocalizationKey)"YES", this.gameObject);
-					ScreenManager.Instance.CreateMiniPopup (iLoc.T ((LocalizationKey)"popupNoVideoAvailable"), confirm);
+					PopupButton confirm = new PopupButton ("YES", this.gameObject);
+					ScreenManager.Instance.CreateMiniPopup (iLoc.T ("popupNoVideoAvailable"), confirm);
 				}
 			} else { // seems that user has watched too many videos per session
 				_onCompleteCallback = null;
-				PopupButton confirm = new PopupButton ((LocalizationKey)"YES", this.gameObject);
-				ScreenManager.Instance.CreateMiniPopup (iLoc.T ((LocalizationKey)"popupTooManyAds"), confirm);
+				PopupButton confirm = new PopupButton ("YES", this.gameObject);
+				ScreenManager.Instance.CreateMiniPopup (iLoc.T ("popupTooManyAds"), confirm);
 			}
 		}
 	}

@@ -15,14 +15,13 @@ public class DebugHorseshoeGift : MonoBehaviour
         if (val == 0)
         {
             gameObject.SetActive(false);
-            PopupButton okButton = new PopupButton((LocalizationKey)"OK", gameObject);
-            string message = iLoc.T((LocalizationKey)"100 horseshoes added to your account.");
+            PopupButton okButton = new PopupButton("OK", gameObject);
+            string message = iLoc.T("100 horseshoes added to your account.");
             ScreenManager.Instance.CreateMiniPopup(message, okButton);
             ResourceManager.Instance.AddPremium(100, ResourceManager.Category.Gift, "debugGift");
             PlayerPrefs.SetInt(PlayerPrefKeys.HasRedeemedDebugGift, 1);
             HUDScript.Instance.DoHUDUpdate();
         }
-        return;
     }
 
 }

@@ -113,15 +113,15 @@ public class TimedEnergyManager : MonoBehaviour
 
         if (timeToIncrement.Hours > 0)
         {
-            toReturn += timeToIncrement.Hours.ToString() + (string)iLoc.T((LocalizationKey)"timeH", null) + " ";
+            toReturn += timeToIncrement.Hours.ToString() + iLoc.T("timeH") + " ";
         }
         if (timeToIncrement.Minutes > 0)
         {
-            toReturn += timeToIncrement.Minutes.ToString() + (string)iLoc.T((LocalizationKey)"timeM", null) + " ";
+            toReturn += timeToIncrement.Minutes.ToString() + iLoc.T("timeM") + " ";
         }
         if (timeToIncrement.Seconds > 0)
         {
-            toReturn += timeToIncrement.Seconds.ToString("##") + (string)iLoc.T((LocalizationKey)"timeS", null);
+            toReturn += timeToIncrement.Seconds.ToString("##") + iLoc.T("timeS");
         }
 
         return toReturn;
