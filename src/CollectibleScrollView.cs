@@ -30,7 +30,7 @@ public class CollectibleScrollView : MonoBehaviour
             {
                 if(count < buttonArray.Length)
                 {
-                    GameObject newButton = GameObject.Instantiate(CollectibleButtonPrefab) as GameObject;
+                    GameObject newButton = GameObject.Instantiate(CollectibleButtonPrefab);
                     newButton.transform.SetParent(Container);
                     newButton.transform.localScale = Vector3.one;
                     newButton.transform.localPosition = new Vector3(startX, startY, 0);

@@ -281,10 +281,7 @@ public class IAPScreenScript : TTPopupBase {
 
         // Tweener used to time the center to happen after you can see the arrows
         int temp = 0;
-        TweenSettingsExtensions.OnComplete (
-            DOTween.To ( () => temp, x => (temp) = x, 1, .1f ), 
-            CenterScrollView
-        );
+        DOTween.To(() => temp, x => temp = x, 1, .1f).OnComplete(CenterScrollView);
     }
 
 

@@ -270,11 +270,11 @@ public class WheelSpinPopupScript : MonoBehaviour {
 			_dailyBonusComponents[0] = DayOneComponent;
 			for(int i = 1; i <= 6; i++)
 			{
-				GameObject obj = Instantiate(DayOneComponent.gameObject) as GameObject;
-				obj.transform.SetParent(DayOneComponent.transform.parent);
-				obj.transform.ResetToZero();
-				obj.SetActive(false);
-				_dailyBonusComponents[i] = obj.GetComponent<DailyBonusDayComponent>();
+				GameObject dayObject = Instantiate(DayOneComponent.gameObject);
+				dayObject.transform.SetParent(DayOneComponent.transform.parent);
+				dayObject.transform.ResetToZero();
+				dayObject.SetActive(false);
+				_dailyBonusComponents[i] = dayObject.GetComponent<DailyBonusDayComponent>();
 			}
 		}
 		
@@ -380,7 +380,7 @@ public class WheelSpinPopupScript : MonoBehaviour {
 
 		for (int i = 0; i < numDoobers; i++) 
 		{
-			GameObject doob = (GameObject)Instantiate(this.Doober, this.Doober.transform.position, Quaternion.identity) as GameObject;
+			GameObject doob = Instantiate(this.Doober, this.Doober.transform.position, Quaternion.identity);
 			if (transform != null) 
 			{
 				doob.transform.SetParent(this.transform);
