@@ -180,7 +180,7 @@ public class HudSaleButtonComponent : MonoBehaviour
                     {
                         double time = FirstTimeOfferScreenScript.FIRSTTIME_OFFER_DURATION - UserDataManager.Instance.userData.elapsedGameTime;
                         string timeString = UIUtils.GetTimeStringFromSecs(time);
-                        TimeLabel.text = iLoc.T("expiresInTime", new iLocHash(new string[] { "time", timeString }));
+                        TimeLabel.text = iLoc.T("expiresInTime", new iLocHash("time", timeString));
                     }
 
                     break;
@@ -192,7 +192,7 @@ public class HudSaleButtonComponent : MonoBehaviour
                     if (timeRemaining.TotalSeconds > 0)
                     {
                         string timeString = UIUtils.GetTimeStringFromSecs(timeRemaining.TotalSeconds);
-                        TimeLabel.text = iLoc.T("expiresInTime", new iLocHash(new string[] { "time", timeString }));
+                        TimeLabel.text = iLoc.T("expiresInTime", new iLocHash("time", timeString));
                     }
 
                     break;
@@ -204,7 +204,7 @@ public class HudSaleButtonComponent : MonoBehaviour
                     if (timeRemainingSecs > 0)
                     {
                         string timeString = UIUtils.GetTimeStringFromSecs(timeRemainingSecs);
-                        TimeLabel.text = iLoc.T("expiresInTime", new iLocHash(new string[] { "time", timeString }));
+                        TimeLabel.text = iLoc.T("expiresInTime", new iLocHash("time", timeString));
                     }
                     break;
                 default:
