@@ -241,7 +241,7 @@ public class HorseBreedingScreenScript : TTScreenBase
 
     IEnumerator SpawnStandardHorse()
     {
-        _spawnedStandard = Instantiate(BarnHelpers.Instance.FrontEndHorses[0]) as GameObject;
+        _spawnedStandard = Instantiate(BarnHelpers.Instance.FrontEndHorses[0]);
         _spawnedStandard.name = "_spawnedStandard";
         _spawnedStandard.transform.SetParent(BarnHelpers.Instance.StandardHorseBreedingPos);
 
@@ -276,7 +276,7 @@ public class HorseBreedingScreenScript : TTScreenBase
 
     IEnumerator SpawnPremiumHorse()
     {
-        _spawnedPremium = Instantiate(BarnHelpers.Instance.FrontEndHorses[0]) as GameObject;
+        _spawnedPremium = Instantiate(BarnHelpers.Instance.FrontEndHorses[0]);
         _spawnedPremium.name = "_spawnedPremium";
         _spawnedPremium.transform.SetParent(BarnHelpers.Instance.PremiumHorseBreedingPos);
 
@@ -537,7 +537,7 @@ public class HorseBreedingScreenScript : TTScreenBase
 
         UserHorseManager.SetNextTierHorse(_finalHorse);
 
-        GameObject sunsetMontagePrefab = Instantiate(Resources.Load("Prefabs/SunsetMontage") as GameObject) as GameObject;
+        GameObject sunsetMontagePrefab = Instantiate(Resources.Load("Prefabs/SunsetMontage") as GameObject);
 
         if (sunsetMontagePrefab != null)
         {

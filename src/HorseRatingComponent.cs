@@ -45,7 +45,7 @@ public class HorseRatingComponent : MonoBehaviour
         float rangeMin, 
         float rangeMax)
     {
-        var bar = GameObject.Instantiate(AttributeBarPrefab) as GameObject;
+        var bar = GameObject.Instantiate(AttributeBarPrefab);
         bar.transform.SetParent(toParentTo);
         TTUtils.ResetToZero(bar.transform);
         AttributeBarComponent barComponent = bar.GetComponent<AttributeBarComponent>();

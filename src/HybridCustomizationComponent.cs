@@ -79,7 +79,7 @@ public class HybridCustomizationComponent : MonoBehaviour
 
         foreach (PremiumHorse horse in premiumTextures)
         {
-            GameObject go = Instantiate(PremiumBreedPrefab) as GameObject;
+            GameObject go = Instantiate(PremiumBreedPrefab);
             go.transform.SetParent(TextureGrid.transform);            
             Transform t = go.transform;
             TTUtils.ResetToZero(t);
