@@ -128,8 +128,9 @@ public class SeasonCompetitionButton : MonoBehaviour
 		HasRewardsPending = false;
 		InputThief.Instance.Deactivate();
 		
-		int cashToAward = GetPendingRewards(awardList)["cash"];
-		int premiumToAward = GetPendingRewards(awardList)["premium"];
+		Dictionary<string, int> rewards = GetPendingRewards(awardList);
+		int cashToAward = rewards["cash"];
+		int premiumToAward = rewards["premium"];
 		
 		if(cashToAward > 0)
 		{
@@ -140,7 +141,7 @@ public class SeasonCompetitionButton : MonoBehaviour
 			ResourceManager.Instance.AddPremium(premiumToAward, ResourceManager.Category.Leaderboard, "winner");
 		}
 		
-		ScreenManager.Instance.CreateLeaderboardResultsRewardPopup(GetPendingRewards(awardList)["cash"],GetPendingRewards(awardList)["premium"],awardList);
+		ScreenManager.Instance.CreateLeaderboardResultsRewardPopup(cashToAward,premiumToAward,awardList);
 	}
 	
 	public Dictionary<string, int> GetPendingRewards(List<TTWebServices.Awards.Award> awardList)
