@@ -3,8 +3,6 @@ using DG.Tweening;
 
 public class UIUtils : MonoBehaviour {
 
-    public static System.Action callbackFunction = null;
-
     // UI Button Punch
     public static void PunchScale(GameObject btn, Vector3 amount = new Vector3(), float time = 0.3f, System.Action callback = null)
     {
@@ -32,16 +30,6 @@ public class UIUtils : MonoBehaviour {
         {
             btn.transform.DOLocalMoveY(-1000, time);
         }
-    }
-
-    public static void DoCallback()
-    {
-        if (callbackFunction != null)
-        {
-            callbackFunction();
-        }
-
-        callbackFunction = null;
     }
 
 	// Use this for initialization
